@@ -998,7 +998,7 @@ public class GameManager  : MonoBehaviour
             {
                 if ((zombie.transform.position - LocalPlayerMove.Instance.transform.position).sqrMagnitude < 5625f)
                 {
-                    zombie.PView.RPC("ChangeZombieState", PhotonTargets.All, (int)Zombie.State.Pursue, LocalPlayerMove.Instance.PView.viewID, 0f);
+                    zombie.PView.RPC("ChangeZombieState", PhotonTargets.All, (int)Zombie.ZombieState.HuntingPlayer, LocalPlayerMove.Instance.PView.viewID, 0f);
                 }
             }
 
@@ -1066,7 +1066,7 @@ public class GameManager  : MonoBehaviour
 	
 	
 	// do things related to you dying here
-	public void die (string killerType, int killerID) {
+	public void die (string killerType, int killerID = 0) {
 
 			if(state == "dead") return;
 			aa.instance.resetItems();

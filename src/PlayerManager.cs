@@ -4,7 +4,6 @@ using Photon;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformInput;
 using ExitGames.Client.Photon;
 
 public class PlayerManager : Photon.MonoBehaviour {

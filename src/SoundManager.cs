@@ -114,7 +114,7 @@ using System;
     /// A zero pos gives a non-positional sound. A non-null theParent attaches the sound so it
     /// follows that transform.
     /// </summary>
-    public void playSound(string soundname, Vector3 pos, float newpitch, float newvolume, bool loop, Transform theParent)
+    public void playSound(string soundname, Vector3 pos = default(Vector3), float newpitch = 1f, float newvolume = 1f, bool loop = false, Transform theParent = null)
     {
         GameObject soundObject=null;
         if (theParent != null)

@@ -291,6 +291,7 @@ public class VehicleMan : Photon.MonoBehaviour
 
         if (PhotonNetwork.player.ID == pid)
         {
+            if (seatState != "full") localDriverState = seatState;
             GameManager.instance.OnResultRequestSeat(carNumber, seatState);
         }
         else
@@ -356,6 +357,7 @@ public class VehicleMan : Photon.MonoBehaviour
 
         if (PhotonNetwork.player.ID == pid)
         {
+            localDriverState = string.Empty;
             GameManager.instance.OnResultRequestLeaveSeat();
         }
         else

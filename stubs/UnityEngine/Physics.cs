@@ -1,0 +1,321 @@
+// Stand-in for the Unity engine's physics: box and sphere colliders, raycasts with layer masks, trigger and
+// collision messages from overlaps, CharacterController movement over the terrain, and Rigidbody velocity.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+		public PhysicMaterial material, sharedMaterial;
+		public Rigidbody attachedRigidbody => gameObjectRef.GetComponentInParent<Rigidbody>();
+		/// <summary>World-space box that the collider fills.</summary>
+		internal virtual Bounds WorldBounds => new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one));
+		public Bounds bounds => WorldBounds;
+		internal virtual bool RayHit(Ray ray, out float dist, out Vector3 normal)
+		{
+			Bounds b = WorldBounds;
+			return RayBox(ray, b.min, b.max, out dist, out normal);
+		}
+		internal static bool RayBox(Ray ray, Vector3 min, Vector3 max, out float dist, out Vector3 normal)
+		{
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; normal = Vector3.zero; Vector3 n = Vector3.zero;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i];
+				if (Math.Abs(d) < 1e-8f) { if (o < min[i] || o > max[i]) { dist = 0; return false; } continue; }
+				float t1 = (min[i] - o) / d, t2 = (max[i] - o) / d;
+				float sign = -1f;
+				if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; sign = 1f; }
+				if (t1 > tmin) { tmin = t1; n = Vector3.zero; n[i] = sign; }
+				tmax = Math.Min(tmax, t2);
+				if (tmin > tmax) { dist = 0; return false; }
+			}
+			if (tmax < 0) { dist = 0; return false; }
+			dist = Math.Max(tmin, 0f); normal = n;
+			return true;
+		}
+		public Vector3 ClosestPoint(Vector3 p) { Bounds b = WorldBounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
+		public Vector3 ClosestPointOnBounds(Vector3 p) => ClosestPoint(p);
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero, size = Vector3.one;
+		internal override Bounds WorldBounds
+		{
+			get
+			{
+				Vector3 c = transform.TransformPoint(center);
+				Vector3 h = size * 0.5f, e = Vector3.zero;
+				Vector3 s = transform.lossyScale; Quaternion r = transform.rotation;
+				foreach (Vector3 axis in new[] { Vector3.right * h.x * s.x, Vector3.up * h.y * s.y, Vector3.forward * h.z * s.z })
+				{
+					Vector3 w = r * axis; e += new Vector3(Math.Abs(w.x), Math.Abs(w.y), Math.Abs(w.z));
+				}
+				return new Bounds(c, e * 2f);
+			}
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+		internal override Bounds WorldBounds => new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2f);
+		internal override bool RayHit(Ray ray, out float dist, out Vector3 normal)
+		{
+			Vector3 c = transform.TransformPoint(center), oc = ray.origin - c; float r = WorldRadius;
+			float b = Vector3.Dot(oc, ray.direction), cc = oc.sqrMagnitude - r * r, disc = b * b - cc;
+			dist = 0; normal = Vector3.zero;
+			if (disc < 0) return false;
+			float sq = (float)Math.Sqrt(disc), t = -b - sq;
+			if (t < 0) t = -b + sq;
+			if (t < 0) return false;
+			dist = cc < 0 ? 0 : t; normal = (ray.GetPoint(dist) - c).normalized;
+			return true;
+		}
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f, height = 2f;
+		public int direction = 1;
+		internal override Bounds WorldBounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale; Vector3 size = new Vector3(radius * 2f, radius * 2f, radius * 2f); size[direction] = Math.Max(height, radius * 2f);
+				return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z))));
+			}
+		}
+	}
+	public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
+	public class WheelCollider : Collider { public float radius = 0.5f, motorTorque, brakeTorque, steerAngle, rpm; public void GetWorldPose(out Vector3 pos, out Quaternion rot) { pos = transform.position; rot = transform.rotation; } }
+
+	public class CharacterController : Collider
+	{
+		public float height = 2f, radius = 0.5f, slopeLimit = 45f, stepOffset = 0.3f, skinWidth = 0.08f, minMoveDistance;
+		public Vector3 center = Vector3.zero;
+		public bool detectCollisions = true;
+		public bool isGrounded { get; private set; }
+		public Vector3 velocity { get; private set; }
+		public CollisionFlags collisionFlags { get; private set; }
+		internal override Bounds WorldBounds => new Bounds(transform.TransformPoint(center), new Vector3(radius * 2f, height, radius * 2f));
+
+		public CollisionFlags Move(Vector3 motion)
+		{
+			if (!enabled) return CollisionFlags.None;
+			Vector3 start = transform.position;
+			Vector3 p = start + motion;
+			float ground = Physics.GroundHeight(p);
+			collisionFlags = CollisionFlags.None;
+			if (p.y <= ground) { p.y = ground; collisionFlags = CollisionFlags.Below; }
+			isGrounded = collisionFlags == CollisionFlags.Below;
+			transform.position = p;
+			velocity = Time.deltaTime > 0 ? (p - start) / Time.deltaTime : Vector3.zero;
+			return collisionFlags;
+		}
+		public bool SimpleMove(Vector3 speed)
+		{
+			Vector3 v = new Vector3(speed.x, 0, speed.z) * Time.deltaTime;
+			v.y = Physics.gravity.y * Time.deltaTime;
+			Move(v);
+			return isGrounded;
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity, angularVelocity;
+		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f, sleepThreshold = 0.005f;
+		public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
+		public Vector3 centerOfMass;
+		public RigidbodyInterpolation interpolation;
+		public CollisionDetectionMode collisionDetectionMode;
+		public RigidbodyConstraints constraints;
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
+		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+		public void AddForce(Vector3 f, ForceMode mode)
+		{
+			if (isKinematic) return;
+			switch (mode)
+			{
+				case ForceMode.Force: velocity += f / mass * Time.fixedDeltaTime; break;
+				case ForceMode.Acceleration: velocity += f * Time.fixedDeltaTime; break;
+				case ForceMode.Impulse: velocity += f / mass; break;
+				default: velocity += f; break;
+			}
+		}
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
+		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
+		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
+		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
+		public void AddTorque(Vector3 t, ForceMode mode) { if (!isKinematic) angularVelocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? t : t * Time.fixedDeltaTime; }
+		public void AddExplosionForce(float force, Vector3 position, float radius) { AddForce((transform.position - position).normalized * force, ForceMode.Impulse); }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+		public void WakeUp() { }
+		public bool IsSleeping() => velocity.sqrMagnitude < 1e-6f;
+		public Vector3 GetPointVelocity(Vector3 p) => velocity;
+
+		internal void Integrate(float dt)
+		{
+			if (isKinematic) return;
+			if (useGravity) velocity += Physics.gravity * dt;
+			if (drag > 0) velocity *= Math.Max(0f, 1f - drag * dt);
+			Vector3 p = transform.position + velocity * dt;
+			float ground = Physics.GroundHeight(p);
+			if (p.y < ground) { p.y = ground; if (velocity.y < 0) velocity.y = 0; }
+			transform.position = p;
+			if (angularVelocity.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
+		}
+	}
+
+	public struct ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
+	public class Collision
+	{
+		public Collider collider;
+		public Rigidbody rigidbody => collider?.attachedRigidbody;
+		public GameObject gameObject => collider?.gameObject;
+		public Transform transform => collider?.transform;
+		public Vector3 relativeVelocity;
+		public ContactPoint[] contacts = new ContactPoint[0];
+		public Vector3 impulse;
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; internal set; }
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
+		public float distance { get; internal set; }
+		public Transform transform => collider?.transform;
+		public Rigidbody rigidbody => collider?.attachedRigidbody;
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		public const int DefaultRaycastLayers = -5;
+		public const int IgnoreRaycastLayer = 4;
+		public const int AllLayers = -1;
+		static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+		static bool hooked;
+
+		/// <summary>Height of the ground under a point: the active terrain, else zero.</summary>
+		public static float GroundHeight(Vector3 p)
+		{
+			Terrain t = Terrain.activeTerrain;
+			return t != null ? t.transform.position.y + t.SampleHeight(p) : float.NegativeInfinity;
+		}
+
+		static IEnumerable<Collider> Live() => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled && !(c is TerrainCollider));
+
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
+		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask);
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask, QueryTriggerInteraction q) => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(origin, direction, out _, maxDistance, layerMask);
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit[] all = RaycastAll(origin, direction, maxDistance, layerMask);
+			hit = all.FirstOrDefault();
+			return all.Length > 0;
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			var ray = new Ray(origin, direction);
+			var hits = new List<RaycastHit>();
+			foreach (Collider c in Live())
+			{
+				if (c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.RayHit(ray, out float d, out Vector3 n) && d <= maxDistance)
+					hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = n });
+			}
+			Terrain t = Terrain.activeTerrain;
+			if (t != null && (layerMask & (1 << t.gameObject.layer)) != 0 && ray.direction.y < -1e-6f)
+			{
+				float h = GroundHeight(origin), d = (origin.y - h) / -ray.direction.y;
+				TerrainCollider tc = t.GetComponent<TerrainCollider>();
+				if (d >= 0 && d <= maxDistance && tc != null) hits.Add(new RaycastHit { collider = tc, distance = d, point = ray.GetPoint(d), normal = Vector3.up });
+			}
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, (end - start).magnitude, layerMask);
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, out hit, (end - start).magnitude, layerMask);
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out hit, maxDistance, layerMask);
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(origin, direction, out hit, maxDistance, layerMask);
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) =>
+			Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
+		public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
+
+		static bool HasBody(Collider c) => c is CharacterController || c.attachedRigidbody != null;
+
+		/// <summary>One physics step: rigidbodies move, then overlaps send trigger and collision messages.</summary>
+		internal static void Step()
+		{
+			if (!hooked) { hooked = true; Engine.OnReset += () => contacts.Clear(); }
+			float dt = Time.deltaTime;
+			foreach (Rigidbody rb in Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToList())
+				if (!rb.isDestroyed) rb.Integrate(dt);
+			List<Collider> live = Live().ToList();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < live.Count; i++)
+				for (int j = i + 1; j < live.Count; j++)
+				{
+					Collider a = live[i], b = live[j];
+					if (a.gameObject == b.gameObject) continue;
+					if (!HasBody(a) && !HasBody(b)) continue;
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if (ra != null && ra == rb) continue;
+					if (a.WorldBounds.Intersects(b.WorldBounds)) now.Add(a.instanceId < b.instanceId ? (a, b) : (b, a));
+				}
+			foreach (var p in now)
+				Send(p, contacts.Contains(p) ? "Stay" : "Enter");
+			foreach (var p in contacts.ToList())
+				if (!now.Contains(p)) Send(p, "Exit");
+			contacts.Clear();
+			contacts.UnionWith(now);
+		}
+
+		static void Send((Collider a, Collider b) p, string phase)
+		{
+			bool trigger = p.a.isTrigger || p.b.isTrigger;
+			if (!trigger && (p.a is CharacterController || p.b is CharacterController)) return;
+			SendTo(p.a, p.b, trigger, phase);
+			SendTo(p.b, p.a, trigger, phase);
+		}
+
+		static void SendTo(Collider self, Collider other, bool trigger, string phase)
+		{
+			if (self.isDestroyed || other.isDestroyed) return;
+			object arg = trigger ? (object)other : new Collision { collider = other, relativeVelocity = (other.attachedRigidbody?.velocity ?? Vector3.zero) - (self.attachedRigidbody?.velocity ?? Vector3.zero), contacts = new[] { new ContactPoint { point = other.ClosestPoint(self.transform.position), normal = Vector3.up, thisCollider = self, otherCollider = other } } };
+			string msg = (trigger ? "OnTrigger" : "OnCollision") + phase;
+			var targets = new List<GameObject> { self.gameObject };
+			Rigidbody rb = self.attachedRigidbody;
+			if (rb != null && rb.gameObject != self.gameObject) targets.Add(rb.gameObject);
+			foreach (GameObject g in targets)
+				if (!g.isDestroyed && g.activeInHierarchy)
+					foreach (Component c in g.components.ToList())
+						if (c is MonoBehaviour mb) Engine.Message(mb, msg, arg, true);
+		}
+	}
+}
