@@ -37,6 +37,15 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 
+		/// <summary>Makes a root object a prefab asset: it takes no part in the scene, survives scene loads and is cloned active.</summary>
+		public static void MakePrefab(GameObject go)
+		{
+			bool wasActive = go.activeInHierarchy;
+			go.isPrefab = true;
+			go.dontDestroyOnLoad = true;
+			if (wasActive) ActivationChanged(go, false);
+		}
+
 		internal static IEnumerable<Object> FindObjects(Type type)
 		{
 			if (type == typeof(GameObject)) return Objects.Where(g => g.activeInHierarchy);
@@ -346,7 +355,7 @@ namespace UnityEngine
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 		}
 
-		internal static IEnumerable<FieldInfo> SerializedFields(Type t)
+		public static IEnumerable<FieldInfo> SerializedFields(Type t)
 		{
 			for (; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -70,6 +70,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
 		internal bool dontDestroyOnLoad;
+		internal bool isPrefab;
 		internal Transform transformRef;
 		string tagName = "Untagged";
 		public int layer;
@@ -97,7 +98,7 @@ namespace UnityEngine
 		public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
 		public bool CompareTag(string t) => tagName == t;
 		public bool activeSelf => activeSelfFlag;
-		public bool activeInHierarchy => !isDestroyed && activeSelfFlag && (transformRef.parentRef == null || transformRef.parentRef.gameObjectRef.activeInHierarchy);
+		public bool activeInHierarchy => !isDestroyed && activeSelfFlag && (transformRef.parentRef == null ? !isPrefab : transformRef.parentRef.gameObjectRef.activeInHierarchy);
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 

@@ -277,7 +277,6 @@ namespace UnityEngine
 	/// <summary>A real HTTP GET through HttpClient, which honours http_proxy.</summary>
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
 		string body;
 		byte[] data;
@@ -287,6 +286,11 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			// the http_proxy setting is read at each request, so the game's addresses reach the server it names
+			string proxy = Environment.GetEnvironmentVariable("http_proxy");
+			var handler = new HttpClientHandler();
+			if (!string.IsNullOrEmpty(proxy)) { handler.Proxy = new System.Net.WebProxy(proxy); handler.UseProxy = true; }
+			var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) };
 			task = Task.Run(async () =>
 			{
 				try
