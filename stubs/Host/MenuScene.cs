@@ -253,7 +253,7 @@ namespace Host
 		}
 
 		/// <summary>The player preview: a model with the clothes and hand items that the saved kit can show.</summary>
-		static GameObject MenuPlayer(GameObject parent)
+		internal static GameObject MenuPlayer(GameObject parent)
 		{
 			GameObject player = Obj("menuplayer", parent);
 			GameObject model = Obj("playerModel", player);

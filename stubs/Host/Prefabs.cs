@@ -1,10 +1,13 @@
-// Part of the host program that plays the engine's part: the prefabs that the game loads by name.
-using System.Collections.Generic;
+// Part of the host program that plays the engine's part: the prefabs that the game loads by name. This file holds
+// the "Player" prefab; the areas add their prefabs (and their parts of the player) in Prefabs.Inventory/Fight/
+// Vehicles/World.cs, each one method that takes the player prefab.
+using System.Linq;
 using UnityEngine;
+using static Host.Build;
 
 namespace Host
 {
-	public static class Prefabs
+	public static partial class Prefabs
 	{
 		/// <summary>The item groups that the inventory's tables name.</summary>
 		public static readonly string[] ItemGroups =
@@ -24,6 +27,71 @@ namespace Host
 
 		public static void Register()
 		{
+			GameObject player = Player();
+			PhotonNetwork.Prefabs["Player"] = player;
+			Inventory(player);
+			Fight(player);
+			Vehicles(player);
+			World(player);
+		}
+
+		/// <summary>The player as GameManager, LocalPlayerMove, NetworkPlayerMove, PlayerAnimations, InvManager and
+		/// PlayerManager look it up: named children, a PhotonView observing NetworkPlayerMove, the controller and animations.</summary>
+		static GameObject Player()
+		{
+			GameObject p = Prefab("Player", typeof(CharacterController), typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioListener), typeof(PhotonView), typeof(PhotonVoiceRecorder));
+			p.tag = "Player";
+			p.layer = LayerMask.NameToLayer("player");
+			CharacterController cc = p.GetComponent<CharacterController>();
+			cc.center = new Vector3(0, 0.9f, 0);
+			cc.height = 1.8f;
+			cc.enabled = false;
+			p.GetComponent<Rigidbody>().isKinematic = true;
+			p.GetComponent<CapsuleCollider>().center = new Vector3(0, 0.9f, 0);
+			p.GetComponent<AudioListener>().enabled = false;
+			GameObject model = Obj("playerModel", p);
+			GameObject spine = Obj("spine", model), top = Obj("topSpineBone", spine);
+			GameObject weapon = Obj("weapon", top);
+			weapon.transform.localPosition = new Vector3(0.3f, 1.2f, 0.4f);
+			GameObject left = Hand("leftHandTrigger", top, -0.35f), right = Hand("rightHandTrigger", top, 0.35f);
+			GameObject head = Obj("BodyHead", top, typeof(BoxCollider));
+			head.transform.localPosition = new Vector3(0, 1.6f, 0);
+			head.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+			foreach (string group in ItemGroups.Where(g => new[] { "head-", "face-", "tops-", "legs-", "feet-" }.Any(g.StartsWith)))
+				Obj(group, model, typeof(MeshRenderer));
+			Obj("turd", model, typeof(MeshRenderer));
+			Obj("CamFocus", p).transform.localPosition = new Vector3(0, 1.6f, 0);
+			Obj("CAMERA", p);
+			GameObject remote = Obj("remoteCollider", p, typeof(BoxCollider));
+			remote.GetComponent<BoxCollider>().center = new Vector3(0, 0.9f, 0);
+			remote.GetComponent<BoxCollider>().size = new Vector3(0.6f, 1.8f, 0.6f);
+			PhotonView view = p.GetComponent<PhotonView>();
+			LocalPlayerMove move = Add<LocalPlayerMove>(p, l =>
+			{
+				l.spineRotateBone = spine; l.leftHandTrigger = left; l.rightHandTrigger = right; l.PView = view;
+				l.walkSound = Obj("walkSound", p, typeof(AudioSource)).GetComponent<AudioSource>();
+				l.runSound = Obj("runSound", p, typeof(AudioSource)).GetComponent<AudioSource>();
+			});
+			move.enabled = false;
+			NetworkPlayerMove net = Add<NetworkPlayerMove>(p, n => { n.spineRotateBone = spine; n.weaponBone = weapon; n.remoteCollider = remote; });
+			view.observed = net;
+			view.ObservedComponents.Add(net);
+			Add<PlayerAnimations>(p, a =>
+			{
+				a.playerModel = model.transform; a.topSpineBone = top.transform;
+				a.playerAnimations = AnimationFor(model, a);
+			});
+			return p;
+		}
+
+		static GameObject Hand(string name, GameObject parent, float x)
+		{
+			GameObject hand = Obj(name, parent, typeof(SphereCollider));
+			hand.transform.localPosition = new Vector3(x, 1.2f, 0.3f);
+			SphereCollider c = hand.GetComponent<SphereCollider>();
+			c.isTrigger = true;
+			c.radius = 0.15f;
+			return hand;
 		}
 	}
 }

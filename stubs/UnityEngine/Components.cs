@@ -212,7 +212,11 @@ namespace UnityEngine
 		public float flatHeight;
 		public float detailObjectDensity = 1f, treeDistance = 5000f, basemapDistance = 1000f, heightmapPixelError = 5f, detailObjectDistance = 80f;
 		public TerrainData terrainData = new TerrainData();
-		public static Terrain activeTerrain => Object.FindObjectOfType<Terrain>();
+		static Terrain active;
+		/// <summary>The terrain enabled last, as Unity keeps it.</summary>
+		public static Terrain activeTerrain => active != null ? active : null;
+		internal override void OnEngineEnable() { active = this; }
+		internal override void OnEngineDisable() { if (active == this) active = Object.FindObjectOfType<Terrain>(); }
 		public float SampleHeight(Vector3 worldPosition) => flatHeight;
 	}
 	public class TerrainData : Object { public Vector3 size = new Vector3(2000, 600, 2000); }

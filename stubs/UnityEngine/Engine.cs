@@ -425,8 +425,10 @@ namespace UnityEngine
 		{
 			Time.BeginFrame();
 			Input.BeginFrame();
-			foreach (MonoBehaviour mb in behaviours.ToList())
-				if (!mb.started && Live(mb)) { mb.started = true; Message(mb, "Start"); }
+			// scripts made or enabled by a Start start in the same frame, as in Unity
+			for (List<MonoBehaviour> due; (due = behaviours.Where(b => !b.started && Live(b)).ToList()).Count > 0;)
+				foreach (MonoBehaviour mb in due)
+					if (!mb.started && Live(mb)) { mb.started = true; Message(mb, "Start"); }
 			foreach (MonoBehaviour mb in behaviours.ToList()) if (Live(mb)) Message(mb, "FixedUpdate");
 			Physics.Step();
 			foreach (MonoBehaviour mb in behaviours.ToList()) if (Live(mb) && mb.started) Message(mb, "Update");

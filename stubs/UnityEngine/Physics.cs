@@ -267,8 +267,6 @@ namespace UnityEngine
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
 		public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
 
-		static bool HasBody(Collider c) => c is CharacterController || c.attachedRigidbody != null;
-
 		/// <summary>One physics step: rigidbodies move, then overlaps send trigger and collision messages.</summary>
 		internal static void Step()
 		{
@@ -277,16 +275,19 @@ namespace UnityEngine
 			foreach (Rigidbody rb in Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToList())
 				if (!rb.isDestroyed) rb.Integrate(dt);
 			List<Collider> live = Live().ToList();
+			// each collider's box and body once a step, then the pairs
+			Bounds[] box = live.Select(c => c.WorldBounds).ToArray();
+			Rigidbody[] body = live.Select(c => c.attachedRigidbody).ToArray();
+			bool[] moves = live.Select((c, i) => c is CharacterController || body[i] != null).ToArray();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < live.Count; i++)
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					Collider a = live[i], b = live[j];
+					if (!moves[i] && !moves[j]) continue;
 					if (a.gameObject == b.gameObject) continue;
-					if (!HasBody(a) && !HasBody(b)) continue;
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (ra != null && ra == rb) continue;
-					if (a.WorldBounds.Intersects(b.WorldBounds)) now.Add(a.instanceId < b.instanceId ? (a, b) : (b, a));
+					if (body[i] != null && body[i] == body[j]) continue;
+					if (box[i].Intersects(box[j])) now.Add(a.instanceId < b.instanceId ? (a, b) : (b, a));
 				}
 			foreach (var p in now)
 				Send(p, contacts.Contains(p) ? "Stay" : "Enter");

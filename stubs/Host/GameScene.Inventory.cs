@@ -1,0 +1,52 @@
+// Part of the host program that plays the engine's part: the inventory's share of scene "testmain2": InvManager
+// with the inventory menu and its backpacks, the in-game shop, crafting and placing.
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.Build;
+
+namespace Host
+{
+	public static partial class GameScene
+	{
+		static void Inventory(Parts s)
+		{
+			GameObject menu = Obj("Inventory", s.Menus);
+			Transform m = menu.transform;
+			// the backpack pages' slots: InvManager counts the active "Item" images at its Start, when the UI has
+			// put every menu away, so the pages sit outside the menus
+			GameObject backpacks = Panel("Backpacks", s.Ui.transform);
+			var packs = new GameObject[3];
+			int[] slots = { 16, 8, 8 };
+			string[] names = { "mainBackpack", "secondBackpack", "thirdBackpack" };
+			for (int i = 0; i < 3; i++)
+			{
+				packs[i] = Panel(names[i], backpacks.transform);
+				for (int j = 0; j < slots[i]; j++) Image("Item", packs[i].transform);
+			}
+			Toggle main = Toggle("mainBackpackToggle", m, true), second = Toggle("secondBackpackToggle", m), third = Toggle("thirdBackpackToggle", m);
+			Add<UI_Inventory>(menu, u =>
+			{
+				u.Type = UI_Menu.MenuType.Inventory;
+				u.secondBackpack = second; u.thirdBackpack = third;
+				u.armourSlider = Slider("armourSlider", m, 0f, 100f);
+				u.damageSlider = Slider("damageSlider", m, 0f, 1000f);
+			});
+			Add<UI_Shop>(Obj("ShopInGame", s.Menus), u => u.Type = UI_Menu.MenuType.ShopInGame);
+
+			GameObject inv = Obj("InvManager", (Transform)null, typeof(PhotonView));
+			Add<InvManager>(inv, i =>
+			{
+				i.mainBackpack = packs[0]; i.secondBackpack = packs[1]; i.thirdBackpack = packs[2];
+				i.mainBackpackToggle = main; i.secondBackpackToggle = second; i.thirdBackpackToggle = third;
+				i.meleeWeapons = "hand-wrench,hand-hatchet,hand-crowbar,hand-rollingpin,hand-machete,hand-pipe,hand-pickaxe";
+				i.hudPlayer = MenuScene.MenuPlayer(inv);
+				i.imgHead = Image("imgHead", m); i.imgFace = Image("imgFace", m); i.imgTops = Image("imgTops", m);
+				i.imgLegs = Image("imgLegs", m); i.imgFeet = Image("imgFeet", m); i.imgHand = Image("imgHand", m);
+			});
+			GameObject place = Obj("PlaceItem", (Transform)null);
+			Add<PlaceItem>(place, p => p.Rendering = Obj("Rendering", place, typeof(MeshRenderer)));
+			s.Roots.Add(inv);
+			s.Roots.Add(place);
+		}
+	}
+}
