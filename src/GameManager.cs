@@ -299,7 +299,6 @@ public class GameManager  : MonoBehaviour
 			OnGotInventory();
 		} else {
 			yield return new WaitForSeconds(1);
-			waitforinv++;
 			StartCoroutine("waitForInventory");
 		}
 		
@@ -1076,6 +1075,7 @@ public class GameManager  : MonoBehaviour
 		
 
 			state = "dead";
+			CancelInvoke("IntermittentSave");
 			string killer = killerType.Contains("zombie") ? "zombie" : (killerType.Contains("HUNGER") ? "hunger" : "player");
 			Firebase.Analytics.FirebaseAnalytics.LogEvent("event_death", "Cause", killer); //EVENT
 

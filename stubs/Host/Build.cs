@@ -36,13 +36,15 @@ namespace Host
 			return c;
 		}
 
-		/// <summary>Gives each unset serialized field of an engine object type a blank placeholder named after the field.</summary>
+		/// <summary>Gives each unset serialized field of an engine object type that the inspector shows a blank placeholder named after the field.</summary>
 		public static void Fill(Component c, int depth = 0)
 		{
 			foreach (FieldInfo f in Engine.SerializedFields(c.GetType()))
 			{
 				Type t = f.FieldType;
 				if (!typeof(UnityEngine.Object).IsAssignableFrom(t) || t.IsArray) continue;
+				if (!f.IsPublic && f.DeclaringType.Assembly == typeof(Engine).Assembly) continue;	// a stand-in base class's own cache
+				if (f.IsDefined(typeof(HideInInspector), false)) continue;	// runtime state, which a scene cannot set
 				if (f.GetValue(c) is UnityEngine.Object o && o != null) continue;
 				f.SetValue(c, Placeholder(f.Name, t, c.gameObject, depth));
 			}

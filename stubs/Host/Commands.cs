@@ -1,4 +1,4 @@
-// Part of the host program that plays the engine's part: the typed commands (frames, tap, type, key, pad,
+// Part of the host program that plays the engine's part: the typed commands (frames, tap, type, slide, key, pad,
 // touch, show, quit) as a player's hands and eyes.
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ namespace Host
 					case "tap": return Tap(w[1]);
 					case "type": return Type(w[1], string.Join(" ", line.Trim().Split(new[] { ' ' }, 3).Skip(2)));
 					case "key": return Key(w[1], Int(w, 2, 1));
+					case "slide": return Slide(w[1], Float(w, 2));
 					case "pad": return Pad(w[1], Float(w, 2), Float(w, 3), Int(w, 4, 1));
 					case "touch": return Touch(Float(w, 1), Float(w, 2));
 					case "show": return Show();
@@ -60,6 +61,16 @@ namespace Host
 				}
 			}
 			return "no active button or toggle " + name;
+		}
+
+		/// <summary>Drags the active Slider NAME to a value.</summary>
+		public static string Slide(string name, float value)
+		{
+			Slider s = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Slider>()).FirstOrDefault(x => x != null);
+			if (s == null) return "no active slider " + name;
+			if (!s.interactable) return name + " is not interactable";
+			s.value = value;
+			return string.Empty;
 		}
 
 		public static string Type(string name, string text)

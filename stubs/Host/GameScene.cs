@@ -34,7 +34,7 @@ namespace Host
 			GameObject terrain = Obj("Terrain", (Transform)null, typeof(Terrain), typeof(TerrainCollider));
 			terrain.layer = LayerMask.NameToLayer("terrain");
 			GameObject water = Obj("Water", (Transform)null);
-			water.transform.position = new Vector3(300, 0, 0);
+			water.transform.position = new Vector3(240, 0, 0);
 			GameObject waterLQ = Sea("waterLQ", water), waterHQ = Sea("waterHQ", water), seafloor = Obj("seafloor", water);
 			Scenes.Activate(terrain, water, SpawnPoints());
 
@@ -92,7 +92,7 @@ namespace Host
 			Scenes.Activate(roots.ToArray());
 		}
 
-		/// <summary>A sea beside the island: water 2.5 deep over the flat ground, on the layer the under-water check casts at.</summary>
+		/// <summary>The sea east of x 40: water 2.5 deep over the flat ground, on the layer the under-water check casts at.</summary>
 		static GameObject Sea(string name, GameObject water)
 		{
 			GameObject w = Obj(name, water, typeof(MeshRenderer), typeof(BoxCollider));
@@ -108,9 +108,9 @@ namespace Host
 			GameObject root = Obj("SpawnPoints", (Transform)null);
 			void Point(string tag, float x, float z) { GameObject p = Obj(tag, root); p.tag = tag; p.transform.position = new Vector3(x, 0, z); }
 			Point("spawnPlayer", 0, 0); Point("spawnPlayer", 25, 15); Point("spawnPlayer", -20, 30);
-			for (int x = -60; x <= 60; x += 20)
+			for (int x = -100; x <= 20; x += 20)
 				for (int z = -60; z <= 60; z += 20) Point("spawnInventory", x, z);
-			Point("spawnCar", 10, -20); Point("spawnCar", -30, -10); Point("spawnBoat", 110, 0);
+			Point("spawnCar", 10, -20); Point("spawnCar", -30, -10); Point("spawnBoat", 50, 0);
 			return root;
 		}
 

@@ -68,6 +68,7 @@ namespace Host
 			PhotonView view = p.GetComponent<PhotonView>();
 			LocalPlayerMove move = Add<LocalPlayerMove>(p, l =>
 			{
+				l.jumpSpeed = 8f;	// the prefab's jump: about a metre high
 				l.spineRotateBone = spine; l.leftHandTrigger = left; l.rightHandTrigger = right; l.PView = view;
 				l.walkSound = Obj("walkSound", p, typeof(AudioSource)).GetComponent<AudioSource>();
 				l.runSound = Obj("runSound", p, typeof(AudioSource)).GetComponent<AudioSource>();

@@ -183,9 +183,13 @@ namespace UnityEngine
 				if (go.activeInHierarchy)
 					foreach (GameObject g in go.Descendants(false).ToList())
 						foreach (Component c in g.components.ToList()) if (c is Behaviour b) Disable(b);
-				foreach (GameObject g in go.Descendants(true).Reverse().ToList())
+				// every OnDestroy of the tree runs while its objects and components are still there, as in Unity
+				List<GameObject> tree = go.Descendants(true).Reverse().ToList();
+				foreach (GameObject g in tree)
+					foreach (Component c in g.components.ToList()) DestroyComponent(c, false, false);
+				foreach (GameObject g in tree)
 				{
-					foreach (Component c in g.components.ToList()) DestroyComponent(c, false);
+					foreach (Component c in g.components) c.isDestroyed = true;
 					g.isDestroyed = true;
 				}
 				go.transformRef.parentRef?.children.Remove(go.transformRef);
@@ -196,7 +200,7 @@ namespace UnityEngine
 			else obj.isDestroyed = true;
 		}
 
-		static void DestroyComponent(Component c, bool disable)
+		static void DestroyComponent(Component c, bool disable, bool mark = true)
 		{
 			if (c.isDestroyed) return;
 			if (disable && c is Behaviour b) Disable(b);
@@ -210,7 +214,7 @@ namespace UnityEngine
 			else c.OnEngineDestroy();
 			awoken.Remove(c);
 			if (c is Behaviour be) enabledCalled.Remove(be);
-			c.isDestroyed = true;
+			c.isDestroyed = mark;
 		}
 
 		// ---------------- coroutines and invokes ----------------

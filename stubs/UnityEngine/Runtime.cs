@@ -89,8 +89,10 @@ namespace UnityEngine
 		public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
 		public static float GetAxisRaw(string name) => GetAxis(name);
-		public static bool GetButton(string name) => buttons.Contains(name);
-		public static bool GetButtonDown(string name) => buttons.Contains(name);
+		/// <summary>The keys of the default Input Manager's buttons that the scripts ask for.</summary>
+		static readonly Dictionary<string, KeyCode> buttonKeys = new Dictionary<string, KeyCode> { { "Jump", KeyCode.Space } };
+		public static bool GetButton(string name) => buttons.Contains(name) || buttonKeys.TryGetValue(name, out KeyCode k) && GetKey(k);
+		public static bool GetButtonDown(string name) => buttons.Contains(name) || buttonKeys.TryGetValue(name, out KeyCode k) && GetKeyDown(k);
 		public static bool GetButtonUp(string name) => false;
 		public static bool GetMouseButton(int b) => MouseButtons[b];
 		public static bool GetMouseButtonDown(int b) => MouseButtons[b];

@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The solo game: boot, moving, survival, day and night, pause, ads and saving (jobs 6, 15-17, 28, 29, 33, 34).</summary>
+	public class GameTests
+	{
+		/// <summary>A player whose saved data holds these key/value pairs starts a solo game from the menu.</summary>
+		static Play Solo(params string[] saved)
+		{
+			string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllLines(path, Enumerable.Range(0, saved.Length / 2).Select(i => saved[2 * i] + "\t" + saved[2 * i + 1]));
+			var play = new Play(path);
+			play.Do("frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90");
+			return play;
+		}
+
+		static string Saved(Play play, string key) =>
+			File.ReadAllLines(play.PrefsPath).Select(l => l.Split('\t')).Where(p => p[0] == key).Select(p => p[1]).FirstOrDefault();
+
+		static Transform Player => LocalPlayerMove.Instance.transform;
+		static GameManager Gm => Play.Find<GameManager>("GameManager");
+		const string Hud = "UI/Menus/PlayerHUD/";
+
+		[Fact]
+		public void SoloLoadsTheGameSceneOffline()
+		{
+			var play = new Play();
+			play.Do("frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 2");
+			Assert.Equal("testmain2", Engine.ActiveSceneName);
+			Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom && PhotonNetwork.isMasterClient);
+			Assert.Equal("Starting game...", play.Value("UI/Menus/Loading/Subtitle"));
+		}
+
+		[Fact]
+		public void BootSpawnsThePlayerAtASpawnPointAndShowsTheHud()
+		{
+			var play = Solo();
+			Vector3 p = Player.position;
+			Assert.Contains(GameObject.FindGameObjectsWithTag("spawnPlayer"), s => (s.transform.position - p).magnitude < 4f);
+			Assert.Equal("playing", Gm.state);
+			Assert.Equal("thirdperson", Gm.camMode);
+			Assert.True(InvManager.instance.hitems.Count > 150);
+			Assert.Equal("1", play.Value(Hud + "PlayerStateContainer/healthBar"));
+			Assert.True(float.Parse(play.Value(Hud + "PlayerStateContainer/foodSlider")) > 99.9f);
+			Assert.Equal("50", play.Value(Hud + "PlayerStateContainer/energySlider"));
+		}
+
+		[Fact]
+		public void PadsAndKeysMoveTurnAndJumpTheCameraSwitches()
+		{
+			var play = Solo();
+			Vector3 start = Player.position, forward = Player.forward;
+			play.Do("key W 30");
+			Vector3 walked = Player.position - start;
+			Assert.InRange(walked.magnitude, 5f, 7f);
+			Assert.True(Vector3.Dot(walked.normalized, forward) > 0.99f);
+			float yaw = Player.eulerAngles.y;
+			play.Do("pad lookPad 1 0 30");
+			Assert.InRange(Mathf.DeltaAngle(yaw, Player.eulerAngles.y), 80f, 95f);
+			play.Do("key Space 1", "frames 2");
+			Assert.True(Player.position.y > 0.7f);
+			play.Do("frames 30");
+			Assert.Equal(0f, Player.position.y);
+			play.Do("tap BtnCam");
+			Assert.Equal(Gm.cameraFirstPerson.GetComponent<Camera>(), Camera.main);
+			play.Do("tap BtnCam", "tap RunToggle");
+			Assert.Equal("thirdperson", Gm.camMode);
+			Assert.False(Play.Find<UnityEngine.UI.Image>("walkImage").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ScopeSlowsTheLookTheSeaPutsThePlayerUnderWaterSwapAndSensitivityChangeThePads()
+		{
+			var play = Solo("ppinvHand", "hand-gunm24:A1", "ppgopos", "1", "ppgophealth", "1000", "ppgopx", "39", "ppgopz", "5");
+			play.Do("tap BtnScope");
+			Assert.Equal("scope", Gm.camMode);
+			play.Do("pad lookPad 1 0 30");
+			Assert.InRange(Player.eulerAngles.y, 4f, 5f);
+			play.Do("tap BtnScope", "key D 30");
+			Assert.True(Player.position.x > 40f);
+			Assert.All(Gm.underWaterEffects, e => Assert.True(e.activeSelf));
+			play.Do("key A 30", "tap BtnPause", "tap swapControlsToggle", "slide sensitivitySlider 3", "tap btnResume");
+			Assert.False(Gm.underWaterEffects[0].activeSelf);
+			float z = Player.position.z, yaw = Player.eulerAngles.y;
+			play.Do("pad lookPad 0 1 30", "key D 30");
+			Assert.True(Player.position.z - z > 5f);
+			Assert.InRange(Mathf.DeltaAngle(yaw, Player.eulerAngles.y), 160f, 175f);
+		}
+
+		[Fact]
+		public void StarvingLowersHealthUntilDeathByHungerAndTheDeathIsKept()
+		{
+			var play = Solo("ppgopos", "1", "ppgophealth", "30", "ppgofood", "0.01", "ppgopx", "5", "ppgopz", "5", "ppinvs0", "food-chips:A1");
+			Assert.Equal("0", play.Value(Hud + "PlayerStateContainer/foodSlider"));
+			Assert.Equal("STARVING", play.Value(Hud + "PlayerStateContainer/starvingText"));
+			Assert.True(float.Parse(play.Value(Hud + "PlayerStateContainer/healthBar")) < 0.03f);
+			play.Do("frames 120");
+			Assert.Equal("KILLED BY HUNGER", Gm.dieReason);
+			Assert.Equal(UI_Menu.MenuType.Death, UI.Instance.ActiveMenu.Type);
+			play.Do("frames 250");
+			Assert.Equal("GAME OVER", play.Value("UI/Menus/Death/Title"));
+			play.Do("frames 200");
+			Assert.Equal("testmenu", Engine.ActiveSceneName);
+			// the periodic save no longer runs after death: the next game starts afresh, without the old kit
+			Assert.Equal("0", Saved(play, "ppgopos"));
+			Assert.Equal("", Saved(play, "ppinvs0"));
+		}
+
+		[Fact]
+		public void TheDayStartsAtARandomTimeAndAdvances()
+		{
+			var play = Solo();
+			float first = DayNightMan.instance.tod;
+			play.Do("frames 300");
+			Assert.InRange((DayNightMan.instance.tod - first + 24f) % 24f, 0.16f, 0.17f);
+			play.Do("tap BtnPause", "tap btnMainMenu", "frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 2");
+			Assert.NotEqual(first, DayNightMan.instance.tod);
+		}
+
+		[Fact]
+		public void EscapePausesTheSettingsAreSavedAndExitQuits()
+		{
+			var play = Solo("ppnoads", "1");
+			play.Do("key Escape 1");
+			Assert.Equal("PAUSED", play.Value("UI/Menus/Pause/Title"));
+			Assert.Equal(0f, Time.timeScale);
+			play.Do("tap swapControlsToggle", "slide sensitivitySlider 3", "tap btnExit");
+			Assert.True(Engine.QuitRequested);
+			Assert.Equal("1", Saved(play, "ppswapcontrols"));
+			Assert.Equal("3", Saved(play, "ppsens"));
+			play = new Play(play.PrefsPath);
+			play.Do("frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90", "tap BtnPause");
+			Assert.Equal("on", play.Value("UI/Menus/Pause/swapControlsToggle"));
+			Assert.Equal("3", play.Value("UI/Menus/Pause/sensitivitySlider"));
+		}
+
+		[Fact]
+		public void TheHudShowsABannerAndPausingAnInterstitialUnlessNoAdsWasBought()
+		{
+			var play = Solo();
+			Assert.True(BannerView.Current.Visible);
+			int shown = AdMediator.InterstitialsShown;
+			play.Do("tap BtnPause");
+			Assert.Equal(shown + 1, AdMediator.InterstitialsShown);
+			play.Do("tap btnResume", "key Escape 1");
+			Assert.Equal(shown + 2, AdMediator.InterstitialsShown);
+			Assert.True(Engine.QuitRequested);
+			play = Solo("ppnoads", "1");
+			play.Do("tap BtnPause");
+			Assert.False(BannerView.Current.Visible);
+			Assert.Equal(shown + 2, AdMediator.InterstitialsShown);
+		}
+
+		[Fact]
+		public void TheGameSavesEveryTenSecondsAndOnLeavingAndResumesThere()
+		{
+			var play = Solo();
+			play.Do("key W 20", "frames 300");
+			Assert.Equal("1", Saved(play, "ppgopos"));
+			Assert.Equal(Player.position.x.ToString("R"), Saved(play, "ppgopx"));
+			play.Do("key W 20", "tap BtnPause", "tap btnMainMenu", "frames 5");
+			Assert.Equal("testmenu", Engine.ActiveSceneName);
+			var place = new Vector3(float.Parse(Saved(play, "ppgopx")), 0, float.Parse(Saved(play, "ppgopz")));
+			float food = float.Parse(Saved(play, "ppgofood"));
+			play.Do("tap btnMenuSolo", "tap btnSolo", "frames 2");
+			Assert.True((Player.position - place).magnitude < 0.01f);
+			Assert.InRange(PlayerManager.instance.food, food - 0.01f, food);
+		}
+	}
+}
