@@ -1,5 +1,6 @@
 // Part of the host program that plays the engine's part: the inventory's share of scene "testmain2": InvManager
 // with the inventory menu and its backpacks, the in-game shop, crafting and placing.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Build;
@@ -31,7 +32,30 @@ namespace Host
 				u.armourSlider = Slider("armourSlider", m, 0f, 100f);
 				u.damageSlider = Slider("damageSlider", m, 0f, 1000f);
 			});
-			Add<UI_Shop>(Obj("ShopInGame", s.Menus), u => u.Type = UI_Menu.MenuType.ShopInGame);
+			Button("btnInventoryClose", m, menu.GetComponent<UI_Inventory>().OnExitClick);
+
+			// the shop: a page for each item group, under the four kinds
+			GameObject shop = Obj("ShopInGame", s.Menus);
+			Transform Kind(string name, params string[] types)
+			{
+				Transform kind = Panel(name, shop.transform).transform;
+				foreach (string group in Prefabs.ItemGroups.Where(g => types.Any(g.StartsWith))) Panel(group, kind, false);
+				return kind;
+			}
+			Add<UI_Shop>(shop, u =>
+			{
+				Transform t = shop.transform;
+				u.Type = UI_Menu.MenuType.ShopInGame;
+				u.groupFoodmeds = Kind("groupFoodmeds", "food", "drnk", "meds"); u.groupWeapons = Kind("groupWeapons", "hand");
+				u.groupClothing = Kind("groupClothing", "head", "face", "tops", "legs", "feet"); u.groupExtra = Kind("groupExtra", "xtra");
+				u.toggleMedical = Toggle("toggleMedical", t, true, u.OnToggleChange); u.toggleWeaponry = Toggle("toggleWeaponry", t, false, u.OnToggleChange);
+				u.toggleClothing = Toggle("toggleClothing", t, false, u.OnToggleChange); u.toggleOther = Toggle("toggleOther", t, false, u.OnToggleChange);
+				ToggleGroup kinds = shop.AddComponent<ToggleGroup>();
+				foreach (Toggle k in new[] { u.toggleMedical, u.toggleWeaponry, u.toggleClothing, u.toggleOther }) k.group = kinds;
+				u.prevItemBtn = Button("prevItemBtn", t, u.OnPrevItemClick); u.nextItemBtn = Button("nextItemBtn", t, u.OnNextItemClick);
+				Button("btnBuy", t, u.OnBuySelectedItemClick);
+				Button("btnShopClose", t, u.OnCloseClick);
+			});
 
 			GameObject inv = Obj("InvManager", (Transform)null, typeof(PhotonView));
 			Add<InvManager>(inv, i =>
