@@ -775,7 +775,7 @@ public class menu : Photon.MonoBehaviour
 				arooms[roomCount, 5] = (string)ht["sv"];
 				arooms[roomCount, 6] = (string)ht["pv"];
 				arooms[roomCount, 7] = (string)ht["ps"];
-				arooms[roomCount, 8] = (string)ht["mp"];
+				arooms[roomCount, 8] = (string)ht["sd"];
 				if (ht.ContainsKey("cc"))
 				{
 					arooms [roomCount, 9] = (string)ht ["cc"];

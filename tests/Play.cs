@@ -17,6 +17,8 @@ namespace Tests
 		public Play(string prefsPath = null)
 		{
 			PrefsPath = prefsPath ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+			// the game's web addresses go through http_proxy to this machine: with no Web running, to a closed port
+			if (Environment.GetEnvironmentVariable("http_proxy") == null) Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
 			Game.Start(PrefsPath);
 		}
 

@@ -1,5 +1,5 @@
-// Part of the host program that plays the engine's part: the typed commands (frames, tap, type, key, pad,
-// touch, show, quit) as a player's hands and eyes.
+// Part of the host program that plays the engine's part: the typed commands (frames, tap, type, slide, key,
+// pad, touch, show, quit) as a player's hands and eyes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,6 +25,7 @@ namespace Host
 					case "frames": Game.Frames(Int(w, 1, 1)); return string.Empty;
 					case "tap": return Tap(w[1]);
 					case "type": return Type(w[1], string.Join(" ", line.Trim().Split(new[] { ' ' }, 3).Skip(2)));
+					case "slide": return Slide(w[1], Float(w, 2));
 					case "key": return Key(w[1], Int(w, 2, 1));
 					case "pad": return Pad(w[1], Float(w, 2), Float(w, 3), Int(w, 4, 1));
 					case "touch": return Touch(Float(w, 1), Float(w, 2));
@@ -67,6 +68,16 @@ namespace Host
 			GameObject go = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<InputField>() != null);
 			if (go == null) return "no active input field " + name;
 			go.GetComponent<InputField>().Type(text);
+			return string.Empty;
+		}
+
+		/// <summary>Drags the active slider NAME to a value.</summary>
+		public static string Slide(string name, float value)
+		{
+			Slider s = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Slider>()).FirstOrDefault(x => x != null);
+			if (s == null) return "no active slider " + name;
+			if (!s.interactable) return name + " is not interactable";
+			s.value = value;
 			return string.Empty;
 		}
 
@@ -115,7 +126,7 @@ namespace Host
 
 		public static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-		/// <summary>Each active object that holds a Text, InputField, Toggle, Slider, filled Image or radio row, as path: value.</summary>
+		/// <summary>Each active object that holds a Text, InputField, Toggle, Slider, filled Image, radio row or playing sound, as path: value.</summary>
 		public static string Show()
 		{
 			var lines = new List<string>();
@@ -128,12 +139,14 @@ namespace Host
 				Slider slider = go.GetComponent<Slider>();
 				Image image = go.GetComponent<Image>();
 				RadioButtons radio = go.GetComponent<RadioButtons>();
+				AudioSource audio = go.GetComponent<AudioSource>();
 				if (input != null) lines.Add(p + ": " + input.text);
 				else if (text != null && text.enabled) lines.Add(p + ": " + text.text);
 				if (toggle != null) lines.Add(p + ": " + (toggle.isOn ? "on" : "off"));
 				if (slider != null) lines.Add(p + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
 				if (image != null && image.type == Image.Type.Filled) lines.Add(p + ": " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
 				if (radio != null) lines.Add(p + ": " + radio.currentValue);
+				if (audio != null && audio.isPlaying && audio.lastPlayed != null) lines.Add(p + ": playing " + audio.lastPlayed.name);
 			}
 			return string.Join("\n", lines);
 		}

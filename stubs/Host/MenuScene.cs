@@ -42,10 +42,15 @@ namespace Host
 			GameObject ui = Obj("UI", (Transform)null, typeof(AudioSource));
 			GameObject menus = Obj("Menus", ui, typeof(CanvasGroup));
 			GameObject background = Obj("PopupBackground", ui, typeof(Image));
+			GameObject loadingScreen = Panel("MenuBackground", ui.transform, false);
+			loadingScreen.AddComponent<CanvasGroup>();
 			Add<UI>(ui, u =>
 			{
 				u.menusCanvas = menus.GetComponent<CanvasGroup>();
 				u.PopupBackground = background;
+				u.MenuBackground = loadingScreen;
+				u.loadingText = Text("loadingText", loadingScreen.transform);
+				u.loadingSlider = Slider("loadingSlider", loadingScreen.transform, 0f, 1f);
 				u.StartingMenu = UI_Menu.MenuType.None;
 			});
 			Add<UI_Loading>(Obj("Loading", menus, typeof(CanvasGroup)), l =>
@@ -79,6 +84,7 @@ namespace Host
 				p.offerSlider = Slider("offerSlider", p.transform, 0f, 1f);
 				p.offerReceived = Button("offerReceived", p.transform, p.OnTapOfferReceived).gameObject;
 				Text("Text", p.offerReceived.transform, "BONUS RECEIVED");
+				p.offerReceived.SetActive(false);
 			});
 			Add<UI_PopupDailyZ>(Obj("ZBonusGranted", popups), p =>
 			{
@@ -94,11 +100,13 @@ namespace Host
 			Button(name, parent, () => menu.instance.tapUIbutton(name), label);
 		}
 
+		/// <summary>A radio row: each button first sets the row's value, then calls the menu with its name.</summary>
 		static RadioButtons Radio(string name, Transform parent, string defaultValue, params string[] values)
 		{
 			GameObject panel = Panel(name, parent);
-			foreach (string v in values) Tap(panel.transform, v);
-			return Add<RadioButtons>(panel, r => r.defaultValue = defaultValue);
+			RadioButtons r = Add<RadioButtons>(panel, x => x.defaultValue = defaultValue);
+			foreach (string v in values) Button(v, panel.transform, () => { r.ForceToValue(v); menu.instance.tapUIbutton(v); });
+			return r;
 		}
 
 		static GameObject Menu()
@@ -176,16 +184,18 @@ namespace Host
 			Tap(shop.transform, "btnMenuShopCoupon");
 			GameObject items = mn.panelShopItems = Panel("panelShopItems", shop.transform, false);
 			GameObject packages = Panel("buttonPanel", items.transform);
-			string[] ids = { "zcoins1000", "zcoins5000", "adfree", "special1", "special2", "special3", "special4", "special5" };
-			string[] buttons = { "btnShopBuy1000", "btnShopBuy5000", "btnShopNoAds", "btnShopSpecial1", "btnShopSpecial2", "btnShopSpecial3", "btnShopSpecial4", "btnShopSpecial5" };
+			// the packages by the names of the remote order list; the Z-coin package opens the Get-Z popup, which
+			// buys 1000 or 5000 with the offer; the check marks follow the menu's product numbers
+			string[] ids = { "zcoins", "zcoins", "adfree", "special1", "special2", "special3", "special4", "special5" };
+			string[] buttons = { "btnBuyZ", null, "btnShopNoAds", "btnShopSpecial1", "btnShopSpecial2", "btnShopSpecial3", "btnShopSpecial4", "btnShopSpecial5" };
 			var prompts = new Text[ids.Length];
 			mn.shopCheckMarks = new GameObject[ids.Length];
 			for (int i = 0; i < ids.Length; i++)
 			{
-				GameObject package = Panel(ids[i], packages.transform);
-				Tap(package.transform, buttons[i]);
-				prompts[i] = Text("buyCostPrompt", package.transform);
-				mn.shopCheckMarks[i] = Image("checkMark", package.transform).gameObject;
+				Transform package = packages.transform.Find(ids[i]) ?? Panel(ids[i], packages.transform).transform;
+				if (buttons[i] != null) Tap(package, buttons[i]);
+				prompts[i] = Text(i < 2 ? "buyCostPrompt" + (i == 0 ? 1000 : 5000) : "buyCostPrompt", package);
+				mn.shopCheckMarks[i] = Image("checkMark", package).gameObject;
 			}
 			Add<MenuUI_PanelShop>(items, s =>
 			{
