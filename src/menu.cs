@@ -791,7 +791,7 @@ public class menu : Photon.MonoBehaviour
 					Debug.Log("Max number of rooms reached, skipping the rest");
 					break;
 				}
-				if (room.playerCount < 16)
+				if (room.playerCount < room.maxPlayers)
 					numroomsavailable++;
 			} catch (System.IndexOutOfRangeException )
 			{

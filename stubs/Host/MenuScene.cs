@@ -89,6 +89,9 @@ namespace Host
 			return ui;
 		}
 
+		/// <summary>Names a listed game's button after the game it shows, so that `tap NAME` picks it.</summary>
+		class ListedGame : MonoBehaviour { void Start() { name = transform.Find("txtGameName").GetComponent<Text>().text; } }
+
 		static void Tap(Transform parent, string name, string label = null)
 		{
 			Button(name, parent, () => menu.instance.tapUIbutton(name), label);
@@ -166,6 +169,7 @@ namespace Host
 			foreach (string t in new[] { "txtGameName", "txtPlayerCount", "txtHostCountry" }) Text(t, gameButton.transform);
 			Image("imgLock", gameButton.transform);
 			Image("imgpvp", gameButton.transform);
+			gameButton.AddComponent<ListedGame>();
 			mn.btnActiveGame = gameButton;
 
 			GameObject solo = mn.panelSolo = Panel("panelSolo", m, false);

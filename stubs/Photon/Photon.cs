@@ -377,7 +377,7 @@ public static partial class PhotonNetwork
 	public static bool isNonMasterClientInRoom => !isMasterClient && room != null;
 	public static PhotonPlayer[] playerList => offline ? (offlineRoom != null ? new[] { localPlayer } : new PhotonPlayer[0]) : PhotonCloud.Players;
 	public static PhotonPlayer[] otherPlayers => playerList.Where(p => p.ID != localPlayer.ID).ToArray();
-	public static int countOfRooms => offline ? 0 : PhotonCloud.RoomList.Length;
+	public static int countOfRooms => offline ? 0 : PhotonCloud.RoomCount;
 	public static int countOfPlayers => offline ? 1 : PhotonCloud.PlayersOnline;
 	public static int countOfPlayersInRooms => countOfPlayers;
 	public static int countOfPlayersOnMaster => 0;
@@ -389,7 +389,7 @@ public static partial class PhotonNetwork
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
 		if (offline) { Debug.LogWarning("ConnectUsingSettings() disabled the offline mode."); offlineMode = false; }
-		if (PhotonCloud.Connected || PhotonCloud.Connecting) { Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'."); return false; }
+		if (PhotonCloud.State != ExitGames.Client.Photon.LoadBalancing.ClientState.Disconnected) { Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + PhotonCloud.State); return false; }
 		PhotonNetwork.gameVersion = gameVersion;
 		EnsureHook();
 		return PhotonCloud.Connect(gameVersion);
@@ -619,7 +619,7 @@ public static partial class PhotonNetwork
 
 	static void ResetAll()
 	{
-		PhotonCloud.Disconnect();
+		PhotonCloud.Reset();
 		offline = false; offlineRoom = null; Views.Clear(); lastViewId.Clear(); lastSceneViewId = 0;
 		localPlayer = new PhotonPlayer(true, -1, string.Empty);
 		PhotonVoiceNetwork.ResetState();

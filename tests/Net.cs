@@ -1,0 +1,91 @@
+// Test helper for the online jobs: a cloud server of the test's own, the game's start in the game scene while
+// the host's game scene is still empty, and another player's client that speaks the cloud's frames.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using Host;
+using UnityEngine;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace Tests
+{
+	public sealed class Net : IDisposable
+	{
+		public readonly Server.Cloud Cloud = new Server.Cloud(0);
+
+		public Net()
+		{
+			Cloud.Start();
+			Environment.SetEnvironmentVariable("PHOTON_SERVER", "127.0.0.1:" + Cloud.Port);
+		}
+
+		/// <summary>A host that starts afresh and waits for the lobby; the game scene gets the game's start if it lacks one.</summary>
+		public Play Host()
+		{
+			var play = new Play();
+			Action<string> build = Engine.SceneBuilder;
+			Engine.SceneBuilder = name =>
+			{
+				build(name);
+				if (name == "testmain2" && UnityEngine.Object.FindObjectOfType<GameManager>() == null)
+				{
+					GameObject ui = MenuScene.UiRoot();
+					GameObject gm = Build.Obj("GameManager", (Transform)null);
+					Build.Add<GameManager>(gm);
+					Scenes.Activate(ui, gm);
+				}
+			};
+			play.Do("frames 200");
+			return play;
+		}
+
+		public void Dispose() { Cloud.Stop(); }
+	}
+
+	/// <summary>Another player's client on the cloud, in the frames that PhotonCloud sends.</summary>
+	public sealed class Peer : IDisposable
+	{
+		readonly CloudLink link;
+		public readonly string Name;
+		public int Actor;
+
+		public Peer(Net net, string name)
+		{
+			Name = name;
+			link = new CloudLink("127.0.0.1:" + net.Cloud.Port);
+			link.Send("hello", photonVars.instance.gameName + "-" + photonVars.instance.gameVersion + photonVars.instance.gameVersion_mod, name);
+			Next("welcome");
+		}
+
+		/// <summary>Creates a room as the game does, with its lobby properties; the peer is its master.</summary>
+		public Peer Create(string room, int max, string pp = "0", string ps = "", string pv = "0", string cc = "US")
+		{
+			var props = new Hashtable { { "mp", max.ToString() }, { "pp", pp }, { "sv", "1" }, { "pv", pv }, { "ps", ps }, { "sd", "today" }, { "td", "0" }, { "cc", cc } };
+			link.Send("create", room, false, max, true, true, new[] { "mp", "pp", "sv", "pv", "ps", "sd", "td", "cc" }, props, Name, new Hashtable());
+			Actor = (int)Next("joined")[8];
+			return this;
+		}
+
+		public Peer JoinRandom()
+		{
+			link.Send("random", string.Empty, false, 0, true, true, new string[0], new Hashtable(), Name, new Hashtable());
+			Actor = (int)Next("joined")[8];
+			return this;
+		}
+
+		/// <summary>The next frame of this kind (others are passed over), waiting up to 5 s.</summary>
+		public object[] Next(string op)
+		{
+			while (link.Inbox.TryTake(out object[] f, 5000)) if ((string)f[0] == op) return f;
+			throw new TimeoutException("no " + op + " for " + Name);
+		}
+
+		/// <summary>Leaves its room (the others hear of it in their next frame) and hangs up.</summary>
+		public void Dispose()
+		{
+			link.Send("leave");
+			Next("left");
+			link.Close();
+		}
+	}
+}
