@@ -1,8 +1,6 @@
 // Test helper for the online jobs: a cloud server of the test's own, the game's start in the game scene while
 // the host's game scene is still empty, and another player's client that speaks the cloud's frames.
 using System;
-using System.Collections.Concurrent;
-using System.Diagnostics;
 using Host;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -35,7 +33,7 @@ namespace Tests
 					Scenes.Activate(ui, gm);
 				}
 			};
-			play.Do("frames 200");
+			play.Do("frames 60");
 			return play;
 		}
 

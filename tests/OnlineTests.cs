@@ -58,7 +58,7 @@ namespace Tests
 			var props = room.customProperties;
 			Assert.Equal(("16", "1", "SECRET", "2", "1"), ((string)props["mp"], (string)props["pp"], (string)props["ps"], (string)props["sv"], (string)props["pv"]));
 		}
-	
+
 		[Fact]
 		public void JoinListedPublicGameAtOnce()
 		{

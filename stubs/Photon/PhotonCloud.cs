@@ -4,7 +4,6 @@
 // encoding (a type byte, then the value). Network input is queued by a reader thread and handled on the main
 // thread in Service(), which PhotonNetwork calls once a frame; the callbacks go to the game by name as PUN's do.
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
