@@ -775,7 +775,7 @@ public class menu : Photon.MonoBehaviour
 				arooms[roomCount, 5] = (string)ht["sv"];
 				arooms[roomCount, 6] = (string)ht["pv"];
 				arooms[roomCount, 7] = (string)ht["ps"];
-				arooms[roomCount, 8] = (string)ht["mp"];
+				arooms[roomCount, 8] = (string)ht["sd"];
 				if (ht.ContainsKey("cc"))
 				{
 					arooms [roomCount, 9] = (string)ht ["cc"];
@@ -791,7 +791,7 @@ public class menu : Photon.MonoBehaviour
 					Debug.Log("Max number of rooms reached, skipping the rest");
 					break;
 				}
-				if (room.playerCount < 16)
+				if (room.playerCount < room.maxPlayers)
 					numroomsavailable++;
 			} catch (System.IndexOutOfRangeException )
 			{

@@ -61,6 +61,8 @@ namespace Host
 			s.CameraCar = Obj("cameraCar", cams, typeof(Camera));
 			s.CameraDie = Obj("cameraDie", cams, typeof(Camera));
 
+			// scripts start in the order they are added: the UI, the areas (InvManager...), the managers, and GameManager
+			// last, whose Start boots the game on what the others have set up
 			Inventory(s);
 			Fight(s);
 			Vehicles(s);
