@@ -99,8 +99,19 @@ namespace Host
 			UI_DPad pad = Engine.Objects.Where(g => g.name == name).Select(g => g.GetComponent<UI_DPad>()).FirstOrDefault(p => p != null);
 			if (pad == null) return "no pad " + name;
 			float radius = pad.Background.rectTransform.rect.width * 0.5f - pad.Foreground.rectTransform.rect.width * 0.5f;
+			// a pad that the keyboard stands in for is held with its keys
+			bool arrows = pad.SubstitutionMode == UI_DPad.KeyboardSubstitution.Arrows;
+			var keys = new List<KeyCode>();
+			if (pad.SubstitutionMode != UI_DPad.KeyboardSubstitution.None)
+			{
+				if (x > 0.5f) keys.Add(arrows ? KeyCode.RightArrow : KeyCode.D);
+				if (x < -0.5f) keys.Add(arrows ? KeyCode.LeftArrow : KeyCode.A);
+				if (y > 0.5f) keys.Add(arrows ? KeyCode.UpArrow : KeyCode.W);
+				if (y < -0.5f) keys.Add(arrows ? KeyCode.DownArrow : KeyCode.S);
+			}
 			for (int i = 0; i < frames && !Engine.QuitRequested; i++)
 			{
+				foreach (KeyCode k in keys) Input.HoldKey(k);
 				Input.MouseButtons[0] = true;
 				var data = new PointerEventData(EventSystem.current) { position = pad.Background.transform.position + new Vector3(x, y, 0) * radius };
 				pad.OnDrag(data);
