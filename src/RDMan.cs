@@ -155,10 +155,9 @@ public class RDMan : Photon.MonoBehaviour {
     GameObject getMarker(string rdname) {
         // PlayerRD + id
         foreach (var m in aMarkers) {
-            // Index 8 is the single character right after "playerRD"/"playerXD". Numbers from 10
-            // up would match wrongly. Returns null when no marker matches.
-            string f = m.name.Substring(8, 1);
-            string t = rdname.Substring(8, 1);
+            // The number after "playerRD"/"playerXD". Returns null when no marker matches.
+            string f = m.name.Substring(8);
+            string t = rdname.Substring(8);
             if (f == t) {
                 return m;
             }

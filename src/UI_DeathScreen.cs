@@ -83,6 +83,7 @@ public class UI_DeathScreen : UI_Menu
         PhotonNetwork.Disconnect();
         while (PhotonNetwork.connected)
             yield return new WaitForEndOfFrame();
+        Time.timeScale = 1f;
         SceneManager.LoadScene("testmain2");
     }
 }

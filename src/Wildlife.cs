@@ -210,7 +210,7 @@ public class Wildlife : MonoBehaviour
         }
         yield return new WaitForSeconds(5.0f);
         float decayStart = Time.time;
-        float last = 0.0f;
+        float last = Time.time;
         float delta = 0.0f;
 
         //Spawn meat

@@ -488,7 +488,7 @@ public class Zombie : MonoBehaviour {
         DamageMan.instance.showBloodSpurtZombie( hitPoint );
         currentHealth -= damageDone;
         if(PhotonNetwork.isMasterClient && currentHealth > 0) {
-            PView.RPC( "ChangeZombieState", PhotonTargets.All, (int)ZombieState.HuntingPlayer, attackerId, 0.0f );
+            PView.RPC( "ChangeZombieState", PhotonTargets.All, (int)ZombieState.HuntingPlayer, new List<NetworkPlayerMove>( NetworkPlayerMove.AllPlayersByViewId.Values ).Find( p => p.photonView.ownerId == attackerId )?.photonView.viewID ?? -1, 0.0f );
         }
     }
 
@@ -497,7 +497,7 @@ public class Zombie : MonoBehaviour {
 
         PView.RPC( "TakeHit", PhotonTargets.All, damageDone, attackerId, hitPoint );
 
-        if(currentHealth > 0.0f && currentHealth - damageDone < 0.0f) {
+        if(currentHealth <= 0.0f && currentHealth + damageDone > 0.0f) {
             if(Type == ZombieType.Infected) {
                 aa.instance.ppzcoins++;
                 if(UI_PlayerHudChatSystem.I != null) {

@@ -79,7 +79,7 @@ public class punchTrigger : MonoBehaviour {
                     }
                     else if (cc.gameObject.layer == 27)
                     {
-                        DamageMan.instance.hit("playerpunch", "lefthand", 120, transform.position, PhotonNetwork.player.ID, "player", cc.gameObject, transform.position, Vector3.zero, 0.0f);
+                        DamageMan.instance.hit("playerpunch", "righthand", 120, transform.position, PhotonNetwork.player.ID, "player", cc.gameObject, transform.position, Vector3.zero, 0.0f);
                     }
                 }
 

@@ -53,7 +53,9 @@ namespace Host
 			GameObject hudCam = Obj("cameraHud", cams, typeof(Camera));
 			GameObject thirdHolder = Obj("playerCameraThirdPerson", cams), firstHolder = Obj("playerCameraFirstPerson", cams);
 			GameObject third = Obj("cameraThirdPerson", thirdHolder, typeof(Camera), typeof(ProtectCameraFromWallClip));
-			third.transform.localPosition = new Vector3(0, 0.8f, -3.5f);
+			// above and behind the head, looking a little down: the aim's ray passes over the player onto what is ahead
+			third.transform.localPosition = new Vector3(0, 1.4f, -3.5f);
+			third.transform.localRotation = Quaternion.Euler(5f, 0, 0);
 			GameObject first = Obj("cameraFirstPerson", firstHolder, typeof(Camera));
 			GameObject scope = Obj("cameraScope", firstHolder, typeof(Camera));
 			first.transform.localPosition = scope.transform.localPosition = new Vector3(0, 0.9f, 0.25f);
@@ -94,14 +96,14 @@ namespace Host
 			Scenes.Activate(roots.ToArray());
 		}
 
-		/// <summary>The sea east of x 40: water 2.5 deep over the flat ground, on the layer the under-water check casts at.</summary>
+		/// <summary>The sea east of x 40: water 2.5 deep over the flat ground, its surface on the layer that the under-water check casts up at.</summary>
 		static GameObject Sea(string name, GameObject water)
 		{
 			GameObject w = Obj(name, water, typeof(MeshRenderer), typeof(BoxCollider));
 			w.layer = LayerMask.NameToLayer("Water");
 			BoxCollider box = w.GetComponent<BoxCollider>();
-			box.size = new Vector3(400, 2.5f, 2000);
-			box.center = new Vector3(0, 1.25f, 0);
+			box.size = new Vector3(400, 0.1f, 2000);
+			box.center = new Vector3(0, 2.45f, 0);
 			return w;
 		}
 

@@ -1,5 +1,10 @@
-// Part of the host program that plays the engine's part: the fight area's prefabs: zombie, Rabbit and Stag, and the player's fighting parts.
+// Part of the host program that plays the engine's part: the fight area's prefabs: the zombies ("Zombie" and
+// "Mutant"), the animals ("Rabbit" and "Stag"), the player's punching hands and the melee weapons' hit triggers.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.AI;
+using static Host.Build;
 
 namespace Host
 {
@@ -7,6 +12,93 @@ namespace Host
 	{
 		static void Fight(GameObject player)
 		{
+			PhotonNetwork.Prefabs["Zombie"] = ZombiePrefab("Zombie", Zombie.ZombieType.Infected, 300, 100f);
+			PhotonNetwork.Prefabs["Mutant"] = ZombiePrefab("Mutant", Zombie.ZombieType.Mutant, 800, 200f);
+			PhotonNetwork.Prefabs["Rabbit"] = Animal("Rabbit", Wildlife.AnimalType.Rabbit, 0.4f, 50, 12, 6, 7f, 1.5f);
+			PhotonNetwork.Prefabs["Stag"] = Animal("Stag", Wildlife.AnimalType.Stag, 1.8f, 300, 30, 15, 9f, 2f);
+			// a punch reaches 0.9 m ahead
+			foreach (string hand in new[] { "leftHandTrigger", "rightHandTrigger" })
+			{
+				GameObject h = Find(player, hand);
+				h.transform.localPosition += new Vector3(0, 0, 0.4f);
+				h.GetComponent<SphereCollider>().radius = 0.2f;
+				Add<punchTrigger>(h);
+			}
+			// a melee weapon hits what its trigger enters while the player swings it; the armour worn halves a hit at 100
+			var damage = new Dictionary<string, int> { { "hand-wrench", 120 }, { "hand-hatchet", 200 }, { "hand-crowbar", 150 },
+				{ "hand-rollingpin", 90 }, { "hand-machete", 250 }, { "hand-pipe", 130 }, { "hand-pickaxe", 180 } };
+			var armour = new Dictionary<string, int> { { "head-armyhelmet", 20 }, { "head-heavyhelmet", 30 }, { "tops-blackassault", 20 },
+				{ "tops-tacshirt", 10 }, { "tops-heavygear", 40 }, { "tops-firemancoat", 15 }, { "legs-tacpants", 10 }, { "legs-heavypants", 30 } };
+			foreach (var w in damage)
+			{
+				ItemProps p = Props(w.Key);
+				if (p.damageDone == 0) p.damageDone = w.Value;
+				Add<meleeTrigger>(p.gameObject);
+			}
+			foreach (var c in armour)
+				if (Props(c.Key).armourProvided == 0) Props(c.Key).armourProvided = c.Value;
+		}
+
+		static ItemProps Props(string group) => ((GameObject)Resources.Assets["Prefabs Inventory/" + group]).GetComponent<ItemProps>();
+
+		/// <summary>A zombie as Zombie and ZombieWeapon use it: a body on layer "zombie" and a hitting hand in front.</summary>
+		static GameObject ZombiePrefab(string name, Zombie.ZombieType type, int health, float damage)
+		{
+			GameObject z = Prefab(name, typeof(PhotonView), typeof(NavMeshAgent), typeof(Animator), typeof(BoxCollider), typeof(AudioSource));
+			z.tag = "zombie";
+			z.layer = LayerMask.NameToLayer("zombie");
+			BoxCollider body = z.GetComponent<BoxCollider>();
+			body.center = new Vector3(0, 1f, 0);
+			body.size = new Vector3(0.8f, 2f, 0.8f);
+			// the Animator's "state" follows Zombie.ZombieState: Idle, Patrolling, HuntingPlayer, Dead
+			Animator animator = z.GetComponent<Animator>();
+			string[] states = { "Idle", "Walk", "Run", "Dead" };
+			animator.runtimeAnimatorController = new RuntimeAnimatorController { states = states, intTransitions = states.Select((s, i) => ("state", i, s)).ToList() };
+			AudioSource chase = Obj("ChaseAudio", z, typeof(AudioSource)).GetComponent<AudioSource>();
+			chase.clip = new AudioClip { name = "zombieChase" };
+			chase.loop = true;
+			GameObject hand = Obj("ZombieWeapon", z, typeof(SphereCollider));
+			hand.transform.localPosition = new Vector3(0, 1.2f, 0.7f);
+			SphereCollider reach = hand.GetComponent<SphereCollider>();
+			reach.isTrigger = true;
+			reach.radius = 0.5f;
+			PhotonView view = z.GetComponent<PhotonView>();
+			Zombie zombie = Add<Zombie>(z, c =>
+			{
+				c.PView = view; c.agent = z.GetComponent<NavMeshAgent>(); c.Animator = animator;
+				c.Audio = z.GetComponent<AudioSource>(); c.ChaseAudio = chase;
+				c.Type = type; c.MaxHealth = health; c.currentHealth = health; c.damageDone = damage;
+				c.TargetMaxDistanceFromPatrolAreaSqr = 80f * 80f;
+				c.TargetGainAlwaysDistanceSqr = 12f * 12f;
+				c.TargetGainMaxDistanceSqr = 30f * 30f;
+				c.StateSounds = new[] { ("zombieIdle", true), ("zombieMoan", true), ("zombieScream", false), ("zombieDie", false) }
+					.Select(s => new Zombie.ZombieAudio { Clips = new[] { new AudioClip { name = s.Item1 } }, Loop = s.Item2 }).ToList();
+			});
+			view.observed = zombie;
+			view.ObservedComponents.Add(zombie);
+			Add<ZombieWeapon>(hand, w => { w.collider = reach; w.parentZombie = zombie; });
+			return z;
+		}
+
+		/// <summary>An animal on layer "animal", walking on its CharacterController.</summary>
+		static GameObject Animal(string name, Wildlife.AnimalType type, float height, int health, int nervous, int fleeing, float run, float walk)
+		{
+			GameObject a = Prefab(name, typeof(PhotonView), typeof(CharacterController), typeof(Animator));
+			a.layer = LayerMask.NameToLayer("animal");
+			CharacterController cc = a.GetComponent<CharacterController>();
+			cc.height = height;
+			cc.radius = height * 0.4f;
+			cc.center = new Vector3(0, height * 0.5f, 0);
+			a.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { states = new[] { "Idle", "Walk", "Run", "Nervous", "Death" } };
+			Wildlife w = Add<Wildlife>(a, l =>
+			{
+				l.Type = type; l.Health = health; l.NervousDistance = nervous; l.FleeingDistance = fleeing;
+				l.StateRetainTimer = 5f; l.RunSpeed = run; l.WalkSpeed = walk;
+			});
+			PhotonView view = a.GetComponent<PhotonView>();
+			view.observed = w;
+			view.ObservedComponents.Add(w);
+			return a;
 		}
 	}
 }

@@ -591,7 +591,7 @@ public static partial class PhotonNetwork
 					if (ps.Length == parameters.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(PhotonMessageInfo))
 						args = parameters.Concat(new object[] { new PhotonMessageInfo(sender, ServerTimestamp, view) }).ToArray();
 					if (ps.Length != args.Length) continue;
-					if (!ps.Select((p, i) => args[i] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(args[i])).All(x => x)) continue;
+					if (!ps.Select((p, i) => args[i] == null ? !p.ParameterType.IsValueType || Nullable.GetUnderlyingType(p.ParameterType) != null : p.ParameterType.IsInstanceOfType(args[i])).All(x => x)) continue;
 					found = true;
 					try { m.Invoke(mb, args); }
 					catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }

@@ -41,8 +41,9 @@ namespace UnityEngine
 				tmax = Math.Min(tmax, t2);
 				if (tmin > tmax) { dist = 0; return false; }
 			}
-			if (tmax < 0) { dist = 0; return false; }
-			dist = Math.Max(tmin, 0f); normal = n;
+			// as in Unity, a ray that starts inside a collider does not hit it
+			if (tmin < 0) { dist = 0; return false; }
+			dist = tmin; normal = n;
 			return true;
 		}
 		public Vector3 ClosestPoint(Vector3 p) { Bounds b = WorldBounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
@@ -80,10 +81,9 @@ namespace UnityEngine
 			float b = Vector3.Dot(oc, ray.direction), cc = oc.sqrMagnitude - r * r, disc = b * b - cc;
 			dist = 0; normal = Vector3.zero;
 			if (disc < 0) return false;
-			float sq = (float)Math.Sqrt(disc), t = -b - sq;
-			if (t < 0) t = -b + sq;
-			if (t < 0) return false;
-			dist = cc < 0 ? 0 : t; normal = (ray.GetPoint(dist) - c).normalized;
+			float t = -b - (float)Math.Sqrt(disc);
+			if (cc < 0 || t < 0) return false;
+			dist = t; normal = (ray.GetPoint(dist) - c).normalized;
 			return true;
 		}
 	}
