@@ -1740,7 +1740,7 @@ public class InvManager : Photon.MonoBehaviour
 	}
 	public void reviseInventoryAfterPlayerLeft(int oldPlayerID)
 	{
-		foreach (DictionaryEntry hitem in hitems)
+		foreach (DictionaryEntry hitem in new Hashtable(hitems))
 		{
 			ItemClass itemClass = (ItemClass)hitems[hitem.Key];
 			if (itemClass.ownerID == oldPlayerID && itemClass.itemLayer != "inventory")

@@ -184,7 +184,7 @@ public class PlayerManager : Photon.MonoBehaviour {
         }
         else
         {
-            UI_PlayerHudChatSystem.I.AddChat("Game", killedPlayerName + " killed by " + PhotonNetwork.player.NickName);
+            UI_PlayerHudChatSystem.I.AddChat("Game", killedPlayerName + " killed by " + PhotonPlayer.Find(ownerID).NickName);
         }
     }
 

@@ -258,6 +258,7 @@ public class PhotonView : Photon.MonoBehaviour
 	public List<UnityEngine.Component> ObservedComponents = new List<UnityEngine.Component>();
 	public int group, prefix = -1;
 	bool registered;
+	internal int madeInFrame;
 
 	public int viewID
 	{
@@ -283,6 +284,7 @@ public class PhotonView : Photon.MonoBehaviour
 	{
 		if (viewIdField == 0) viewID = PhotonNetwork.AllocateSceneViewID();
 		registered = true;
+		madeInFrame = Time.frameCount;
 		PhotonNetwork.Views[viewIdField] = this;
 	}
 	void OnDestroy()
@@ -318,7 +320,6 @@ public static partial class PhotonNetwork
 	static Room offlineRoom;
 	static PhotonPlayer localPlayer = new PhotonPlayer(true, -1, string.Empty);
 	static readonly Dictionary<int, int> lastViewId = new Dictionary<int, int>();
-	static int lastSceneViewId;
 	static int frameOfLastSerialize;
 	static bool hooked;
 
@@ -464,7 +465,9 @@ public static partial class PhotonNetwork
 	public static void SetMasterClient(PhotonPlayer p) { if (!offline) PhotonCloud.SetMasterClient(p.ID); }
 
 	// ---------------- views, instantiation, RPC ----------------
-	internal static int AllocateSceneViewID() => ++lastSceneViewId;
+	/// <summary>The lowest free scene view ID: a scene's views count from 1 in build order on every client, as the
+	/// editor numbers them, and the master's scene objects take the IDs after them.</summary>
+	internal static int AllocateSceneViewID() { int id = 1; while (Views.ContainsKey(id)) id++; return id; }
 	internal static int AllocateViewID(int ownerId)
 	{
 		if (ownerId == 0) return AllocateSceneViewID();
@@ -620,7 +623,7 @@ public static partial class PhotonNetwork
 	static void ResetAll()
 	{
 		PhotonCloud.Reset();
-		offline = false; offlineRoom = null; Views.Clear(); lastViewId.Clear(); lastSceneViewId = 0;
+		offline = false; offlineRoom = null; Views.Clear(); lastViewId.Clear();
 		localPlayer = new PhotonPlayer(true, -1, string.Empty);
 		PhotonVoiceNetwork.ResetState();
 	}
@@ -635,7 +638,8 @@ public static partial class PhotonNetwork
 		frameOfLastSerialize = Time.frameCount;
 		foreach (PhotonView v in Views.Values.ToList())
 		{
-			if (v == null || !v.isMine || !v.gameObject.activeInHierarchy || v.synchronization == ViewSynchronization.Off) continue;
+			// a view made in this frame is first written in the next, after its scripts' Start, as in Unity
+			if (v == null || !v.isMine || !v.gameObject.activeInHierarchy || v.synchronization == ViewSynchronization.Off || v.madeInFrame == Time.frameCount) continue;
 			var stream = new PhotonStream(true, null);
 			var info = new PhotonMessageInfo(localPlayer, ServerTimestamp, v);
 			foreach (UnityEngine.Component c in v.Observed())
