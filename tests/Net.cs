@@ -18,9 +18,9 @@ namespace Tests
 		}
 
 		/// <summary>A host that starts afresh and waits for the lobby; the game scene gets the game's start if it lacks one.</summary>
-		public Play Host()
+		public Play Host(string prefsPath = null)
 		{
-			var play = new Play();
+			var play = new Play(prefsPath);
 			Action<string> build = Engine.SceneBuilder;
 			Engine.SceneBuilder = name =>
 			{
@@ -69,6 +69,15 @@ namespace Tests
 			link.Send("random", string.Empty, false, 0, true, true, new string[0], new Hashtable(), Name, new Hashtable());
 			Actor = (int)Next("joined")[8];
 			return this;
+		}
+
+		/// <summary>Calls an RPC on a view: target "others", "all", "master" or "player" (with its actor).</summary>
+		public void Rpc(int view, string method, string target, params object[] args) { link.Send("rpc", target, 0, view, method, args); }
+
+		/// <summary>The arguments of the next call of an RPC (others are passed over) whose first argument is this.</summary>
+		public object[] Rpc(string method, object first)
+		{
+			for (object[] f; ;) if ((f = Next("rpc"))[3] is string m && m == method && Equals(((object[])f[4])[0], first)) return (object[])f[4];
 		}
 
 		/// <summary>The next frame of this kind (others are passed over), waiting up to 5 s.</summary>
