@@ -1245,12 +1245,12 @@ public class GameManager  : MonoBehaviour
 		rot.y = VehicleMan.instance.cars[currentCarNumber].transform.rotation.y;
 		player.transform.rotation = rot;
 		
-		switchCamera("thirdperson");
-		
 		if(currentDriveState == "driving") {
 			VehicleMan.instance.stopCar(currentCarNumber);
 		}
 		
+		if(state == "dead") return;	// killed in the car (PlayerManager.killPlayer): the death screen stays
+		switchCamera("thirdperson");
 		lmove.getoutcar();
 		
 		player.GetComponent<CharacterController>().enabled = true;

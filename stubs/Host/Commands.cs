@@ -150,14 +150,14 @@ namespace Host
 				Slider slider = go.GetComponent<Slider>();
 				Image image = go.GetComponent<Image>();
 				RadioButtons radio = go.GetComponent<RadioButtons>();
-				AudioSource audio = go.GetComponent<AudioSource>();
 				if (input != null) lines.Add(p + ": " + input.text);
 				else if (text != null && text.enabled) lines.Add(p + ": " + text.text);
 				if (toggle != null) lines.Add(p + ": " + (toggle.isOn ? "on" : "off"));
 				if (slider != null) lines.Add(p + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
 				if (image != null && image.type == Image.Type.Filled) lines.Add(p + ": " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
 				if (radio != null) lines.Add(p + ": " + radio.currentValue);
-				if (audio != null && audio.isPlaying && audio.lastPlayed != null) lines.Add(p + ": playing " + audio.lastPlayed.name);
+				foreach (AudioSource audio in go.GetComponents<AudioSource>())
+					if (audio.isPlaying && audio.lastPlayed != null) lines.Add(p + ": playing " + audio.lastPlayed.name);
 			}
 			return string.Join("\n", lines);
 		}
