@@ -11,7 +11,7 @@ namespace Tests
 	public class GameTests
 	{
 		/// <summary>A player whose saved data holds these key/value pairs starts a solo game from the menu.</summary>
-		static Play Solo(params string[] saved)
+		internal static Play Solo(params string[] saved)
 		{
 			string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllLines(path, Enumerable.Range(0, saved.Length / 2).Select(i => saved[2 * i] + "\t" + saved[2 * i + 1]));

@@ -71,6 +71,9 @@ namespace Tests
 			return this;
 		}
 
+		/// <summary>Calls an RPC of a view on the room's other players.</summary>
+		public void Rpc(int view, string method, params object[] args) { link.Send("rpc", "others", 0, view, method, args); }
+
 		/// <summary>The next frame of this kind (others are passed over), waiting up to 5 s.</summary>
 		public object[] Next(string op)
 		{

@@ -69,7 +69,7 @@ namespace Host
 			World(s);
 
 			GameObject managers = Obj("Managers", (Transform)null);
-			Add<PlayerManager>(Obj("PlayerManager", managers, typeof(PhotonView)), p => p.hudHealthBar = health);
+			Add<PlayerManager>(Obj("PlayerManager", managers, typeof(PhotonView)), p => { p.hudHealthBar = health; p.bloodFrame = Find(s.Hud.gameObject, "bloodFrame"); });
 			Add<MasterManager>(Obj("MasterManager", managers, typeof(PhotonView)));
 			Add<SpawnMan>(Obj("SpawnMan", managers, typeof(PhotonView)));
 			Add<DayNightMan>(Obj("DayNightMan", managers, typeof(PhotonView)));

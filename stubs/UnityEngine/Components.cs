@@ -151,6 +151,15 @@ namespace UnityEngine
 		public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z));
 		public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z));
 		public void Render() { }
+
+		static readonly RenderTexture screen = new RenderTexture(1280, 720, 24);
+		/// <summary>The frame's rendering: each enabled camera hands its picture to the image effects on it (OnRenderImage).</summary>
+		internal static void RenderImageEffects()
+		{
+			foreach (Camera c in allCameras.Where(c => c.gameObjectRef.activeInHierarchy))
+				foreach (MonoBehaviour mb in c.GetComponents<MonoBehaviour>())
+					if (mb.enabled) Engine.MessageArgs(mb, "OnRenderImage", screen, screen);
+		}
 	}
 	[Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
 
@@ -274,7 +283,10 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public bool legacy = true;
 		public float frameRate = 30f;
+		/// <summary>Messages sent to the animated object when a playing state passes their time.</summary>
+		public AnimationEvent[] events = new AnimationEvent[0];
 	}
+	public class AnimationEvent { public float time; public string functionName; }
 
 	public class AnimationState
 	{
@@ -358,7 +370,10 @@ namespace UnityEngine
 			foreach (AnimationState s in states.Values)
 			{
 				if (!s.enabled) continue;
+				float before = s.time;
 				s.time += dt * s.speed;
+				foreach (AnimationEvent e in s.clip.events)
+					if (e.time > before && e.time <= s.time) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 				WrapMode w = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
 				if ((w == WrapMode.Once || w == WrapMode.Default) && s.time >= s.length) { s.enabled = false; s.time = 0f; }
 			}

@@ -439,6 +439,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in behaviours.ToList()) if (Live(mb) && mb.started) Message(mb, "LateUpdate");
+			Camera.RenderImageEffects();
 			FrameHooks?.Invoke();
 			RunCoroutines(true);
 			foreach (var p in pendingDestroy.ToList())

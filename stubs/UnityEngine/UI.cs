@@ -188,8 +188,8 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-		/// <summary>A press, as a tap on the screen does it.</summary>
-		public void Press() { if (IsActive() && interactable) onClick.Invoke(); }
+		/// <summary>A press, as a tap on the screen does it: the button is selected and clicked.</summary>
+		public void Press() { if (IsActive() && interactable) { Select(); onClick.Invoke(); } }
 		public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
 	}
 
