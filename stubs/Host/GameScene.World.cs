@@ -13,7 +13,7 @@ namespace Host
 		/// <summary>The map's named areas: name, centre (x, z) and size (x, z).</summary>
 		static readonly (string name, float x, float z, float w, float d)[] areas =
 		{
-			("Old Town", -150, -100, 80, 160), ("Harbour", 40, 0, 30, 200), ("Airfield", 0, 120, 120, 60),
+			("Old Town", -150, -100, 80, 160), ("Harbour", 40, 0, 30, 200), ("Airfield", 0, 80, 120, 60),
 		};
 
 		static void World(Parts s)
@@ -70,7 +70,8 @@ namespace Host
 			GameObject blood = Find(s.Hud.gameObject, "bloodFrame");
 			blood.AddComponent<RawImage>();
 			Add<UI_LerpAlpha>(blood);
-			// a label that follows an item of the world on the screen
+			// the small components whose place no code names, each on a plain object of the scene: a sign facing the
+			// camera with a HUD label that follows it, a scrolling texture, the tide's swing, a blinking light
 			GameObject props = Obj("SceneComponents", (Transform)null);
 			GameObject sign = Obj("billboard", props, typeof(MeshRenderer));
 			sign.transform.position = new Vector3(5, 2, 5);
