@@ -94,14 +94,14 @@ namespace Host
 			Scenes.Activate(roots.ToArray());
 		}
 
-		/// <summary>The sea east of x 40: water 2.5 deep over the flat ground, on the layer the under-water check casts at.</summary>
+		/// <summary>The sea east of x 40: a water surface 2.5 above the flat ground, on the layer the under-water check casts at.</summary>
 		static GameObject Sea(string name, GameObject water)
 		{
 			GameObject w = Obj(name, water, typeof(MeshRenderer), typeof(BoxCollider));
 			w.layer = LayerMask.NameToLayer("Water");
 			BoxCollider box = w.GetComponent<BoxCollider>();
-			box.size = new Vector3(400, 2.5f, 2000);
-			box.center = new Vector3(0, 1.25f, 0);
+			box.size = new Vector3(400, 0.1f, 2000);
+			box.center = new Vector3(0, 2.5f, 0);
 			return w;
 		}
 

@@ -29,6 +29,8 @@ namespace UnityEngine
 		}
 		internal static bool RayBox(Ray ray, Vector3 min, Vector3 max, out float dist, out Vector3 normal)
 		{
+			// as in Unity, a ray that starts inside a collider does not hit it
+			if (new Bounds((min + max) * 0.5f, max - min).Contains(ray.origin)) { dist = 0; normal = Vector3.zero; return false; }
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; normal = Vector3.zero; Vector3 n = Vector3.zero;
 			for (int i = 0; i < 3; i++)
 			{
@@ -79,11 +81,11 @@ namespace UnityEngine
 			Vector3 c = transform.TransformPoint(center), oc = ray.origin - c; float r = WorldRadius;
 			float b = Vector3.Dot(oc, ray.direction), cc = oc.sqrMagnitude - r * r, disc = b * b - cc;
 			dist = 0; normal = Vector3.zero;
-			if (disc < 0) return false;
+			if (disc < 0 || cc < 0) return false;
 			float sq = (float)Math.Sqrt(disc), t = -b - sq;
 			if (t < 0) t = -b + sq;
 			if (t < 0) return false;
-			dist = cc < 0 ? 0 : t; normal = (ray.GetPoint(dist) - c).normalized;
+			dist = t; normal = (ray.GetPoint(dist) - c).normalized;
 			return true;
 		}
 	}
