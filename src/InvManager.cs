@@ -139,7 +139,7 @@ public class InvManager : Photon.MonoBehaviour
 	{
 		inventoryPrefabs = Resources.LoadAll<GameObject>("Prefabs Inventory");
 		List<Image> list = new List<Image>();
-		mainBackpack.transform.GetComponentsInChildren(list);
+		mainBackpack.transform.GetComponentsInChildren(true, list);
 		for (int num = list.Count - 1; num >= 0; num--)
 		{
 			if (list[num].name != "Item")
@@ -150,7 +150,7 @@ public class InvManager : Photon.MonoBehaviour
 		bpack[0] = new bp[list.Count];
 		bpacks[0] = list.ToArray();
 		list.Clear();
-		secondBackpack.transform.GetComponentsInChildren(list);
+		secondBackpack.transform.GetComponentsInChildren(true, list);
 		for (int num2 = list.Count - 1; num2 >= 0; num2--)
 		{
 			if (list[num2].name != "Item")
@@ -161,7 +161,7 @@ public class InvManager : Photon.MonoBehaviour
 		bpack[1] = new bp[list.Count];
 		bpacks[1] = list.ToArray();
 		list.Clear();
-		thirdBackpack.transform.GetComponentsInChildren(list);
+		thirdBackpack.transform.GetComponentsInChildren(true, list);
 		for (int num3 = list.Count - 1; num3 >= 0; num3--)
 		{
 			if (list[num3].name != "Item")
@@ -281,7 +281,7 @@ public class InvManager : Photon.MonoBehaviour
 	public GameObject addInventoryItem(string itemName, GameObject itemGO, string itemLayer, int pid, Vector3 pos, Quaternion rot)
 	{
 		string itemGroup = getGroup(itemName);
-		string itemType = getGroup(itemName);
+		string itemType = getType(itemName);
 		ItemClass itemClass = (ItemClass)hitems[itemName];
 		if (itemClass == null)
 		{
@@ -1740,7 +1740,7 @@ public class InvManager : Photon.MonoBehaviour
 	}
 	public void reviseInventoryAfterPlayerLeft(int oldPlayerID)
 	{
-		foreach (DictionaryEntry hitem in hitems)
+		foreach (DictionaryEntry hitem in new Hashtable(hitems))
 		{
 			ItemClass itemClass = (ItemClass)hitems[hitem.Key];
 			if (itemClass.ownerID == oldPlayerID && itemClass.itemLayer != "inventory")
@@ -2682,7 +2682,7 @@ public class InvManager : Photon.MonoBehaviour
 				{
 					result = "hand-gunm24sweetleaf";
 				}
-				else if (num2 > 90f)
+				else if (num2 > 85f)
 				{
 					result = "hand-gunm24nskull";
 				}

@@ -11,7 +11,7 @@ namespace Tests
 	public class GameTests
 	{
 		/// <summary>A player whose saved data holds these key/value pairs starts a solo game from the menu.</summary>
-		static Play Solo(params string[] saved)
+		internal static Play Solo(params string[] saved)
 		{
 			string path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllLines(path, Enumerable.Range(0, saved.Length / 2).Select(i => saved[2 * i] + "\t" + saved[2 * i + 1]));
@@ -20,7 +20,7 @@ namespace Tests
 			return play;
 		}
 
-		static string Saved(Play play, string key) =>
+		internal static string Saved(Play play, string key) =>
 			File.ReadAllLines(play.PrefsPath).Select(l => l.Split('\t')).Where(p => p[0] == key).Select(p => p[1]).FirstOrDefault();
 
 		static Transform Player => LocalPlayerMove.Instance.transform;

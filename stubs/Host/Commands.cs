@@ -137,7 +137,7 @@ namespace Host
 
 		public static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-		/// <summary>Each active object that holds a Text, InputField, Toggle, Slider, filled Image, radio row or playing sound, as path: value.</summary>
+		/// <summary>Each active object that holds a Text, InputField, Toggle, Slider, filled Image, shown icon, radio row or playing sound, as path: value.</summary>
 		public static string Show()
 		{
 			var lines = new List<string>();
@@ -156,6 +156,7 @@ namespace Host
 				if (toggle != null) lines.Add(p + ": " + (toggle.isOn ? "on" : "off"));
 				if (slider != null) lines.Add(p + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
 				if (image != null && image.type == Image.Type.Filled) lines.Add(p + ": " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+				else if (image != null && image.enabled && image.sprite != null) lines.Add(p + ": " + image.sprite.name);
 				if (radio != null) lines.Add(p + ": " + radio.currentValue);
 				if (audio != null && audio.isPlaying && audio.lastPlayed != null) lines.Add(p + ": playing " + audio.lastPlayed.name);
 			}

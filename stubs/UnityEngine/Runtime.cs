@@ -243,7 +243,7 @@ namespace UnityEngine
 			// 10 terrain, 26 map zones (punches pass through), 27 animals.
 			string[] known = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
 				"inventory", "player", "terrain", "playerhead", "zombie", "zombieRD", "Obstacles", "vehicledriver",
-				"vehiclepassenger", "vehicle", "staticobjects", "ragdoll", "", "", "", "", "", "", "Map Zones", "animal",
+				"vehiclepassenger", "vehicle", "staticobjects", "ragdoll", "inventoryhand", "inventoryhidden", "", "", "", "", "Map Zones", "animal",
 				"", "", "", "Resources" };
 			for (int i = 0; i < known.Length; i++) names[i] = known[i];
 		}
