@@ -9,12 +9,12 @@ namespace Tests
 	/// <summary>The inventory, the in-game shop, crafting, gathering and placing (jobs 18, 20-23).</summary>
 	public class InventoryTests
 	{
-		const string Inv = "UI/Menus/Inventory/", Page = Inv + "Backpacks/mainBackpack/";
+		const string Inv = "UI/Menus/Inventory/", Page = Inv + "Backpacks/mainBackpack/", Shop = "UI/Menus/ShopInGame/", Craft = "UI/Menus/Crafting/";
 
-		/// <summary>Taps where the object shows on the screen.</summary>
-		static void Touch(Play play, GameObject go)
+		/// <summary>Taps where a point of the world shows on the screen.</summary>
+		static void Touch(Play play, Vector3 at)
 		{
-			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+			Vector3 p = Camera.main.WorldToScreenPoint(at);
 			play.Do($"touch {p.x} {p.y}");
 		}
 
@@ -28,7 +28,7 @@ namespace Tests
 			var play = Solo("ppgopos", "1", "ppgopx", "10", "ppgopz", "4", "ppgophealth", "500", "ppgofood", "50", "ppgoenergy", "20",
 				"ppinvs0", "tops-hoodie:a", "ppinvs1", "food-soup:b", "ppinvs2", "drnk-water:c", "ppinvs3", "meds-bandage:d",
 				"ppinvs4", "xtra-ammo:e", "ppinvs5", "xtra-fuel:f", "ppinvs6", "xtra-bag:g");
-			Touch(play, Item("hand-hatchet"));
+			Touch(play, Item("hand-hatchet").transform.position);
 			play.Do("tap BtnInventory");
 			Assert.Equal("hand-hatchet", play.Value(Page + "invBtn8/Item"));
 			play.Do("tap invBtn1", "tap useItemBtn", "tap invBtn2", "tap useItemBtn", "tap invBtn3", "tap useItemBtn", "tap invBtn4", "tap useItemBtn",
@@ -53,6 +53,98 @@ namespace Tests
 			play.Do("tap btnInventoryClose", "tap BtnPause", "tap btnMainMenu", "frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90", "tap BtnInventory");
 			Assert.Equal("tops-hoodie", play.Value(Inv + "btnTops/imgTops"));
 			Assert.Equal("", play.Do("tap secondBackpackToggle"));
+		}
+
+		[Fact]
+		public void TheShopSellsAnItemForZCoins()
+		{
+			var play = Solo("ppzcoins", "25");
+			play.Do("tap BtnShop", "tap nextItemBtn");
+			Assert.Equal(("So-So-Good Soup", "BUY FOR 15", "YOU HAVE 25"), (play.Value(Shop + "selectedItemName"), play.Value(Shop + "selectedItemCost"), play.Value(Shop + "currentZ")));
+			play.Do("tap btnBuy");
+			Assert.Equal("YOU HAVE 10", play.Value(Shop + "currentZ"));
+			play.Do("tap btnShopClose", "tap BtnInventory");
+			Assert.Equal("food-soup", play.Value(Page + "invBtn1/Item"));
+			Assert.Equal("10", Saved(play, "ppzcoins"));
+		}
+
+		[Fact]
+		public void CraftingListsWhatCanBeMadeNeedsMaterialsAndFireAndStopsWhenMovedOrCancelled()
+		{
+			var play = Solo("ppgopos", "1", "ppgopx", "4", "ppgopz", "4", "ppinvs0", "food-meatsm:a", "ppinvs1", "reso-wood:b");
+			play.Do("tap BtnCraft", "frames 1");
+			Assert.Equal("NEED MORE Stone", play.Value(Craft + "CreateButton/Text"));
+			play.Do("tap TastySteak", "frames 1");
+			Assert.Equal("NEED Fire", play.Value(Craft + "CreateButton/Text"));
+			play.Do("tap CloseButton", "key W 20", "tap BtnCraft", "frames 1");
+			Assert.Equal("NEAR A FIRE", play.Value(Craft + "Abilities/CraftItemAbility(Clone)/hasIcon"));
+			play.Do("tap CreateButton", "frames 30", "key W 10");
+			Assert.Equal("CREATE - 5 seconds", play.Value(Craft + "CreateButton/Text"));
+			play.Do("tap CreateButton", "frames 30", "tap CancelButton", "frames 2");
+			Assert.Equal("CREATE - 5 seconds", play.Value(Craft + "CreateButton/Text"));
+			Assert.Equal("food-meatsm:a", Saved(play, "ppinvs0"));
+			play.Do("tap CreateButton", "frames 160");
+			Assert.Equal("", Saved(play, "ppinvs0"));
+			Assert.StartsWith("food-steak:", Saved(play, "ppinvs2"));
+		}
+
+		[Fact]
+		public void TouchingATreeAsksForAnAxeAndWithOneGathersWoodIntoTheBackpack()
+		{
+			var play = Solo("ppgopos", "1", "ppgopx", "8", "ppgopz", "10", "ppinvs0", "hand-hatchet:a");
+			var tree = new Vector3(8, 2, 14);
+			Touch(play, tree);
+			Assert.Equal("Axe", play.Value("UI/Popups/RequiredTool/PopupTitle"));
+			play.Do("frames 70", "tap BtnInventory", "tap invBtn1", "tap useItemBtn", "tap btnInventoryClose");
+			Touch(play, tree);
+			Assert.Equal("Chopping", play.Value("UI/Popups/Gathering/actionDescription"));
+			play.Do("frames 130");
+			Assert.Equal(("2", "3"), (play.Value("UI/Popups/Gathering/collectionInfo"), play.Value("UI/Popups/Gathering/remainingResources")));
+			play.Do("frames 200");
+			Assert.Null(play.Value("UI/Popups/Gathering/collectionInfo"));
+			Assert.Equal(5, aa.instance.ppinvs.Count(i => i.StartsWith("reso-wood:")));
+		}
+
+		[Fact]
+		public void AHeldSmallFireShowsItsGhostIsPlacedAndBurnsOut()
+		{
+			var play = Solo("ppgopos", "1", "ppgopx", "-10", "ppgopz", "-30", "ppinvHand", "reso-smallfire:a");
+			Assert.False(PlaceItem.Instance.Rendering.activeInHierarchy);
+			play.Do("pad lookPad 0 -1 10");
+			Assert.True(PlaceItem.Instance.Rendering.activeInHierarchy);
+			play.Do("touch 640 700", "frames 1");
+			Assert.False(PlaceItem.Instance.gameObject.activeSelf);
+			Assert.Equal("", Saved(play, "ppinvHand"));
+			Assert.InRange(float.Parse(play.Value("PlacedItem(Clone)/Canvas/LifetimeSlider")), 59f, 60f);
+			Assert.NotNull(GameObject.Find("PlacedItem(Clone)/reso-smallfire(Clone)"));
+			Assert.True(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
+			play.Do("frames 1800");
+			Assert.Null(GameObject.Find("PlacedItem(Clone)"));
+			Assert.False(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
+		}
+
+		[Fact]
+		public void AFullBackpackRefusesPickingUpAndBuyingAndTooFewCoinsAskForMore()
+		{
+			var kit = Enumerable.Range(0, 16).SelectMany(i => new[] { "ppinvs" + i, "drnk-soda:" + i });
+			var play = Solo(kit.Concat(new[] { "ppzcoins", "12", "ppgopos", "1", "ppgopx", "10", "ppgopz", "4" }).ToArray());
+			GameObject hatchet = Item("hand-hatchet");
+			Touch(play, hatchet.transform.position);
+			Assert.Equal(8, hatchet.layer);
+			play.Do("tap BtnShop", "tap btnBuy");
+			Assert.Equal("BACKPACK FULL", play.Value("UI/Popups/BackpackFull/PopupTitle"));
+			play.Do("tap btnOk", "tap nextItemBtn", "tap btnBuy");
+			Assert.Equal("GET Z COINS", play.Value("UI/Popups/GetZ/PopupTitle"));
+			Assert.Equal(12, aa.instance.ppzcoins);
+			Assert.Equal("drnk-soda:15", aa.instance.ppinvs[15]);
+		}
+
+		[Fact]
+		public void ALeaversHeldItemsAreFreed()
+		{
+			Solo("ppinvHand", "hand-pipe:a");
+			InvManager.instance.reviseInventoryAfterPlayerLeft(PhotonNetwork.player.ID);
+			Assert.True(((ItemClass)InvManager.instance.hitems["hand-pipe:a"]).remove);
 		}
 	}
 }

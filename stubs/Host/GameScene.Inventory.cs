@@ -194,7 +194,7 @@ namespace Host
 				Add<CraftItem>(Obj(kind.ToString(), defs), d =>
 				{
 					d.ItemType = kind; d.PropLink = prop; d.CreationAdverb = adverb; d.BaseConstructionTime = seconds;
-					d.Title = kind.ToString(); d.Description = kind == Kind.None ? "" : kind + ": " + prop;
+					d.Title = kind.ToString(); d.Icon = (Sprite)Placeholder(prop, typeof(Sprite), defs); d.Description = kind == Kind.None ? "" : kind + ": " + prop;
 					d.ExtractionRequirement = tool;
 					d.CreationRequirements = fire ? new[] { AbilityArea.Ability.Fire } : new AbilityArea.Ability[0];
 					d.Dependencies = materials.Select(x => new CraftItem.CraftItemDependency { Type = x.Item1, Amount = x.Item2 }).ToArray();
