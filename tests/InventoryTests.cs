@@ -115,10 +115,10 @@ namespace Tests
 			play.Do("touch 640 700", "frames 1");
 			Assert.False(PlaceItem.Instance.gameObject.activeSelf);
 			Assert.Equal("", Saved(play, "ppinvHand"));
-			Assert.InRange(float.Parse(play.Value("PlacedItem(Clone)/Canvas/LifetimeSlider")), 59f, 60f);
+			Assert.InRange(float.Parse(play.Value("PlacedItem(Clone)/Canvas/LifetimeSlider")), 29f, 30f);
 			Assert.NotNull(GameObject.Find("PlacedItem(Clone)/reso-smallfire(Clone)"));
 			Assert.True(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
-			play.Do("frames 1800");
+			play.Do("frames 900");
 			Assert.Null(GameObject.Find("PlacedItem(Clone)"));
 			Assert.False(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
 		}

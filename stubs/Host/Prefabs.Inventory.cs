@@ -39,7 +39,7 @@ namespace Host
 						case "drnk": p.energyIncrease = 20; break;
 						case "meds": p.healthIncrease = 300; p.energyIncrease = 5; break;
 						case "head": case "face": case "tops": case "legs": case "feet": p.armourProvided = 10; break;
-						case "reso": p.Lifetime = 60; break;
+						case "reso": p.Lifetime = 30; break;
 						case "hand":
 							p.damageDone = group.StartsWith("hand-gun") ? 100 : 200;
 							p.firepoint = Obj("firepoint", item).transform;
