@@ -1467,6 +1467,9 @@ public class InvManager : Photon.MonoBehaviour
 			bbody[4].itemName = "feet-runners";
 			imgFeet.enabled = false;
 			break;
+		case "reso":
+			PlaceItem.Instance.resourceBeingPlaced = null;
+			goto case "hand";
 		case "hand":
 			bbody[5].itemName = string.Empty;
 			imgHand.enabled = false;

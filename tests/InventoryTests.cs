@@ -108,7 +108,7 @@ namespace Tests
 		[Fact]
 		public void AHeldSmallFireShowsItsGhostIsPlacedAndBurnsOut()
 		{
-			var play = Solo("ppgopos", "1", "ppgopx", "-10", "ppgopz", "-30", "ppinvHand", "reso-smallfire:a");
+			var play = Solo("ppgopos", "1", "ppgopx", "-10", "ppgopz", "-30", "ppinvHand", "reso-smallfire:a", "ppinvs0", "reso-wood:b");
 			Assert.False(PlaceItem.Instance.Rendering.activeInHierarchy);
 			play.Do("pad lookPad 0 -1 10");
 			Assert.True(PlaceItem.Instance.Rendering.activeInHierarchy);
@@ -118,6 +118,10 @@ namespace Tests
 			Assert.InRange(float.Parse(play.Value("PlacedItem(Clone)/Canvas/LifetimeSlider")), 29f, 30f);
 			Assert.NotNull(GameObject.Find("PlacedItem(Clone)/reso-smallfire(Clone)"));
 			Assert.True(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
+			// a held resource that is dropped leaves the hand and shows no ghost
+			play.Do("tap BtnInventory", "tap invBtn1", "tap useItemBtn", "tap btnHand", "tap dropItemBtn");
+			Assert.Null(play.Value(Inv + "btnHand/imgHand"));
+			Assert.False(PlaceItem.Instance.gameObject.activeSelf);
 			play.Do("frames 900");
 			Assert.Null(GameObject.Find("PlacedItem(Clone)"));
 			Assert.False(AbilityArea.HasAbility(AbilityArea.Ability.Fire));
