@@ -71,13 +71,16 @@ namespace Tests
 			return this;
 		}
 
-		/// <summary>Calls an RPC on a view: target "others", "all", "master" or "player" (with its actor).</summary>
-		public void Rpc(int view, string method, string target, params object[] args) { link.Send("rpc", target, 0, view, method, args); }
+		/// <summary>Calls an RPC of a view on the room's other players.</summary>
+		public void Rpc(int view, string method, params object[] args) { link.Send("rpc", "others", 0, view, method, args); }
 
-		/// <summary>The arguments of the next call of an RPC (others are passed over) whose first argument is this.</summary>
-		public object[] Rpc(string method, object first)
+		/// <summary>Calls an RPC of a view on the room's master.</summary>
+		public void ToMaster(int view, string method, params object[] args) { link.Send("rpc", "master", 0, view, method, args); }
+
+		/// <summary>The arguments of the next call of this RPC that reaches the peer (other frames are passed over).</summary>
+		public object[] Heard(string method)
 		{
-			for (object[] f; ;) if ((f = Next("rpc"))[3] is string m && m == method && Equals(((object[])f[4])[0], first)) return (object[])f[4];
+			for (object[] f; ;) if ((f = Next("rpc"))[3] is string m && m == method) return (object[])f[4];
 		}
 
 		/// <summary>The next frame of this kind (others are passed over), waiting up to 5 s.</summary>
