@@ -107,12 +107,12 @@ namespace Tests
 		[Fact]
 		public void ArmourLessensTheZombiesHitsAndDeathShowsTheRagdollAndDeathCameraDropsTheKitAndRespawns()
 		{
-			var play = ByTheZone("ppgophealth", "400", "ppinvTops", "tops-heavygear:A1", "ppinvHand", "hand-gunm24:A2");
+			var play = ByTheZone("ppgophealth", "400", "ppinvTops", "tops-heavygear:A1", "ppinvHead", "head-heavyhelmet:A3", "ppinvLegs", "legs-heavypants:A4", "ppinvHand", "hand-gunm24:A2");
 			Hunter(play, 3f);
 			float before = PlayerManager.instance.health;
 			for (int i = 0; i < 600 && PlayerManager.instance.health > before - 10f; i++) play.Do("frames 1");
-			// heavy gear's 40 armour takes a fifth off a zombie's 100
-			Assert.InRange(before - PlayerManager.instance.health, 76f, 81f);
+			// three pieces' 30 armour take 15 off a zombie's 100
+			Assert.InRange(before - PlayerManager.instance.health, 81f, 86f);
 			Vector3 at = Player.position;
 			for (int i = 0; i < 100 && GameManager.instance.state != "dead"; i++) play.Do("frames 5");
 			Assert.Equal("EATEN BY ZOMBIES.", GameManager.instance.dieReason);

@@ -20,7 +20,7 @@ namespace Tests
 			return play;
 		}
 
-		static string Saved(Play play, string key) =>
+		internal static string Saved(Play play, string key) =>
 			File.ReadAllLines(play.PrefsPath).Select(l => l.Split('\t')).Where(p => p[0] == key).Select(p => p[1]).FirstOrDefault();
 
 		static Transform Player => LocalPlayerMove.Instance.transform;

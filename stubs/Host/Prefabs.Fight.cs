@@ -1,6 +1,5 @@
 // Part of the host program that plays the engine's part: the fight area's prefabs: the zombies ("Zombie" and
-// "Mutant"), the animals ("Rabbit" and "Stag"), the player's punching hands and the melee weapons' hit triggers.
-using System.Collections.Generic;
+// "Mutant"), the animals ("Rabbit" and "Stag") and the player's punching hands.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
@@ -24,22 +23,7 @@ namespace Host
 				h.GetComponent<SphereCollider>().radius = 0.2f;
 				Add<punchTrigger>(h);
 			}
-			// a melee weapon hits what its trigger enters while the player swings it; the armour worn halves a hit at 100
-			var damage = new Dictionary<string, int> { { "hand-wrench", 120 }, { "hand-hatchet", 200 }, { "hand-crowbar", 150 },
-				{ "hand-rollingpin", 90 }, { "hand-machete", 250 }, { "hand-pipe", 130 }, { "hand-pickaxe", 180 } };
-			var armour = new Dictionary<string, int> { { "head-armyhelmet", 20 }, { "head-heavyhelmet", 30 }, { "tops-blackassault", 20 },
-				{ "tops-tacshirt", 10 }, { "tops-heavygear", 40 }, { "tops-firemancoat", 15 }, { "legs-tacpants", 10 }, { "legs-heavypants", 30 } };
-			foreach (var w in damage)
-			{
-				ItemProps p = Props(w.Key);
-				if (p.damageDone == 0) p.damageDone = w.Value;
-				Add<meleeTrigger>(p.gameObject);
-			}
-			foreach (var c in armour)
-				if (Props(c.Key).armourProvided == 0) Props(c.Key).armourProvided = c.Value;
 		}
-
-		static ItemProps Props(string group) => ((GameObject)Resources.Assets["Prefabs Inventory/" + group]).GetComponent<ItemProps>();
 
 		/// <summary>A zombie as Zombie and ZombieWeapon use it: a body on layer "zombie" and a hitting hand in front.</summary>
 		static GameObject ZombiePrefab(string name, Zombie.ZombieType type, int health, float damage)
