@@ -49,6 +49,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AMeleeSwingHitsTheZombieThatItsWeaponMeets()
+		{
+			var play = ByTheZone("ppgophealth", "1000", "ppinvHand", "hand-machete:A1");
+			Zombie z = Hunter(play, 3f);
+			play.Do("tap BtnFire", "frames 25");
+			Assert.Equal(300f - 200f, z.currentHealth);
+		}
+
+		[Fact]
 		public void ZombiesHuntAndHitThePlayerFallToPunchesWakeLaterAndRunFasterAtNight()
 		{
 			var play = ByTheZone("ppgophealth", "1000", "ppinvTops", "tops-heavygear:A1", "ppinvHead", "head-heavyhelmet:A2", "ppinvLegs", "legs-heavypants:A3");

@@ -15,7 +15,8 @@ namespace Host
 			PhotonNetwork.Prefabs["Mutant"] = ZombiePrefab("Mutant", Zombie.ZombieType.Mutant, 800, 200f);
 			PhotonNetwork.Prefabs["Rabbit"] = Animal("Rabbit", Wildlife.AnimalType.Rabbit, 0.4f, 50, 12, 6, 7f, 1.5f);
 			PhotonNetwork.Prefabs["Stag"] = Animal("Stag", Wildlife.AnimalType.Stag, 1.8f, 300, 30, 15, 9f, 2f);
-			// a punch reaches 0.9 m ahead
+			// a punch reaches 0.9 m ahead, a held weapon 1 m
+			Find(player, "weapon").transform.localPosition += new Vector3(0, 0, 0.4f);
 			foreach (string hand in new[] { "leftHandTrigger", "rightHandTrigger" })
 			{
 				GameObject h = Find(player, hand);
@@ -25,15 +26,16 @@ namespace Host
 			}
 		}
 
-		/// <summary>A zombie as Zombie and ZombieWeapon use it: a body on layer "zombie" and a hitting hand in front.</summary>
+		/// <summary>A zombie as Zombie and ZombieWeapon use it: a body on layer "zombie", its arms held out 0.6 m, and
+		/// its hitting hand at their end.</summary>
 		static GameObject ZombiePrefab(string name, Zombie.ZombieType type, int health, float damage)
 		{
 			GameObject z = Prefab(name, typeof(PhotonView), typeof(NavMeshAgent), typeof(Animator), typeof(BoxCollider), typeof(AudioSource));
 			z.tag = "zombie";
 			z.layer = LayerMask.NameToLayer("zombie");
 			BoxCollider body = z.GetComponent<BoxCollider>();
-			body.center = new Vector3(0, 1f, 0);
-			body.size = new Vector3(0.8f, 2f, 0.8f);
+			body.center = new Vector3(0, 1f, 0.1f);
+			body.size = new Vector3(0.8f, 2f, 1f);
 			// the Animator's "state" follows Zombie.ZombieState: Idle, Patrolling, HuntingPlayer, Dead
 			Animator animator = z.GetComponent<Animator>();
 			string[] states = { "Idle", "Walk", "Run", "Dead" };
@@ -42,10 +44,10 @@ namespace Host
 			chase.clip = new AudioClip { name = "zombieChase" };
 			chase.loop = true;
 			GameObject hand = Obj("ZombieWeapon", z, typeof(SphereCollider));
-			hand.transform.localPosition = new Vector3(0, 1.2f, 0.7f);
+			hand.transform.localPosition = new Vector3(0, 1.2f, 0.3f);
 			SphereCollider reach = hand.GetComponent<SphereCollider>();
 			reach.isTrigger = true;
-			reach.radius = 0.5f;
+			reach.radius = 0.3f;
 			PhotonView view = z.GetComponent<PhotonView>();
 			Zombie zombie = Add<Zombie>(z, c =>
 			{
