@@ -9,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Server
@@ -38,17 +37,7 @@ namespace Server
 
 		public void Start()
 		{
-			listener.Start();
-			Task.Run(async () =>
-			{
-				while (true)
-				{
-					TcpClient client;
-					try { client = await listener.AcceptTcpClientAsync(); } catch (ObjectDisposedException) { return; } catch (SocketException) { return; }
-					client.NoDelay = true;
-					_ = Task.Run(() => Serve(client));
-				}
-			});
+			Program.Accept(listener, client => { client.NoDelay = true; Serve(client); });
 		}
 
 		public void Stop()

@@ -6,7 +6,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace Server
 {
@@ -20,16 +19,7 @@ namespace Server
 
 		public void Start()
 		{
-			listener.Start();
-			Task.Run(async () =>
-			{
-				while (true)
-				{
-					TcpClient client;
-					try { client = await listener.AcceptTcpClientAsync(); } catch (ObjectDisposedException) { return; } catch (SocketException) { return; }
-					_ = Task.Run(() => Serve(client));
-				}
-			});
+			Program.Accept(listener, Serve);
 		}
 
 		public void Stop() { listener.Stop(); }

@@ -2,7 +2,9 @@
 // (news, top lists, coupon check) and the Photon cloud (lobby, rooms, relay).
 // Settings: HTTP_PORT (default 8080), PHOTON_PORT (default 5055).
 using System;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Server
 {
@@ -19,6 +21,21 @@ namespace Server
 			Console.WriteLine("Server: web on 127.0.0.1:" + http.Port + ", cloud on 127.0.0.1:" + cloud.Port);
 			Thread.Sleep(Timeout.Infinite);
 			return 0;
+		}
+
+		/// <summary>Starts the listener and serves each connection on its own task until the listener stops.</summary>
+		public static void Accept(TcpListener listener, Action<TcpClient> serve)
+		{
+			listener.Start();
+			Task.Run(async () =>
+			{
+				while (true)
+				{
+					TcpClient client;
+					try { client = await listener.AcceptTcpClientAsync(); } catch (ObjectDisposedException) { return; } catch (SocketException) { return; }
+					_ = Task.Run(() => serve(client));
+				}
+			});
 		}
 	}
 }
