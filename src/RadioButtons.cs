@@ -11,7 +11,7 @@ public class RadioButtons : MonoBehaviour
 	public string defaultValue = string.Empty;
 	public string currentValue = string.Empty;
 
-	void Start()
+	void Awake()
 	{
 		if (currentValue == string.Empty)
 		{

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -15,9 +16,10 @@ namespace Tests
 		/// <summary>All that the game has printed.</summary>
 		public readonly StringBuilder Said = new StringBuilder();
 
-		public OtherHost(params string[] lines)
+		public OtherHost(string saved, params string[] lines)
 		{
 			string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllText(prefs, saved);
 			p = Process.Start(new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Host"), prefs) { RedirectStandardInput = true, RedirectStandardOutput = true });
 			Do(lines);
 		}
@@ -46,13 +48,14 @@ namespace Tests
 
 		const string Lines = "UI/Menus/PlayerHUD/chatContainer/Content/ChatItem(Clone)/txtMessage: ";
 
-		/// <summary>Ann hosts in her game (another process); Bob, back from a solo game and holding a gun, joins here;
-		/// Cat, a third player on the cloud, hears what the master sends a joiner and speaks the others' RPCs.</summary>
+		/// <summary>Ann hosts in her game (another process), back where she left off in the open; Bob, back from a solo game
+		/// and holding a gun, joins here; Cat, a third player on the cloud, hears what the master sends a joiner and speaks
+		/// the others' RPCs.</summary>
 		[Fact]
 		public void TwoHostsPlayTogether()
 		{
 			using var net = new Net();
-			using var ann = new OtherHost("frames 60", "tap btnMenuSettings", "type txtPlayerName Ann", "tap btnSaveName", "tap btnMenuMulti",
+			using var ann = new OtherHost("ppgopos\t1\nppgopx\t30\nppgopz\t-10\n", "frames 60", "tap btnMenuSettings", "type txtPlayerName Ann", "tap btnSaveName", "tap btnMenuMulti",
 				"tap btnMenuCreateGame", "type txtNewGameName Coop", "tap btnCreateGame", "frames 120");
 			string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(prefs, "ppinvHand\thand-gunm24:B1\n");
@@ -91,6 +94,11 @@ namespace Tests
 			Both(ann, play, 1);
 			Assert.Null(bob.parent);
 
+			// Bob walks into Ann and stops at her
+			bob.position = anns.position - bob.forward * 3;
+			play.Do("key W 30");
+			Assert.InRange(Vector3.Dot(anns.position - bob.position, bob.forward), 0.9f, 1.5f);
+
 			// Cat dies by Bob's hand: Bob has a kill, and Ann hears who it was
 			cat.Rpc(PlayerManager.instance.photonView.viewID, "rpc_allocateKills", PhotonNetwork.player.ID, "Cat");
 			play.Do("type chatInput hello Ann");
@@ -102,9 +110,13 @@ namespace Tests
 			Assert.Contains(Lines + "hello Ann", annSees);
 			Assert.Contains(Lines + "hello Ann", play.Show());
 
-			// the master pings every 3 s; the voice toggle turns the voice off
+			// the master pings every 3 s; Ann hears Bob talk; the voice toggle turns the voice off
 			ann.Do("frames 90");
 			Assert.Equal(1, cat.Heard("rpc_sendping")[0]);
+			Play.Find<EventTrigger>("BtnTalk").Raise(EventTriggerType.PointerDown, null);
+			Both(ann, play, 1);
+			Assert.Equal("TRANSMIT", play.Value("UI/Menus/PlayerHUD/voiceStateText"));
+			Assert.Contains("UI/Menus/PlayerHUD/voiceStateText: Bob", ann.Do("show"));
 			play.Do("tap BtnPause", "tap voiceToggle", "tap btnResume");
 			Assert.Equal("Disconnected", play.Value("UI/Menus/PlayerHUD/voiceStateText"));
 

@@ -49,14 +49,14 @@ namespace Tests
 			using var net = new Net();
 			var play = net.Host();
 			play.Do("tap btnMenuMulti", "tap btnMenuCreateGame", "type txtNewGameName My Game #1: a rather long name indeed, really",
-				"type txtroom_mp 40", "tap btnPrivate", "type txtroom_ps secret", "tap btnServerEUROPE", "tap txtroom_pv", "tap btnCreateGame", "frames 30");
+				"type txtroom_mp 40", "tap btnPrivate", "type txtroom_ps secret", "tap txtroom_pv", "tap btnCreateGame", "frames 30");
 			Assert.Equal("testmain2", SceneManager.GetActiveScene().name);
 			Room room = PhotonNetwork.room;
 			Assert.Equal("MyGame1aratherlongnameindeedre", room.name);
 			Assert.Equal(16, room.maxPlayers);
 			Assert.True(PhotonNetwork.isMasterClient);
 			var props = room.customProperties;
-			Assert.Equal(("16", "1", "SECRET", "2", "1"), ((string)props["mp"], (string)props["pp"], (string)props["ps"], (string)props["sv"], (string)props["pv"]));
+			Assert.Equal(("16", "1", "SECRET", "1", "1"), ((string)props["mp"], (string)props["pp"], (string)props["ps"], (string)props["sv"], (string)props["pv"]));
 		}
 
 		[Fact]

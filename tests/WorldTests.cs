@@ -80,6 +80,7 @@ namespace Tests
 			play.Do("frames 2");
 			bob.Rpc(999, "rpc_sendchat", "Bob", "hi all");
 			play.Do("frames 2", "type chatInput  hello Bob ", "frames 1");
+			Assert.Equal("chatInput is not interactable", play.Do("type chatInput again"));
 			string shown = play.Show();
 			Assert.Contains(Lines + "txtMessage: Bob joined the game", shown);
 			Assert.Contains(Lines + "txtPlayer: Bob\n" + Lines + "txtMessage: hi all", shown);

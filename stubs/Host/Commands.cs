@@ -67,6 +67,7 @@ namespace Host
 		{
 			GameObject go = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<InputField>() != null);
 			if (go == null) return "no active input field " + name;
+			if (!go.GetComponent<InputField>().interactable) return name + " is not interactable";
 			go.GetComponent<InputField>().Type(text);
 			return string.Empty;
 		}

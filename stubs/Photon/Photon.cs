@@ -684,7 +684,13 @@ public static class PhotonVoiceNetwork
 
 public class PhotonVoiceRecorder : Photon.MonoBehaviour
 {
-	public bool Transmit;
+	bool transmit;
+	/// <summary>The owner's is carried to the others' copies through the cloud.</summary>
+	public bool Transmit
+	{
+		get { return transmit; }
+		set { if (value != transmit && photonView.isMine) PhotonCloud.SendVoice(photonView.viewID, value); transmit = value; }
+	}
 	public bool Detect;
 	public bool IsTransmitting => Transmit && PhotonVoiceNetwork.ClientState == ExitGames.Client.Photon.LoadBalancing.ClientState.Joined;
 	public bool VoiceDetector => Detect;
@@ -692,13 +698,13 @@ public class PhotonVoiceRecorder : Photon.MonoBehaviour
 
 public class PhotonVoiceSpeaker : Photon.MonoBehaviour
 {
-	/// <summary>Playing while the owner's recorder transmits in a joined voice room.</summary>
+	/// <summary>Playing while its owner, another player, transmits, and this player is in the voice room.</summary>
 	public bool IsPlaying
 	{
 		get
 		{
 			PhotonVoiceRecorder r = GetComponent<PhotonVoiceRecorder>();
-			return r != null && r.Transmit && PhotonVoiceNetwork.ClientState == ExitGames.Client.Photon.LoadBalancing.ClientState.Joined;
+			return r != null && !photonView.isMine && r.Transmit && PhotonVoiceNetwork.ClientState == ExitGames.Client.Photon.LoadBalancing.ClientState.Joined;
 		}
 	}
 	public bool IsLinked => true;

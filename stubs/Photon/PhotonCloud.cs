@@ -256,6 +256,7 @@ public static class PhotonCloud
 	/// <summary>target: "others", "all" (back to the sender too), "master" or "player" (playerId).</summary>
 	public static void SendRPC(int viewId, string method, object[] args, string target, int playerId) { InRoom("rpc", target, playerId, viewId, method, args); }
 	public static void SendSerialize(int viewId, object[] data) { InRoom("ser", viewId, data); }
+	public static void SendVoice(int viewId, bool transmit) { InRoom("voice", viewId, transmit); }
 
 	static PhotonPlayer Player(int actor) => players.FirstOrDefault(p => p.ID == actor);
 	static PhotonPlayer Remote(object[] p)
@@ -401,6 +402,10 @@ public static class PhotonCloud
 				if (gone != null) UnityEngine.Object.Destroy(gone.gameObject);
 				break;
 			case "ser": PhotonNetwork.ReceiveSerialize((int)f[2], (object[])f[3], sender); break;
+			case "voice":
+				PhotonVoiceRecorder talker = PhotonView.Find((int)f[2])?.GetComponent<PhotonVoiceRecorder>();
+				if (talker != null) talker.Transmit = (bool)f[3];
+				break;
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Photon cloud: lobby, rooms and relay for the game's online mode, over the frames of the
 // client's Wire encoding (stubs/Photon/PhotonCloud.cs). Clients of one game version share a lobby; a room keeps
 // its options, properties, players (actor numbers from 1), master client and the cached instantiations that a
-// joiner gets; RPCs, instantiation, destruction and serialization go to the room's other clients.
+// joiner gets; RPCs, instantiation, destruction, serialization and voice go to the room's other clients.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -103,6 +103,7 @@ namespace Server
 					break;
 				case "destroy": r?.Cache.RemoveAll(c => c.view == (int)f[1]); ToRoom(p, false, "destroy", p.Actor, f[1]); break;
 				case "ser": ToRoom(p, false, "ser", p.Actor, f[1], f[2]); break;
+				case "voice": ToRoom(p, false, "voice", p.Actor, f[1], f[2]); break;
 			}
 		}
 

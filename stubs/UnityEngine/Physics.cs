@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's physics: box and sphere colliders, raycasts with layer masks, trigger and
-// collision messages from overlaps, CharacterController movement over the terrain, and Rigidbody velocity.
+// collision messages from overlaps, CharacterController movement over the terrain up to solid colliders, and
+// Rigidbody velocity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,10 +123,16 @@ namespace UnityEngine
 			if (!enabled) return CollisionFlags.None;
 			Vector3 start = transform.position;
 			Vector3 p = start + motion;
-			float ground = Physics.GroundHeight(p);
 			collisionFlags = CollisionFlags.None;
-			if (p.y <= ground) { p.y = ground; collisionFlags = CollisionFlags.Below; }
-			isGrounded = collisionFlags == CollisionFlags.Below;
+			// the step stops at a solid collider that it would enter, other than the controller's own and its children's
+			// and those on moving rigidbodies (the host's loose items and cars, whose rough boxes would catch it)
+			Bounds from = WorldBounds, to = new Bounds(from.center + new Vector3(motion.x, 0, motion.z), from.size);
+			bool Blocks(Collider c) => !c.isTrigger && to.Intersects(c.WorldBounds) && !from.Intersects(c.WorldBounds)
+				&& !c.transform.IsChildOf(transform) && (c.attachedRigidbody?.isKinematic ?? true);
+			if (Physics.Live().Any(Blocks)) { p.x = start.x; p.z = start.z; collisionFlags = CollisionFlags.Sides; }
+			float ground = Physics.GroundHeight(p);
+			if (p.y <= ground) { p.y = ground; collisionFlags |= CollisionFlags.Below; }
+			isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
 			transform.position = p;
 			velocity = Time.deltaTime > 0 ? (p - start) / Time.deltaTime : Vector3.zero;
 			return collisionFlags;
@@ -228,7 +235,7 @@ namespace UnityEngine
 			return t != null ? t.transform.position.y + t.SampleHeight(p) : float.NegativeInfinity;
 		}
 
-		static IEnumerable<Collider> Live() => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled && !(c is TerrainCollider));
+		internal static IEnumerable<Collider> Live() => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled && !(c is TerrainCollider));
 
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
 		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask);
