@@ -2685,7 +2685,7 @@ public class InvManager : Photon.MonoBehaviour
 				{
 					result = "hand-gunm24sweetleaf";
 				}
-				else if (num2 > 85f)
+				else if (num2 > 90f)
 				{
 					result = "hand-gunm24nskull";
 				}

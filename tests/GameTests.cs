@@ -113,14 +113,23 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheDayStartsAtARandomTimeAndAdvances()
+		public void TheMasterStartsTheDayAtARandomTimeAndAJoinerGetsIt()
 		{
-			var play = Solo();
+			using var net = new Net();
+			using var ann = new Peer(net, "Ann").Create("AnnsGame", 4);
+			UnityEngine.Random.InitState(1);
+			var play = net.Host();
+			play.Do("tap btnMenuSolo", "tap btnSolo", "frames 90");
 			float first = DayNightMan.instance.tod;
 			play.Do("frames 300");
 			Assert.InRange((DayNightMan.instance.tod - first + 24f) % 24f, 0.16f, 0.17f);
-			play.Do("tap BtnPause", "tap btnMainMenu", "frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 2");
-			Assert.NotEqual(first, DayNightMan.instance.tod);
+			UnityEngine.Random.InitState(2);
+			play.Do("tap BtnPause", "tap btnMainMenu", "frames 60", "tap btnMenuSolo", "tap btnSolo", "frames 90");
+			Assert.True(Math.Abs(DayNightMan.instance.tod - first) > 0.1f);
+			play.Do("tap BtnPause", "tap btnMainMenu", "frames 60", "tap btnMenuMulti", "frames 1", "tap AnnsGame", "frames 30");
+			ann.Rpc(DayNightMan.instance.photonView.viewID, "rpc_syncDayNight", 7.5f);
+			play.Do("frames 1");
+			Assert.InRange(DayNightMan.instance.tod, 7.5f, 7.51f);
 		}
 
 		[Fact]

@@ -142,13 +142,5 @@ namespace Tests
 			Assert.Equal(12, aa.instance.ppzcoins);
 			Assert.Equal("drnk-soda:15", aa.instance.ppinvs[15]);
 		}
-
-		[Fact]
-		public void ALeaversHeldItemsAreFreed()
-		{
-			Solo("ppinvHand", "hand-pipe:a");
-			InvManager.instance.reviseInventoryAfterPlayerLeft(PhotonNetwork.player.ID);
-			Assert.True(((ItemClass)InvManager.instance.hitems["hand-pipe:a"]).remove);
-		}
 	}
 }

@@ -249,16 +249,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void JoiningAListedGameKeepsItsStartDate()
-		{
-			using var net = new Net();
-			using var ann = new Peer(net, "Ann").Create("AnnsGame", 4);
-			var play = net.Host();
-			play.Do("tap btnMenuMulti", "frames 1", "tap AnnsGame");
-			Assert.Equal(("4", "today"), (pubs.Instance.room_mp, pubs.Instance.room_sd));
-		}
-
-		[Fact]
 		public void MenuPlayerWearsSavedClothesAndHandItem()
 		{
 			var play = new Play(Prefs("ppinvHead", "head-armyhelmet:AB12", "ppinvLegs", "legs-bluejeans:CD34", "ppinvHand", "hand-gunm24:EF56"));

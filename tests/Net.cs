@@ -1,8 +1,6 @@
-// Test helper for the online jobs: a cloud server of the test's own, the game's start in the game scene while
-// the host's game scene is still empty, and another player's client that speaks the cloud's frames.
+// Test helper for the online jobs: a cloud server of the test's own, and another player's client that speaks the
+// cloud's frames.
 using System;
-using Host;
-using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Tests
@@ -17,22 +15,10 @@ namespace Tests
 			Environment.SetEnvironmentVariable("PHOTON_SERVER", "127.0.0.1:" + Cloud.Port);
 		}
 
-		/// <summary>A host that starts afresh and waits for the lobby; the game scene gets the game's start if it lacks one.</summary>
+		/// <summary>A host that starts afresh and waits for the lobby.</summary>
 		public Play Host(string prefsPath = null)
 		{
 			var play = new Play(prefsPath);
-			Action<string> build = Engine.SceneBuilder;
-			Engine.SceneBuilder = name =>
-			{
-				build(name);
-				if (name == "testmain2" && UnityEngine.Object.FindObjectOfType<GameManager>() == null)
-				{
-					GameObject ui = MenuScene.UiRoot();
-					GameObject gm = Build.Obj("GameManager", (Transform)null);
-					Build.Add<GameManager>(gm);
-					Scenes.Activate(ui, gm);
-				}
-			};
 			play.Do("frames 60");
 			return play;
 		}

@@ -66,6 +66,7 @@ namespace Tests
 			using var ann = new Peer(net, "Ann").Create("AnnsGame", 4);
 			var play = net.Host();
 			play.Do("tap btnMenuMulti", "frames 1", "tap AnnsGame", "frames 30");
+			Assert.Equal(("4", "today"), (pubs.Instance.room_mp, pubs.Instance.room_sd));
 			Assert.Equal("AnnsGame", PhotonNetwork.room.name);
 			Assert.Equal(ann.Actor, PhotonNetwork.masterClient.ID);
 			Assert.Equal(2, PhotonNetwork.playerList.Length);
@@ -117,11 +118,11 @@ namespace Tests
 			var ann = new Peer(net, "Ann").Create("AnnsGame", 4);
 			var play = net.Host();
 			play.Do("tap btnMenuMulti", "frames 1", "tap AnnsGame", "frames 30");
-			Assert.False(PhotonNetwork.isMasterClient);
+			using var bob = new Peer(net, "Bob").JoinRandom();
 			ann.Dispose();
 			play.Do("frames 2");
-			Assert.True(PhotonNetwork.isMasterClient);
-			Assert.Single(PhotonNetwork.playerList);
+			Assert.Equal(PhotonNetwork.player.ID, MasterManager.instance.masterID);
+			Assert.Equal(1, bob.Heard("rpc_sendping")[0]);
 		}
 	}
 }
