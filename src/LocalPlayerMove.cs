@@ -215,7 +215,7 @@ public class LocalPlayerMove : MonoBehaviour
 		}
 		else
 		{
-			foreach(GameObject go in underWaterEffects)
+			foreach(GameObject go in GameManager.instance.underWaterEffects)
 			{
 				go.SetActive(false);
 			}

@@ -63,6 +63,7 @@ public class UI_DeathScreen : UI_Menu
     public void OnRespawnClick()
     {
         AdManager.instance.showInterstitial ();
+        StopCoroutine("EndAnim");
         StartCoroutine("RespawnFallback");
     }
 

@@ -201,7 +201,7 @@ public class UI_PlayerHUD : UI_Menu
 
     public void UpdateStateDisplay(PlayerState state)
     {
-        previousPlayerState = currentPlayerState;
+        if (state != currentPlayerState) previousPlayerState = currentPlayerState;
         currentPlayerState = state;
 
         PlayerWeapon currentWeapon = PlayerWeapon.None;

@@ -498,6 +498,7 @@ public class Zombie : MonoBehaviour {
         PView.RPC( "TakeHit", PhotonTargets.All, damageDone, attackerId, hitPoint );
 
         if(currentHealth <= 0.0f && currentHealth + damageDone > 0.0f) {
+            aa.instance.ppzkills++;
             if(Type == ZombieType.Infected) {
                 aa.instance.ppzcoins++;
                 if(UI_PlayerHudChatSystem.I != null) {

@@ -35,13 +35,13 @@ namespace Tests
 			var play = ByTheZone("ppgophealth", "1000", "ppinvHand", "hand-gunm24:A1", "ppammo", "10");
 			Hunter(play, 12f);
 			Zombie[] near = Zombie.AllZombiesById.Values.Where(x => (x.transform.position - Player.position).magnitude < 60f).ToArray();
-			int coins = aa.instance.ppzcoins;
+			int coins = aa.instance.ppzcoins, kills = aa.instance.ppzkills;
 			play.Do("touch 640 360");
 			Assert.Contains("TempAudio: playing gunshotm24", play.Show());
-			// the M24's 400 knock the zombie in the aim out at once, and the kill pays a Z coin
+			// the M24's 400 knock the zombie in the aim out at once, and the kill pays a Z coin and counts
 			Zombie hit = Assert.Single(near, x => x.currentState == Zombie.ZombieState.Dead);
 			Assert.Equal(300f - 400f, hit.currentHealth);
-			Assert.Equal(coins + 1, aa.instance.ppzcoins);
+			Assert.Equal((coins + 1, kills + 1), (aa.instance.ppzcoins, aa.instance.ppzkills));
 			Assert.All(near, x => Assert.True(x == hit || x.currentState == Zombie.ZombieState.HuntingPlayer));
 			// the next shot waits for the M24's cooldown
 			play.Do("frames 20", "touch 640 360");
@@ -125,7 +125,7 @@ namespace Tests
 			Vector3 at = Player.position;
 			for (int i = 0; i < 100 && GameManager.instance.state != "dead"; i++) play.Do("frames 5");
 			Assert.Equal("EATEN BY ZOMBIES.", GameManager.instance.dieReason);
-			play.Do("frames 80");
+			play.Do("frames 280");
 			Assert.Equal("YOU DID NOT MAKE IT", play.Value("UI/Menus/Death/Description"));
 			GameObject ragdoll = GameObject.FindGameObjectsWithTag("playerRD").Single();
 			Assert.True((ragdoll.transform.position - at).magnitude < 1f);

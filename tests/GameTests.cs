@@ -77,12 +77,15 @@ namespace Tests
 		[Fact]
 		public void ScopeSlowsTheLookTheSeaPutsThePlayerUnderWaterSwapAndSensitivityChangeThePads()
 		{
-			var play = Solo("ppinvHand", "hand-gunm24:A1", "ppgopos", "1", "ppgophealth", "1000", "ppgopx", "39", "ppgopz", "5");
+			var play = Solo("ppinvHand", "hand-gunm24:A1", "ppammo", "1", "ppgopos", "1", "ppgophealth", "1000", "ppgopx", "39", "ppgopz", "5");
 			play.Do("tap BtnScope");
 			Assert.Equal("scope", Gm.camMode);
 			play.Do("pad lookPad 1 0 30");
 			Assert.InRange(Player.eulerAngles.y, 4f, 5f);
-			play.Do("tap BtnScope", "key D 30");
+			// a shot in the scope, and the HUD's buttons come back with the scope's end
+			play.Do("touch 640 360", "tap BtnScope");
+			Assert.True(Play.Find<UnityEngine.UI.Button>("BtnInventory").gameObject.activeSelf);
+			play.Do("key D 30");
 			Assert.True(Player.position.x > 40f);
 			Assert.All(Gm.underWaterEffects, e => Assert.True(e.activeSelf));
 			play.Do("key A 30", "tap BtnPause", "tap swapControlsToggle", "slide sensitivitySlider 3", "tap btnResume");
@@ -91,6 +94,14 @@ namespace Tests
 			play.Do("pad lookPad 0 1 30", "key D 30");
 			Assert.True(Player.position.z - z > 5f);
 			Assert.InRange(Mathf.DeltaAngle(yaw, Player.eulerAngles.y), 160f, 175f);
+			// starving in the sea: the under-water effects end with the death
+			play.Do("pad lookPad -1 0 30");
+			Assert.True(Gm.underWaterEffects[0].activeSelf);
+			PlayerManager.instance.food = 0;
+			PlayerManager.instance.health = 1;
+			play.Do("frames 10");
+			Assert.Equal("dead", Gm.state);
+			Assert.False(Gm.underWaterEffects[0].activeSelf);
 		}
 
 		[Fact]
