@@ -146,7 +146,8 @@ namespace Tests
 			Assert.Equal("1", Saved(play, "ppswapcontrols"));
 			Assert.Equal("3", Saved(play, "ppsens"));
 			play = new Play(play.PrefsPath);
-			play.Do("frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90", "tap BtnPause");
+			// the app in the background and back: the game is paused
+			play.Do("frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90", "background");
 			Assert.Equal("on", play.Value("UI/Menus/Pause/swapControlsToggle"));
 			Assert.Equal("3", play.Value("UI/Menus/Pause/sensitivitySlider"));
 		}

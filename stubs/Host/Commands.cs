@@ -1,5 +1,5 @@
 // Part of the host program that plays the engine's part: the typed commands (frames, tap, type, slide, key,
-// pad, touch, show, quit) as a player's hands and eyes.
+// pad, touch, background, show, quit) as a player's hands and eyes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,6 +30,7 @@ namespace Host
 					case "pad": return Pad(w[1], Float(w, 2), Float(w, 3), Int(w, 4, 1));
 					case "touch": return Touch(Float(w, 1), Float(w, 2));
 					case "show": return Show();
+					case "background": return Background();
 					case "quit": Application.Quit(); return string.Empty;
 					default: return "unknown command: " + w[0];
 				}
@@ -131,6 +132,17 @@ namespace Host
 			panel.Raise(EventTriggerType.PointerDown, data);
 			panel.Raise(EventTriggerType.PointerClick, data);
 			panel.Raise(EventTriggerType.PointerUp, data);
+			Game.Frames(1);
+			return string.Empty;
+		}
+
+		/// <summary>The app goes to the background and comes back: the engine's focus and pause messages to every script.</summary>
+		public static string Background()
+		{
+			Engine.Broadcast("OnApplicationFocus", false, true);
+			Engine.Broadcast("OnApplicationPause", true, true);
+			Engine.Broadcast("OnApplicationPause", false, true);
+			Engine.Broadcast("OnApplicationFocus", true, true);
 			Game.Frames(1);
 			return string.Empty;
 		}
