@@ -5,14 +5,13 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
-	public enum Gender { Unknown, Male, Female }
+	public enum AdPosition { Top, Bottom }
+	public enum Gender { Unknown, Male }
 	public class AdSize
 	{
 		public readonly int Width, Height;
 		public AdSize(int width, int height) { Width = width; Height = height; }
 		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
 	}
 	public class AdFailedToLoadEventArgs : EventArgs { public string Message { get; set; } }
 
@@ -24,7 +23,6 @@ namespace GoogleMobileAds.Api
 			public Builder SetGender(Gender gender) => this;
 			public Builder SetBirthday(DateTime birthday) => this;
 			public Builder TagForChildDirectedTreatment(bool tag) => this;
-			public Builder AddTestDevice(string id) => this;
 			public AdRequest Build() => new AdRequest();
 		}
 	}
@@ -42,7 +40,6 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request) { Loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
 		public void Show() { if (Loaded) Visible = true; }
 		public void Hide() { Visible = false; }
-		public void Destroy() { Visible = false; Loaded = false; }
 	}
 }
 

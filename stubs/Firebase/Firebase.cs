@@ -12,8 +12,6 @@ namespace Firebase.Analytics
 		public readonly string Name;
 		public readonly object Value;
 		public Parameter(string name, string value) { Name = name; Value = value; }
-		public Parameter(string name, long value) { Name = name; Value = value; }
-		public Parameter(string name, double value) { Name = name; Value = value; }
 		public override string ToString() => Name + "=" + Value;
 	}
 
@@ -22,11 +20,7 @@ namespace Firebase.Analytics
 		public const string EventAppOpen = "app_open";
 		public static void LogEvent(string name) { Write(name); }
 		public static void LogEvent(string name, string parameterName, string parameterValue) { Write(name, new Parameter(parameterName, parameterValue)); }
-		public static void LogEvent(string name, string parameterName, int parameterValue) { Write(name, new Parameter(parameterName, parameterValue)); }
-		public static void LogEvent(string name, string parameterName, double parameterValue) { Write(name, new Parameter(parameterName, parameterValue)); }
 		public static void LogEvent(string name, params Parameter[] parameters) { Write(name, parameters); }
-		public static void SetUserProperty(string name, string property) { }
-		public static void SetCurrentScreen(string screenName, string screenClass) { Write("screen_view", new Parameter("screen", screenName ?? string.Empty)); }
 		static void Write(string name, params Parameter[] parameters)
 		{
 			Console.WriteLine("[Analytics] " + name + (parameters.Length > 0 ? " " + string.Join(" ", parameters.Select(p => p.ToString())) : string.Empty));
@@ -37,7 +31,7 @@ namespace Firebase.Analytics
 namespace Firebase.RemoteConfig
 {
 	public enum LastFetchStatus { Success, Failure, Pending }
-	public enum FetchFailureReason { Invalid, Throttled, Error }
+	public enum FetchFailureReason { Invalid }
 
 	public class ConfigInfo
 	{
@@ -62,7 +56,6 @@ namespace Firebase.RemoteConfig
 		public static ConfigInfo Info { get; } = new ConfigInfo();
 		public static void SetDefaults(IDictionary<string, object> values) { foreach (var p in values) defaults[p.Key] = p.Value; }
 		public static ConfigValue GetValue(string key) => new ConfigValue(defaults.TryGetValue(key, out object v) ? v : null);
-		public static Task FetchAsync() => FetchAsync(TimeSpan.FromHours(12));
 		public static Task FetchAsync(TimeSpan cacheExpiration)
 		{
 			Info.LastFetchStatus = LastFetchStatus.Success;

@@ -16,8 +16,6 @@ public class LTDescr
 	internal bool done;
 	public LTDescr setEase(LeanTweenType type) { ease = type; return this; }
 	public LTDescr setOnComplete(Action action) { onComplete = action; return this; }
-	public LTDescr setDelay(float delay) { passed = -delay; return this; }
-	public LTDescr setLoopPingPong() => this;
 
 	internal static float Ease(LeanTweenType t, float x)
 	{
@@ -68,10 +66,7 @@ public static class LeanTween
 	public static LTDescr value(GameObject go, string callOnUpdate, float from, float to, float time) =>
 		Add(go, from, to, time, v => go.SendMessage(callOnUpdate, v, SendMessageOptions.DontRequireReceiver));
 
-	public static LTDescr value(GameObject go, Action<float> callOnUpdate, float from, float to, float time) => Add(go, from, to, time, callOnUpdate);
-
 	public static void cancel(GameObject go) { foreach (LTDescr d in tweens.Where(t => t.target == go).ToList()) { d.done = true; tweens.Remove(d); } }
-	public static bool isTweening(GameObject go) => tweens.Any(t => t.target == go && !t.done);
 
 	static void Update()
 	{

@@ -16,22 +16,19 @@ namespace ExitGames.Client.Photon
 	public class Hashtable : Dictionary<object, object>
 	{
 		public Hashtable() { }
-		public Hashtable(int capacity) : base(capacity) { }
 		public new object this[object key]
 		{
 			get { return key != null && TryGetValue(key, out object v) ? v : null; }
 			set { base[key] = value; }
 		}
 		public void Merge(IDictionary<object, object> other) { if (other != null) foreach (var p in other) this[p.Key] = p.Value; }
-		public object Clone() { var h = new Hashtable(); h.Merge(this); return h; }
 		public override string ToString() => "{" + string.Join(", ", this.Select(p => p.Key + "=" + p.Value)) + "}";
 	}
-	public enum ConnectionProtocol { Udp, Tcp }
 }
 
 namespace ExitGames.Client.Photon.LoadBalancing
 {
-	public enum ClientState { Uninitialized, PeerCreated, Queued, Authenticated, JoinedLobby, DisconnectingFromMasterserver, ConnectingToGameserver, ConnectedToGameserver, Joining, Joined, Leaving, DisconnectingFromGameserver, ConnectingToMasterserver, QueuedComingFromGameserver, Disconnecting, Disconnected, ConnectedToMaster, ConnectingToNameServer, ConnectedToNameServer, DisconnectingFromNameServer, Authenticating }
+	public enum ClientState { Uninitialized, PeerCreated, Queued, Authenticated, JoinedLobby, DisconnectingFromMasterserver, ConnectingToGameserver, ConnectedToGameserver, Joining, Joined, Leaving, DisconnectingFromGameserver, ConnectingToMasterserver, QueuedComingFromGameserver, Disconnecting, Disconnected, ConnectedToMaster }
 	public class LoadBalancingClient
 	{
 		public Action<ClientState> OnStateChangeAction;
@@ -45,15 +42,8 @@ namespace ExitGames.Client.Photon.LoadBalancing
 }
 
 public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
 public enum ViewSynchronization { Off, ReliableDeltaCompressed, Unreliable, UnreliableOnChange }
-public enum OnSerializeTransform { OnlyPosition, OnlyRotation, OnlyScale, PositionAndRotation, All }
-public enum OnSerializeRigidBody { OnlyVelocity, OnlyAngularVelocity, All }
-public enum OwnershipOption { Fixed, Takeover, Request }
-public enum LobbyType : byte { Default = 0, SqlLobby = 2, AsyncRandomLobby = 3 }
-public enum DisconnectCause { DisconnectByServerUserLimit, ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByServerLogic, Exception, InvalidAuthentication, MaxCcuReached, InvalidRegion, SecurityExceptionOnConnect, DisconnectByClientTimeout, InternalReceiveException, AuthenticationTicketExpired }
-public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
-public enum CloudRegionCode { eu = 0, us = 1, asia = 2, jp = 3, au = 5, usw = 6, sa = 7, cae = 8, kr = 9, @in = 10, none = 4 }
+public enum DisconnectCause { DisconnectByServerUserLimit, ExceptionOnConnect, DisconnectByServerTimeout }
 
 [AttributeUsage(AttributeTargets.Method)] public class PunRPC : Attribute { }
 [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
@@ -67,31 +57,22 @@ public class AuthenticationValues
 
 public class TypedLobby
 {
-	public string Name = string.Empty;
-	public LobbyType Type;
 	public static readonly TypedLobby Default = new TypedLobby();
 	public TypedLobby() { }
-	public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
 }
 
 public class RoomOptions
 {
 	public byte MaxPlayers;
-	public bool IsVisible = true, IsOpen = true, CleanupCacheOnLeave = true, PublishUserId;
+	public bool IsVisible = true, IsOpen = true;
 	public Hashtable CustomRoomProperties;
 	public string[] CustomRoomPropertiesForLobby = new string[0];
-	public bool isVisible { get { return IsVisible; } set { IsVisible = value; } }
-	public bool isOpen { get { return IsOpen; } set { IsOpen = value; } }
-	public byte maxPlayers { get { return MaxPlayers; } set { MaxPlayers = value; } }
-	public Hashtable customRoomProperties { get { return CustomRoomProperties; } set { CustomRoomProperties = value; } }
-	public string[] customRoomPropertiesForLobby { get { return CustomRoomPropertiesForLobby; } set { CustomRoomPropertiesForLobby = value; } }
 }
 
 public class RoomInfo
 {
 	protected internal string nameField;
 	protected internal Hashtable props = new Hashtable();
-	public string Name => nameField;
 	public string name => nameField;
 	public int PlayerCount { get; protected internal set; }
 	public int playerCount => PlayerCount;
@@ -99,9 +80,6 @@ public class RoomInfo
 	public byte maxPlayers => MaxPlayers;
 	public bool IsOpen { get; protected internal set; } = true;
 	public bool IsVisible { get; protected internal set; } = true;
-	public bool open => IsOpen;
-	public bool visible => IsVisible;
-	public bool removedFromList { get; protected internal set; }
 	public Hashtable CustomProperties => props;
 	public Hashtable customProperties => props;
 	public override string ToString() => "Room: '" + nameField + "' " + PlayerCount + "/" + MaxPlayers;
@@ -119,17 +97,7 @@ public class Room : RoomInfo
 		PropertiesListedInLobby = options?.CustomRoomPropertiesForLobby ?? new string[0];
 	}
 	public string[] PropertiesListedInLobby { get; internal set; }
-	public new int PlayerCount { get { return PhotonNetwork.playerList.Length; } }
-	public new int playerCount => PlayerCount;
 	public int MasterClientId { get; internal set; }
-	public void SetCustomProperties(Hashtable propertiesToSet)
-	{
-		props.Merge(propertiesToSet);
-		PhotonCloud.SetRoomProperties(propertiesToSet);
-		PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
-	}
-	public new bool open { get { return IsOpen; } set { IsOpen = value; } }
-	public new bool visible { get { return IsVisible; } set { IsVisible = value; } }
 }
 
 public class PhotonPlayer : IComparable<PhotonPlayer>
@@ -138,13 +106,8 @@ public class PhotonPlayer : IComparable<PhotonPlayer>
 	public readonly bool isLocal;
 	string nick = string.Empty;
 	public Hashtable CustomProperties { get; internal set; } = new Hashtable();
-	public Hashtable customProperties => CustomProperties;
-	public object TagObject;
-	public string UserId { get; internal set; }
-	public string userId => UserId;
 
 	public PhotonPlayer(bool isLocal, int actorID, string name) { this.isLocal = isLocal; ID = actorID; nick = name ?? string.Empty; }
-	public int ActorNumber => ID;
 	public string NickName
 	{
 		get { return nick; }
@@ -152,8 +115,6 @@ public class PhotonPlayer : IComparable<PhotonPlayer>
 	}
 	public string name { get { return NickName; } set { NickName = value; } }
 	public bool IsMasterClient => PhotonNetwork.masterClient == this;
-	public bool isMasterClient => IsMasterClient;
-	public bool IsLocal => isLocal;
 	internal void SetNameQuietly(string n) { nick = n ?? string.Empty; }
 	public void SetCustomProperties(Hashtable propertiesToSet)
 	{
@@ -162,8 +123,6 @@ public class PhotonPlayer : IComparable<PhotonPlayer>
 		PhotonNetwork.SendMonoMessage("OnPhotonPlayerPropertiesChanged", new object[] { this, propertiesToSet });
 	}
 	public static PhotonPlayer Find(int ID) => PhotonNetwork.playerList.FirstOrDefault(p => p.ID == ID);
-	public PhotonPlayer Get(int id) => Find(id);
-	public PhotonPlayer GetNext() => PhotonNetwork.playerList.OrderBy(p => p.ID).FirstOrDefault(p => p.ID > ID);
 	public int CompareTo(PhotonPlayer other) => other == null ? 1 : ID.CompareTo(other.ID);
 	public override string ToString() => "#" + ID.ToString("00") + " '" + nick + "'" + (IsMasterClient ? "(master)" : "");
 }
@@ -189,26 +148,15 @@ public class PhotonStream
 		data = incomingData == null ? new List<object>() : new List<object>(incomingData);
 	}
 	public bool isWriting => write;
-	public bool isReading => !write;
 	public int Count => data.Count;
 	public object ReceiveNext() => readPos < data.Count ? data[readPos++] : null;
-	public object PeekNext() => readPos < data.Count ? data[readPos] : null;
 	public void SendNext(object obj) { if (write) data.Add(obj); }
 	public object[] ToArray() => data.ToArray();
 	void Ser<T>(ref T value) { if (write) data.Add(value); else if (readPos < data.Count) value = (T)data[readPos++]; }
-	public void Serialize(ref bool v) { Ser(ref v); }
 	public void Serialize(ref int v) { Ser(ref v); }
-	public void Serialize(ref string v) { Ser(ref v); }
-	public void Serialize(ref char v) { Ser(ref v); }
-	public void Serialize(ref short v) { Ser(ref v); }
 	public void Serialize(ref float v) { Ser(ref v); }
-	public void Serialize(ref PhotonPlayer v) { Ser(ref v); }
 	public void Serialize(ref Vector3 v) { Ser(ref v); }
-	public void Serialize(ref Vector2 v) { Ser(ref v); }
-	public void Serialize(ref Quaternion v) { Ser(ref v); }
 }
-
-public interface IPunObservable { void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info); }
 
 namespace Photon
 {
@@ -216,7 +164,6 @@ namespace Photon
 	{
 		PhotonView cachedView;
 		public PhotonView photonView { get { if (cachedView == null) cachedView = PhotonView.Get(this); return cachedView; } }
-		public PhotonView networkView => photonView;
 	}
 
 	public class PunBehaviour : MonoBehaviour
@@ -228,7 +175,6 @@ namespace Photon
 		public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
 		public virtual void OnCreatedRoom() { }
 		public virtual void OnJoinedLobby() { }
-		public virtual void OnLeftLobby() { }
 		public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) { }
 		public virtual void OnConnectionFail(DisconnectCause cause) { }
 		public virtual void OnDisconnectedFromPhoton() { }
@@ -239,7 +185,6 @@ namespace Photon
 		public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
 		public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
 		public virtual void OnConnectedToMaster() { }
-		public virtual void OnPhotonMaxCccuReached() { }
 		public virtual void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged) { }
 		public virtual void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps) { }
 	}
@@ -249,14 +194,11 @@ public class PhotonView : Photon.MonoBehaviour
 {
 	public int viewIdField;
 	public int ownerIdField;
-	public int instantiationId;
 	public object[] instantiationDataField;
-	public bool isSceneViewField;
 	public ViewSynchronization synchronization = ViewSynchronization.UnreliableOnChange;
-	public OwnershipOption ownershipTransfer;
 	public UnityEngine.Component observed;
 	public List<UnityEngine.Component> ObservedComponents = new List<UnityEngine.Component>();
-	public int group, prefix = -1;
+	public int prefix = -1;
 	bool registered;
 	internal int madeInFrame;
 
@@ -272,11 +214,8 @@ public class PhotonView : Photon.MonoBehaviour
 		}
 	}
 	public int ownerId { get { return ownerIdField; } set { ownerIdField = value; } }
-	public int OwnerActorNr => ownerIdField;
-	public int CreatorActorNr => viewIdField / PhotonNetwork.MAX_VIEW_IDS;
 	public bool isSceneView => ownerIdField == 0;
 	public PhotonPlayer owner => PhotonPlayer.Find(ownerIdField);
-	public bool isOwnerActive => ownerIdField != 0 && owner != null;
 	public object[] instantiationData { get { return instantiationDataField; } set { instantiationDataField = value; } }
 	public bool isMine => PhotonNetwork.offlineMode || ownerIdField == PhotonNetwork.player.ID || (ownerIdField == 0 && PhotonNetwork.isMasterClient);
 
@@ -293,15 +232,10 @@ public class PhotonView : Photon.MonoBehaviour
 	}
 
 	public static PhotonView Get(UnityEngine.Component component) => component?.GetComponent<PhotonView>() ?? component?.GetComponentInParent<PhotonView>();
-	public static PhotonView Get(GameObject gameObj) => gameObj?.GetComponent<PhotonView>() ?? gameObj?.GetComponentInParent<PhotonView>();
 	public static PhotonView Find(int viewID) => PhotonNetwork.Views.TryGetValue(viewID, out PhotonView v) && v != null ? v : null;
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters) { PhotonNetwork.RPC(this, methodName, target, null, parameters); }
 	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters) { PhotonNetwork.RPC(this, methodName, PhotonTargets.All, targetPlayer, parameters); }
-	public void RpcSecure(string methodName, PhotonTargets target, bool encrypt, params object[] parameters) { RPC(methodName, target, parameters); }
-	public void TransferOwnership(int newOwnerId) { ownerIdField = newOwnerId; }
-	public void TransferOwnership(PhotonPlayer newOwner) { ownerIdField = newOwner.ID; }
-	public void RequestOwnership() { }
 
 	internal IEnumerable<UnityEngine.Component> Observed()
 	{
@@ -313,7 +247,6 @@ public class PhotonView : Photon.MonoBehaviour
 
 public static partial class PhotonNetwork
 {
-	public const string versionPUN = "1.80";
 	public const int MAX_VIEW_IDS = 1000;
 	internal static readonly Dictionary<int, PhotonView> Views = new Dictionary<int, PhotonView>();
 	static bool offline;
@@ -323,17 +256,11 @@ public static partial class PhotonNetwork
 	static int frameOfLastSerialize;
 	static bool hooked;
 
-	public static ServerSettings PhotonServerSettings = new ServerSettings();
-	public static PhotonLogLevel logLevel = PhotonLogLevel.ErrorsOnly;
 	public static bool autoJoinLobby = true;
-	public static bool automaticallySyncScene;
 	public static bool autoCleanUpPlayerObjects = true;
-	public static bool isMessageQueueRunning = true;
 	public static int sendRate = 20;
 	public static int sendRateOnSerialize = 10;
-	public static float precisionForVectorSynchronization = 9.9E-05f;
 	public static AuthenticationValues AuthValues;
-	public static TypedLobby lobby = TypedLobby.Default;
 	public static string gameVersion;
 
 	public static PhotonPlayer player => localPlayer;
@@ -365,26 +292,16 @@ public static partial class PhotonNetwork
 	}
 
 	public static bool connected => offline || PhotonCloud.Connected;
-	public static bool connecting => !offline && PhotonCloud.Connecting;
 	public static bool connectedAndReady => offline || PhotonCloud.Ready;
-	public static ConnectionState connectionState => offline || PhotonCloud.Connected ? ConnectionState.Connected : PhotonCloud.Connecting ? ConnectionState.Connecting : ConnectionState.Disconnected;
-	public static ExitGames.Client.Photon.LoadBalancing.ClientState connectionStateDetailed =>
-		offline ? (offlineRoom != null ? ExitGames.Client.Photon.LoadBalancing.ClientState.Joined : ExitGames.Client.Photon.LoadBalancing.ClientState.ConnectedToMaster) : PhotonCloud.State;
 	public static bool insideLobby => !offline && PhotonCloud.InLobby;
 	public static bool inRoom => room != null;
 	public static Room room => offline ? offlineRoom : PhotonCloud.CurrentRoom;
 	public static PhotonPlayer masterClient => offline ? (offlineRoom != null ? localPlayer : null) : PhotonCloud.MasterClient;
 	public static bool isMasterClient => offline || (masterClient != null && masterClient.ID == localPlayer.ID);
-	public static bool isNonMasterClientInRoom => !isMasterClient && room != null;
 	public static PhotonPlayer[] playerList => offline ? (offlineRoom != null ? new[] { localPlayer } : new PhotonPlayer[0]) : PhotonCloud.Players;
-	public static PhotonPlayer[] otherPlayers => playerList.Where(p => p.ID != localPlayer.ID).ToArray();
 	public static int countOfRooms => offline ? 0 : PhotonCloud.RoomCount;
-	public static int countOfPlayers => offline ? 1 : PhotonCloud.PlayersOnline;
-	public static int countOfPlayersInRooms => countOfPlayers;
-	public static int countOfPlayersOnMaster => 0;
 	public static int ServerTimestamp => offline || !PhotonCloud.Connected ? (int)(Time.time * 1000f) : PhotonCloud.ServerTimestamp;
 	public static double time => offline || !PhotonCloud.Connected ? Time.time : (uint)PhotonCloud.ServerTimestamp / 1000.0;
-	public static int GetPing() => offline ? 0 : 20;
 	public static RoomInfo[] GetRoomList() => offline ? new RoomInfo[0] : PhotonCloud.RoomList;
 
 	public static bool ConnectUsingSettings(string gameVersion)
@@ -395,7 +312,6 @@ public static partial class PhotonNetwork
 		EnsureHook();
 		return PhotonCloud.Connect(gameVersion);
 	}
-	public static bool Reconnect() => ConnectUsingSettings(gameVersion);
 
 	public static void Disconnect()
 	{
@@ -446,7 +362,6 @@ public static partial class PhotonNetwork
 		}
 		return PhotonCloud.LeaveRoom();
 	}
-	public static bool JoinLobby() => !offline && PhotonCloud.JoinLobby();
 	public static bool LeaveLobby() => !offline && PhotonCloud.LeaveLobby();
 
 	static void EnterOfflineRoom(string roomName, RoomOptions options, bool created)
@@ -462,7 +377,6 @@ public static partial class PhotonNetwork
 		if (customProperties == null) { localPlayer.CustomProperties.Clear(); return; }
 		localPlayer.SetCustomProperties(customProperties);
 	}
-	public static void SetMasterClient(PhotonPlayer p) { if (!offline) PhotonCloud.SetMasterClient(p.ID); }
 
 	// ---------------- views, instantiation, RPC ----------------
 	/// <summary>The lowest free scene view ID: a scene's views count from 1 in build order on every client, as the
@@ -532,7 +446,6 @@ public static partial class PhotonNetwork
 		return go;
 	}
 
-	public static void Destroy(PhotonView targetView) { if (targetView != null) Destroy(targetView.gameObject); }
 	public static void Destroy(GameObject targetGo)
 	{
 		if (targetGo == null) return;
@@ -660,13 +573,6 @@ public static partial class PhotonNetwork
 	}
 }
 
-public class ServerSettings
-{
-	public string ServerAddress = "127.0.0.1";
-	public int ServerPort = 5055;
-	public string AppID = string.Empty;
-}
-
 // ---------------- Photon Voice ----------------
 public static class PhotonVoiceNetwork
 {
@@ -686,8 +592,6 @@ public class PhotonVoiceRecorder : Photon.MonoBehaviour
 {
 	public bool Transmit;
 	public bool Detect;
-	public bool IsTransmitting => Transmit && PhotonVoiceNetwork.ClientState == ExitGames.Client.Photon.LoadBalancing.ClientState.Joined;
-	public bool VoiceDetector => Detect;
 }
 
 public class PhotonVoiceSpeaker : Photon.MonoBehaviour
@@ -701,5 +605,4 @@ public class PhotonVoiceSpeaker : Photon.MonoBehaviour
 			return r != null && r.Transmit && PhotonVoiceNetwork.ClientState == ExitGames.Client.Photon.LoadBalancing.ClientState.Joined;
 		}
 	}
-	public bool IsLinked => true;
 }

@@ -167,7 +167,6 @@ public static class PhotonCloud
 	public static PhotonPlayer[] Players => players.ToArray();
 	public static RoomInfo[] RoomList => roomList;
 	public static int RoomCount => roomCount;
-	public static int PlayersOnline => playersOnline;
 	public static int ServerTimestamp => serverTimeAtWelcome + (int)sinceWelcome.ElapsedMilliseconds;
 
 	public static bool Connect(string gameVersion)
@@ -232,12 +231,6 @@ public static class PhotonCloud
 		link.Send("leave");
 		return true;
 	}
-	public static bool JoinLobby()
-	{
-		if (state != ClientState.ConnectedToMaster) return false;
-		link.Send("lobby", true);
-		return true;
-	}
 	public static bool LeaveLobby()
 	{
 		if (state != ClientState.JoinedLobby) return false;
@@ -247,10 +240,8 @@ public static class PhotonCloud
 	}
 
 	static void InRoom(params object[] frame) { if (room != null) link?.Send(frame); }
-	public static void SetRoomProperties(Hashtable props) { InRoom("rprops", props); }
 	public static void SetPlayerName(string name) { link?.Send("name", name); }
 	public static void SetPlayerProperties(Hashtable props) { InRoom("pprops", props); }
-	public static void SetMasterClient(int id) { InRoom("master", id); }
 	public static void SendInstantiate(string prefab, Vector3 pos, Quaternion rot, int[] ids, object[] data, bool scene) { InRoom("inst", prefab, pos, rot, ids, data, scene); }
 	public static void SendDestroy(int viewId) { InRoom("destroy", viewId); }
 	/// <summary>target: "others", "all" (back to the sender too), "master" or "player" (playerId).</summary>

@@ -6,10 +6,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum ProductType { Consumable, NonConsumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined }
+	public enum InitializationFailureReason { PurchasingUnavailable }
 
 	public class ProductDefinition
 	{
@@ -22,9 +22,6 @@ namespace UnityEngine.Purchasing
 	{
 		public string localizedPriceString { get; } = "$0.00";
 		public string localizedTitle { get; }
-		public string localizedDescription { get; } = string.Empty;
-		public string isoCurrencyCode { get; } = "USD";
-		public decimal localizedPrice { get; }
 		internal ProductMetadata(string title) { localizedTitle = title; }
 	}
 	public class Product
@@ -33,7 +30,6 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata { get; }
 		public bool availableToPurchase => true;
 		public bool hasReceipt { get; internal set; }
-		public string receipt { get; internal set; }
 		public string transactionID { get; internal set; }
 		internal Product(ProductDefinition d) { definition = d; metadata = new ProductMetadata(d.id); }
 	}
@@ -43,7 +39,6 @@ namespace UnityEngine.Purchasing
 		internal ProductCollection(IEnumerable<Product> products) { this.products = products.ToList(); }
 		public Product[] all => products.ToArray();
 		public Product WithID(string id) => products.FirstOrDefault(p => p.definition.id == id);
-		public Product WithStoreSpecificID(string id) => WithID(id);
 	}
 	public class PurchaseEventArgs
 	{
@@ -55,8 +50,6 @@ namespace UnityEngine.Purchasing
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 	public interface IStoreExtension { }
 	public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
@@ -65,14 +58,8 @@ namespace UnityEngine.Purchasing
 	public interface IStoreListener
 	{
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
-	}
-
-	public class IDs : Dictionary<string, string>
-	{
-		public void Add(string id, params string[] stores) { this[id] = id; }
 	}
 
 	public interface IPurchasingModule { }
@@ -86,8 +73,6 @@ namespace UnityEngine.Purchasing
 		internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
 		public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id, type)); return this; }
-		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) => AddProduct(id, type);
-		public T Configure<T>() where T : class => null;
 	}
 
 	/// <summary>The store: purchases are not paid, so each one fails.</summary>
@@ -107,7 +92,6 @@ namespace UnityEngine.Purchasing
 			readonly IStoreListener listener;
 			public ProductCollection products { get; }
 			public Store(IStoreListener listener, IEnumerable<Product> products) { this.listener = listener; this.products = new ProductCollection(products); }
-			public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
 			public void InitiatePurchase(Product product)
 			{
 				if (product == null) return;
@@ -116,7 +100,6 @@ namespace UnityEngine.Purchasing
 				product.hasReceipt = true; product.transactionID = Guid.NewGuid().ToString("N");
 				listener.ProcessPurchase(new PurchaseEventArgs(product));
 			}
-			public void ConfirmPendingPurchase(Product product) { }
 			public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
 			public void RestoreTransactions(Action<bool> callback) { Debug.Log("[Store] restore: nothing to restore"); callback?.Invoke(true); }
 		}

@@ -10,7 +10,6 @@ public class CarController : MonoBehaviour
 	public float Acceleration = 8f;
 	public bool IsActuallyBoat;
 	public float CurrentSteerAngle { get; private set; }
-	public float CurrentSpeed => rb != null ? rb.velocity.magnitude : 0f;
 	public float AccelInput { get; private set; }
 	public float BrakeInput { get; private set; }
 	bool moving;
@@ -51,7 +50,7 @@ public class CarController : MonoBehaviour
 public class ProtectCameraFromWallClip : MonoBehaviour
 {
 	public Transform pivot;
-	public float clipMoveTime = 0.05f, returnTime = 0.4f, sphereCastRadius = 0.1f, closestDistance = 0.5f;
+	public float sphereCastRadius = 0.1f, closestDistance = 0.5f;
 	public bool protecting { get; private set; }
 	public string dontClipTag = "Player";
 

@@ -26,14 +26,10 @@ namespace UnityEngine.AI
 		}
 	}
 
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
-
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f, baseOffset;
-		public bool updatePosition = true, updateRotation = true, autoBraking = true, autoRepath = true;
-		public ObstacleAvoidanceType obstacleAvoidanceType;
-		public int avoidancePriority = 50;
+		public float speed = 3.5f, stoppingDistance;
+		public bool updatePosition = true, updateRotation = true;
 		Vector3 dest;
 		bool hasDest;
 		Vector3 next;
@@ -43,17 +39,9 @@ namespace UnityEngine.AI
 		public Vector3 destination { get { return hasDest ? dest : nextPosition; } set { SetDestination(value); } }
 		public Vector3 nextPosition { get { return nextSet ? next : transform.position; } set { next = value; nextSet = true; } }
 		public Vector3 steeringTarget => hasDest ? dest : nextPosition;
-		public bool hasPath => hasDest;
-		public bool pathPending => false;
-		public bool isOnNavMesh => enabled;
-		public float remainingDistance => hasDest ? Vector3.Distance(nextPosition, dest) : 0f;
 
 		public bool SetDestination(Vector3 target) { dest = target; hasDest = true; return true; }
 		public bool Warp(Vector3 p) { transform.position = p; next = p; nextSet = true; hasDest = false; return true; }
-		public void ResetPath() { hasDest = false; }
-		public void Stop() { isStopped = true; }
-		public void Resume() { isStopped = false; }
-		public void Move(Vector3 offset) { nextPosition = nextPosition + offset; if (updatePosition) transform.position = nextPosition; }
 
 		void Step(float dt)
 		{
@@ -86,5 +74,4 @@ namespace UnityEngine.AI
 			foreach (NavMeshAgent a in all.ToList()) if (a.isActiveAndEnabled) a.Step(Time.deltaTime);
 		}
 	}
-	public class NavMeshObstacle : Behaviour { public bool carving; }
 }

@@ -9,23 +9,13 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
 		public static Vector2 one => new Vector2(1, 1);
-		public static Vector2 up => new Vector2(0, 1);
-		public static Vector2 right => new Vector2(1, 0);
 		public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 		public float sqrMagnitude => x * x + y * y;
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? new Vector2(x / m, y / m) : zero; } }
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-		public static Vector2 ClampMagnitude(Vector2 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
@@ -47,7 +37,6 @@ namespace UnityEngine
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
 		public static Vector3 back => new Vector3(0, 0, -1);
@@ -55,14 +44,11 @@ namespace UnityEngine
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
-		public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
 		{
 			Vector3 d = target - current; float m = d.magnitude;
@@ -75,9 +61,6 @@ namespace UnityEngine
 			if (den < 1e-15f) return 0f;
 			return (float)(Math.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg);
 		}
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-		public static Vector3 Project(Vector3 v, Vector3 n) { float s = Dot(n, n); return s < 1e-15f ? zero : n * Dot(v, n) / s; }
-		public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n) => v - Project(v, n);
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -202,26 +185,11 @@ namespace UnityEngine
 			return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
 		}
 		public static float Angle(Quaternion a, Quaternion b) { float d = Math.Min(Math.Abs(Dot(a, b)), 1f); return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * Mathf.Rad2Deg); }
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float d = Dot(a, b);
-			if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			double th = Math.Acos(d), s = Math.Sin(th);
-			float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);
 			if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-		}
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-		{
-			float ang = Angle(from, to);
-			return ang == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegrees / ang));
 		}
 	}
 
@@ -230,50 +198,21 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Abs(float v) => Math.Abs(v);
-		public static int Abs(int v) => Math.Abs(v);
 		public static float Max(float a, float b) => Math.Max(a, b);
-		public static float Max(params float[] v) { float m = v[0]; foreach (float f in v) m = Math.Max(m, f); return m; }
 		public static int Max(int a, int b) => Math.Max(a, b);
 		public static float Min(float a, float b) => Math.Min(a, b);
-		public static int Min(int a, int b) => Math.Min(a, b);
-		public static float Sqrt(float v) => (float)Math.Sqrt(v);
-		public static float Sin(float v) => (float)Math.Sin(v);
-		public static float Cos(float v) => (float)Math.Cos(v);
-		public static float Tan(float v) => (float)Math.Tan(v);
-		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-		public static float Asin(float v) => (float)Math.Asin(v);
-		public static float Acos(float v) => (float)Math.Acos(v);
-		public static float Pow(float a, float b) => (float)Math.Pow(a, b);
 		public static float Sign(float v) => v >= 0f ? 1f : -1f;
 		public static float Floor(float v) => (float)Math.Floor(v);
-		public static float Ceil(float v) => (float)Math.Ceiling(v);
 		public static float Round(float v) => (float)Math.Round(v);
-		public static int RoundToInt(float v) => (int)Math.Round(v);
-		public static int FloorToInt(float v) => (int)Math.Floor(v);
-		public static int CeilToInt(float v) => (int)Math.Ceiling(v);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
 		public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); if (d > 180f) d -= 360f; return d; }
 		public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
 		public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime)
-		{
-			smoothTime = Math.Max(0.0001f, smoothTime); float omega = 2f / smoothTime, x = omega * Time.deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x), change = current - target;
-			float temp = (velocity + omega * change) * Time.deltaTime;
-			velocity = (velocity - omega * temp) * exp;
-			return target + (change + temp) * exp;
-		}
-		public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1E-44f);
 	}
 
 	public struct Color
@@ -282,39 +221,21 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color black => new Color(0, 0, 0, 1);
 		public static Color red => new Color(1, 0, 0, 1);
 		public static Color green => new Color(0, 1, 0, 1);
 		public static Color blue => new Color(0, 0, 1, 1);
-		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
 		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color gray => grey;
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public override bool Equals(object o) => o is Color c && c == this;
 		public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() >> 1;
 		public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-	}
-
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static implicit operator Color32(Color c) => new Color32((byte)(Mathf.Clamp01(c.r) * 255), (byte)(Mathf.Clamp01(c.g) * 255), (byte)(Mathf.Clamp01(c.b) * 255), (byte)(Mathf.Clamp01(c.a) * 255));
 	}
 
 	public struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMin => x; public float yMin => y; public float xMax => x + width; public float yMax => y + height;
-		public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-		public Vector2 size => new Vector2(width, height);
-		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
-		public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
 	}
 
 	public struct Ray
@@ -330,12 +251,10 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 		public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-		public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
 	}
 
 	public static class Random
@@ -344,7 +263,6 @@ namespace UnityEngine
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-		public static float value => (float)rng.NextDouble();
 		public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f); return v.normalized; } }
 		public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
 		public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	[Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	[Flags] public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
 
@@ -20,7 +20,6 @@ namespace UnityEngine
 		public HideFlags hideFlags;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() => instanceId;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object ob ? this == ob : (o == null && isDestroyed);
 		public override int GetHashCode() => instanceId;
@@ -42,26 +41,17 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj, t);
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) => Engine.Clone(original, null, null, null, false);
-		public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent, null, null, false);
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Engine.Clone(original, parent, null, null, worldPositionStays);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, position, rotation, true);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, position, rotation, true);
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null, false);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, null, null, false);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, position, rotation, true);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, position, rotation, true);
 
 		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type).ToArray();
 		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
 	}
 
@@ -74,7 +64,6 @@ namespace UnityEngine
 		internal Transform transformRef;
 		string tagName = "Untagged";
 		public int layer;
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
@@ -96,11 +85,9 @@ namespace UnityEngine
 		public Transform transform => transformRef;
 		public GameObject gameObject => this;
 		public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
-		public bool CompareTag(string t) => tagName == t;
 		public bool activeSelf => activeSelfFlag;
 		public bool activeInHierarchy => !isDestroyed && activeSelfFlag && (transformRef.parentRef == null ? !isPrefab : transformRef.parentRef.gameObjectRef.activeInHierarchy);
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 
 		public void SetActive(bool value)
 		{
@@ -121,14 +108,7 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (!c.isDestroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public Component[] GetComponents(Type type) => components.Where(c => !c.isDestroyed && type.IsInstanceOfType(c)).ToArray();
 		public T[] GetComponents<T>() => components.Where(c => !c.isDestroyed && c is T).Cast<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		internal IEnumerable<GameObject> Descendants(bool includeInactive)
 		{
@@ -137,18 +117,14 @@ namespace UnityEngine
 			foreach (Transform c in transformRef.children.ToArray())
 				foreach (GameObject g in c.gameObjectRef.Descendants(includeInactive)) yield return g;
 		}
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			foreach (GameObject g in Descendants(includeInactive)) { Component c = g.GetComponent(type); if (c != null) return c; }
 			return null;
 		}
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public Component GetComponentInParent(Type type)
 		{
@@ -156,29 +132,13 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var list = new List<T>();
-			for (Transform t = transformRef; t != null; t = t.parentRef) list.AddRange(t.gameObjectRef.GetComponents<T>());
-			return list.ToArray();
-		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool found = Engine.SendMessageTo(this, methodName, value);
 			if (!found && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject g in Descendants(false).ToList()) Engine.SendMessageTo(g, methodName, value);
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = transformRef; t != null; t = t.parentRef) Engine.SendMessageTo(t.gameObjectRef, methodName, value);
 		}
 
 		public static GameObject Find(string name)
@@ -195,8 +155,6 @@ namespace UnityEngine
 			}
 			return Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => Engine.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 	}
 
@@ -210,27 +168,13 @@ namespace UnityEngine
 		public override string name { get { return gameObjectRef != null ? gameObjectRef.name : base.name; } set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; } }
 		public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
 		public bool CompareTag(string t) => gameObjectRef.tag == t;
-		public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
 		public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
-		public Component GetComponent(string type) => gameObjectRef.GetComponent(type);
-		public Component[] GetComponents(Type type) => gameObjectRef.GetComponents(type);
 		public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
-		public Component GetComponentInChildren(Type type) => gameObjectRef.GetComponentInChildren(type);
 		public T GetComponentInChildren<T>() => gameObjectRef.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => gameObjectRef.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObjectRef.GetComponentsInChildren(type, includeInactive);
-		public void GetComponentsInChildren<T>(List<T> results) { gameObjectRef.GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { gameObjectRef.GetComponentsInChildren(includeInactive, results); }
 		public T GetComponentInParent<T>() => gameObjectRef.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectRef.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectRef.BroadcastMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectRef.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -254,7 +198,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -268,16 +211,11 @@ namespace UnityEngine
 			return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.name == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvokes(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public bool IsInvoking() => Engine.IsInvoking(this, null);
 	}
 
 	public class YieldInstruction { }
@@ -302,45 +240,17 @@ namespace UnityEngine
 	public class WaitForSecondsRealtime : YieldInstruction
 	{
 		internal float seconds;
-		public WaitForSecondsRealtime(float time) { seconds = time; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
-	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }

@@ -16,10 +16,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime => FrameLength;
-		public static float timeSinceLevelLoad => time;
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedTime => time;
 		public static float fixedDeltaTime { get; set; } = FrameLength;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
@@ -44,14 +40,8 @@ namespace UnityEngine
 		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
 		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
 	}
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -60,15 +50,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly HashSet<string> buttons = new HashSet<string>();
 		public static List<Touch> Touches = new List<Touch>();
-		public static Vector3 mousePosition { get; set; }
 		public static bool[] MouseButtons = new bool[3];
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 acceleration => Vector3.zero;
 
 		/// <summary>The host holds a key for this frame.</summary>
 		public static void HoldKey(KeyCode k) { held.Add(k); }
-		public static void SetAxis(string name, float value) { axes[name] = value; }
-		public static void HoldButton(string name) { buttons.Add(name); }
 
 		internal static void BeginFrame()
 		{
@@ -86,68 +71,30 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode k) => held.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => down.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-		public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-		public static float GetAxisRaw(string name) => GetAxis(name);
 		/// <summary>The keys of the default Input Manager's buttons that the scripts ask for.</summary>
 		static readonly Dictionary<string, KeyCode> buttonKeys = new Dictionary<string, KeyCode> { { "Jump", KeyCode.Space } };
 		public static bool GetButton(string name) => buttons.Contains(name) || buttonKeys.TryGetValue(name, out KeyCode k) && GetKey(k);
-		public static bool GetButtonDown(string name) => buttons.Contains(name) || buttonKeys.TryGetValue(name, out KeyCode k) && GetKeyDown(k);
-		public static bool GetButtonUp(string name) => false;
 		public static bool GetMouseButton(int b) => MouseButtons[b];
-		public static bool GetMouseButtonDown(int b) => MouseButtons[b];
-		public static bool GetMouseButtonUp(int b) => false;
-		public static int touchCount => Touches.Count;
-		public static Touch GetTouch(int i) => Touches[i];
-		public static Touch[] touches => Touches.ToArray();
 		public static void ResetInputAxes() { axes.Clear(); held.Clear(); }
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		public static void Log(object message) { Console.WriteLine(message?.ToString() ?? "Null"); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception e)
 		{
 			Console.WriteLine(e.GetType().Name + ": " + e.Message);
 			string trace = e.StackTrace ?? string.Empty;
 			foreach (string line in trace.Split('\n').Take(4)) Console.WriteLine(line.TrimEnd());
 		}
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void Break() { }
 	}
-
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { English = 10 }
 
 	public static class Application
 	{
-		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
-		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static string version => "1.0";
-		public static string persistentDataPath => Path.GetTempPath();
-		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static string loadedLevelName => Engine.ActiveSceneName;
-		public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
 		public static void Quit()
 		{
 			if (Engine.QuitRequested) return;
@@ -157,8 +104,6 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	/// <summary>Player preferences kept in a plain file; the host sets the file's path.</summary>
@@ -194,8 +139,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			if (values == null) return;
@@ -205,15 +148,12 @@ namespace UnityEngine
 		}
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 	public static class Screen
 	{
 		public static int width => 1280;
 		public static int height => 720;
-		public static float dpi => 160f;
 		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
 
 	public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
@@ -221,17 +161,12 @@ namespace UnityEngine
 	{
 		public static QualityLevel currentLevel { get; set; } = QualityLevel.Good;
 		public static int vSyncCount { get; set; }
-		public static int GetQualityLevel() => (int)currentLevel;
-		public static void SetQualityLevel(int index) { currentLevel = (QualityLevel)index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { currentLevel = (QualityLevel)index; }
-		public static string[] names => Enum.GetNames(typeof(QualityLevel));
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None }
 	public static class Cursor
 	{
 		public static CursorLockMode lockState { get; set; }
-		public static bool visible { get; set; } = true;
 	}
 
 	public struct LayerMask
@@ -260,20 +195,14 @@ namespace UnityEngine
 	{
 		public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
 		public static Object Load(string path) => Assets.TryGetValue(path, out Object o) ? o : null;
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
-		public static Object Load(string path, Type type) => Load(path);
 		public static T[] LoadAll<T>(string path) where T : Object =>
 			Assets.Where(p => p.Key == path || p.Key.StartsWith(path.TrimEnd('/') + "/")).Select(p => p.Value).OfType<T>().ToArray();
-		public static Object[] LoadAll(string path) => LoadAll<Object>(path);
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress => isDone ? 1f : 0.9f;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	/// <summary>A real HTTP GET through HttpClient, which honours http_proxy.</summary>
@@ -309,40 +238,29 @@ namespace UnityEngine
 		}
 		// A coroutine that yields a WWW resumes once the answer is in; the frame waits for it.
 		internal bool WaitDone() { task.Wait(TimeSpan.FromSeconds(12)); return true; }
-		public bool isDone => task.IsCompleted;
-		public float progress => isDone ? 1f : 0f;
 		public string text { get { WaitDone(); return body ?? string.Empty; } }
-		public byte[] bytes { get { WaitDone(); return data; } }
 		public string error { get { WaitDone(); return err; } }
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? string.Empty);
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? string.Empty);
 		public void Dispose() { }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 	public struct Scene
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
-		public bool isLoaded => true;
-		public bool IsValid() => !string.IsNullOrEmpty(name);
-		public GameObject[] GetRootGameObjects() => Engine.Objects.Where(g => g.transform.parent == null).ToArray();
 	}
 
 	public static class SceneManager
 	{
 		public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
 		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static int sceneCountInBuildSettings => Engine.BuildIndex.Count;
 		public static Scene GetActiveScene() => new Scene { name = Engine.ActiveSceneName, buildIndex = Engine.BuildIndex.TryGetValue(Engine.ActiveSceneName, out int i) ? i : -1 };
 		public static void LoadScene(string name) { Engine.RequestScene(name); }
-		public static void LoadScene(string name, LoadSceneMode mode) { Engine.RequestScene(name); }
-		public static void LoadScene(int index) { Engine.RequestScene(Engine.BuildIndex.First(p => p.Value == index).Key); }
 		public static AsyncOperation LoadSceneAsync(string name) { Engine.RequestScene(name); return new AsyncOperation { isDone = true }; }
-		public static AsyncOperation LoadSceneAsync(int index) { LoadScene(index); return new AsyncOperation { isDone = true }; }
 		internal static void RaiseLoaded(Scene old, Scene now)
 		{
 			sceneLoaded?.Invoke(now, LoadSceneMode.Single);

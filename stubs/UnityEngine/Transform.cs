@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value.normalized; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
 		Vector3 LocalToParent(Vector3 p) => localRot * Vector3.Scale(localScl, p) + localPos;
 		Vector3 ParentToLocal(Vector3 p)
@@ -47,9 +46,6 @@ namespace UnityEngine
 		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p) => ParentToLocal(parentRef == null ? p : parentRef.InverseTransformPoint(p));
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
 
 		public Transform parent { get { return parentRef; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
@@ -77,8 +73,6 @@ namespace UnityEngine
 			bool after = gameObjectRef.activeInHierarchy;
 			if (before != after) Engine.ActivationChanged(gameObjectRef, after);
 		}
-		public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null, true); }
-		public int GetSiblingIndex() => parentRef == null ? 0 : parentRef.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if (parentRef == null) return;
@@ -86,7 +80,6 @@ namespace UnityEngine
 			parentRef.children.Insert(Mathf.Clamp(index, 0, parentRef.children.Count), this);
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string path)
 		{
@@ -98,13 +91,7 @@ namespace UnityEngine
 			}
 			return cur;
 		}
-		public Transform FindChild(string path) => Find(path);
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space space) { position += space == Space.Self ? TransformDirection(t) : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Translate(float x, float y, float z, Space space) { Translate(new Vector3(x, y, z), space); }
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
 		public void Rotate(Vector3 euler, Space space)
 		{
 			Quaternion q = Quaternion.Euler(euler);
@@ -112,7 +99,6 @@ namespace UnityEngine
 			else rotation = q * rotation;
 		}
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space space) { Rotate(new Vector3(x, y, z), space); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space space)
 		{
@@ -126,7 +112,6 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -137,20 +122,10 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 		public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); } }
-		public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); } }
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-		public enum Axis { Horizontal, Vertical }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
 	}
 }

@@ -25,8 +25,5 @@ namespace WyrmTale
 			if (!fields.TryGetValue(fieldName, out JsonElement e)) return string.Empty;
 			return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
 		}
-		public int ToInt(string fieldName) => int.TryParse(ToString(fieldName), out int i) ? i : 0;
-		public float ToFloat(string fieldName) => float.TryParse(ToString(fieldName), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : 0f;
-		public bool ToBoolean(string fieldName) => ToString(fieldName) == "true";
 	}
 }
