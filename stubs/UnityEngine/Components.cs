@@ -172,6 +172,7 @@ namespace UnityEngine
 		public int layer;
 		public WrapMode wrapMode;
 		public float length => clip?.length ?? 1f;
+		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 		public void AddMixingTransform(Transform mix) { }
 	}
 

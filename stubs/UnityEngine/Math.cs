@@ -205,6 +205,7 @@ namespace UnityEngine
 		public static float Max(float a, float b) => Math.Max(a, b);
 		public static int Max(int a, int b) => Math.Max(a, b);
 		public static float Min(float a, float b) => Math.Min(a, b);
+		public static float Sin(float v) => (float)Math.Sin(v);
 		public static float Sign(float v) => v >= 0f ? 1f : -1f;
 		public static float Floor(float v) => (float)Math.Floor(v);
 		public static float Round(float v) => (float)Math.Round(v);
@@ -251,6 +252,7 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;

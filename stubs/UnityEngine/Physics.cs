@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CollisionFlags { None = 0, Below = 4 }
+	public enum CollisionFlags { None = 0, Sides = 1, Below = 4 }
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
 	public class Collider : Component
