@@ -116,11 +116,23 @@ namespace UnityEngine
 			Vector3 p = start + motion;
 			collisionFlags = CollisionFlags.None;
 			// the step stops at a solid collider that it would enter, other than the controller's own and its children's
-			// and those on moving rigidbodies (the host's loose items and cars, whose rough boxes would catch it)
-			Bounds from = WorldBounds, to = new Bounds(from.center + new Vector3(motion.x, 0, motion.z), from.size);
+			// and those on moving rigidbodies (the host's loose items and cars, whose rough boxes would catch it); as a
+			// capsule does, it slides round the collider that it meets, where nothing else stops that
+			Vector3 side = new Vector3(motion.x, 0, motion.z);
+			Bounds from = WorldBounds, to = new Bounds(from.center + side, from.size);
 			bool Blocks(Collider c) => !c.isTrigger && to.Intersects(c.WorldBounds) && !from.Intersects(c.WorldBounds)
 				&& !c.transform.IsChildOf(transform) && (c.attachedRigidbody?.isKinematic ?? true);
-			if (Physics.Live().Any(Blocks)) { p.x = start.x; p.z = start.z; collisionFlags = CollisionFlags.Sides; }
+			Collider met = Physics.Live().FirstOrDefault(Blocks);
+			if (met != null)
+			{
+				Vector3 away = from.center - met.WorldBounds.center;
+				away = new Vector3(away.x, 0, away.z).normalized;
+				side -= away * Vector3.Dot(side, away);
+				to = new Bounds(from.center + side, from.size);
+				if (Physics.Live().Any(Blocks)) side = Vector3.zero;
+				p = new Vector3(start.x + side.x, p.y, start.z + side.z);
+				collisionFlags = CollisionFlags.Sides;
+			}
 			float ground = Physics.GroundHeight(p);
 			if (p.y <= ground) { p.y = ground; collisionFlags |= CollisionFlags.Below; }
 			isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
