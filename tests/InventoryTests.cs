@@ -50,8 +50,10 @@ namespace Tests
 			Assert.Null(play.Value(Page + "invBtn1/Item"));
 			GameObject hatchet = Item("hand-hatchet");
 			Assert.True((hatchet.transform.position - LocalPlayerMove.Instance.transform.position).magnitude < 1f && hatchet.layer == 8);
-			play.Do("tap btnInventoryClose", "tap BtnPause", "tap btnMainMenu", "frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90", "tap BtnInventory");
-			Assert.Equal("tops-hoodie", play.Value(Inv + "btnTops/imgTops"));
+			// the top put away leaves the default one worn, which the next game puts on again
+			play.Do("tap btnTops", "tap putAwayItemBtn", "tap btnInventoryClose", "tap BtnPause", "tap btnMainMenu", "frames 5", "tap btnMenuSolo", "tap btnSolo", "frames 90", "tap BtnInventory");
+			Assert.Equal(("tops-tshirt", "tops-hoodie"), (play.Value(Inv + "btnTops/imgTops"), play.Value(Page + "invBtn1/Item")));
+			Assert.True(Build.Find(LocalPlayerMove.Instance.gameObject, "tops-tshirt").GetComponent<Renderer>().enabled);
 			Assert.Equal("", play.Do("tap secondBackpackToggle"));
 		}
 

@@ -188,6 +188,7 @@ namespace Tests
 			var play = new Play(Prefs("ppzdailybonus", 100, "pplastbonusday", today - 1, "ppendbonusday", today + 6));
 			play.Do("frames 2");
 			Assert.Equal("Daily Z-COIN REWARD: 100", play.Value(popup));
+			Assert.Null(play.Value(Ui + "zBonusMiniNotification")); // no offer runs
 			play.Do("tap btnOk", "frames 90");
 			Assert.Null(play.Value(popup));
 			Assert.Equal(100, aa.instance.ppzcoins);

@@ -140,6 +140,7 @@ namespace Host
 			Text("Text", mn.zBonusNotification.transform, "Z COIN BONUS OFFER! 20% EXTRA FOR A SHORT TIME");
 			mn.zBonusNotification.gameObject.SetActive(false);
 			mn.zBonusMiniNotification = Text("zBonusMiniNotification", m, "BONUS").gameObject;
+			mn.zBonusMiniNotification.SetActive(false);
 			Add<UI_MainMenuManager>(Obj("mainMenuManager", m), mm =>
 			{
 				mm.zBonusRemainingIndicator = Obj("zBonusRemainingIndicator", mm.gameObject);
@@ -273,7 +274,7 @@ namespace Host
 			GameObject model = Obj("playerModel", player);
 			GameObject spine = Obj("topSpineBone", model);
 			var hand = new System.Collections.Generic.List<GameObject>();
-			foreach (string group in Prefabs.ItemGroups)
+			foreach (string group in Prefabs.ItemGroups.Concat(Prefabs.WornGroups))
 			{
 				if (group.StartsWith("hand-")) hand.Add(Obj(group, spine, typeof(MeshRenderer)));
 				else if (new[] { "head-", "face-", "tops-", "legs-", "feet-" }.Any(group.StartsWith)) Obj(group, model, typeof(MeshRenderer));

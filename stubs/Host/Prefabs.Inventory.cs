@@ -21,7 +21,7 @@ namespace Host
 
 		static void Inventory(GameObject player)
 		{
-			foreach (string group in ItemGroups.Concat(CraftGroups))
+			foreach (string group in ItemGroups.Concat(CraftGroups).Concat(WornGroups))
 			{
 				GameObject item = Prefab(group, typeof(BoxCollider), typeof(Rigidbody), typeof(MeshRenderer));
 				string type = group.Substring(0, 4);

@@ -25,6 +25,9 @@ namespace Host
 			"meds-bandage", "meds-vitamins", "meds-painkillers", "xtra-ammo", "xtra-fuel", "xtra-bag",
 		};
 
+		/// <summary>The clothes worn when no other top, trousers or shoes are: the game puts them on, no table names them.</summary>
+		public static readonly string[] WornGroups = { "tops-tshirt", "legs-jeans", "feet-runners" };
+
 		public static void Register()
 		{
 			GameObject player = Player();
@@ -57,7 +60,7 @@ namespace Host
 			GameObject head = Obj("BodyHead", top, typeof(BoxCollider));
 			head.transform.localPosition = new Vector3(0, 1.6f, 0);
 			head.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-			foreach (string group in ItemGroups.Where(g => new[] { "head-", "face-", "tops-", "legs-", "feet-" }.Any(g.StartsWith)))
+			foreach (string group in ItemGroups.Concat(WornGroups).Where(g => new[] { "head-", "face-", "tops-", "legs-", "feet-" }.Any(g.StartsWith)))
 				Obj(group, model, typeof(MeshRenderer));
 			Obj("turd", model, typeof(MeshRenderer));
 			Obj("CamFocus", p).transform.localPosition = new Vector3(0, 1.6f, 0);
