@@ -55,7 +55,7 @@ namespace Tests
 			using var ann = new OtherHost("frames 60", "tap btnMenuSettings", "type txtPlayerName Ann", "tap btnSaveName", "tap btnMenuMulti",
 				"tap btnMenuCreateGame", "type txtNewGameName Coop", "tap btnCreateGame", "frames 120");
 			string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-			File.WriteAllText(prefs, "ppinvHand\thand-gunm24:B1\n");
+			File.WriteAllText(prefs, "ppinvHand\thand-gunm24:B1\nppfuel\t9\n");
 			var play = net.Host(prefs);
 			play.Do("tap btnMenuSolo", "tap btnSolo", "frames 90", "tap BtnPause", "tap btnMainMenu", "frames 90");
 			play.Do("tap btnMenuSettings", "type txtPlayerName Bob", "tap btnSaveName", "tap btnMenuMulti", "frames 1", "tap Coop");
@@ -87,6 +87,12 @@ namespace Tests
 			Assert.Same(VehicleMan.instance.carDriverSeats[0], bob.parent);
 			object[] seat = cat.Heard("rpc_reserveSeat");
 			Assert.Equal((PhotonNetwork.player.ID, 0, "driving"), ((int)seat[0], (int)seat[1], (string)seat[7]));
+			// he runs over Cat's player 30 m ahead: the car's hit is Cat's
+			Transform buggy = VehicleMan.instance.cars[0];
+			cat.Instantiate("Player", buggy.position + buggy.forward * 30, buggy.rotation);
+			play.Do("pad movePad 0 1 100");
+			object[] hit = cat.Heard("rpc_takeHit");
+			Assert.Equal(("carHit", cat.Actor), ((string)hit[0], (int)hit[5]));
 			play.Do("tap BtnVehicle");
 			Both(ann, play, 1);
 			Assert.Null(bob.parent);
