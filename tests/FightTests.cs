@@ -55,6 +55,9 @@ namespace Tests
 			Zombie z = Hunter(play, 3f);
 			play.Do("tap BtnFire", "frames 25");
 			Assert.Equal(300f - 200f, z.currentHealth);
+			// the next swing carries the weapon out and into the zombie again
+			play.Do("frames 15", "tap BtnFire", "frames 25");
+			Assert.Equal(Zombie.ZombieState.Dead, z.currentState);
 		}
 
 		[Fact]

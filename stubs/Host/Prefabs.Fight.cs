@@ -1,5 +1,5 @@
 // Part of the host program that plays the engine's part: the fight area's prefabs: the zombies ("Zombie" and
-// "Mutant"), the animals ("Rabbit" and "Stag") and the player's punching hands.
+// "Mutant"), the animals ("Rabbit" and "Stag"), the player's punching hands and his weapon's swing.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
@@ -15,8 +15,10 @@ namespace Host
 			PhotonNetwork.Prefabs["Mutant"] = ZombiePrefab("Mutant", Zombie.ZombieType.Mutant, 800, 200f);
 			PhotonNetwork.Prefabs["Rabbit"] = Animal("Rabbit", Wildlife.AnimalType.Rabbit, 0.4f, 50, 12, 6, 7f, 1.5f);
 			PhotonNetwork.Prefabs["Stag"] = Animal("Stag", Wildlife.AnimalType.Stag, 1.8f, 300, 30, 15, 9f, 2f);
-			// a punch reaches 0.9 m ahead, a held weapon 1 m
-			Find(player, "weapon").transform.localPosition += new Vector3(0, 0, 0.4f);
+			// a punch reaches 0.9 m ahead; a held weapon rests at the side a little behind, and a swing carries it 1 m ahead and back
+			Transform weapon = Find(player, "weapon").transform;
+			weapon.localPosition = new Vector3(0.3f, 1.2f, -0.4f);
+			Add<Swing>(player, w => { w.weapon = weapon; w.clips = Find(player, "playerModel").GetComponent<Animation>(); });
 			foreach (string hand in new[] { "leftHandTrigger", "rightHandTrigger" })
 			{
 				GameObject h = Find(player, hand);
@@ -64,6 +66,21 @@ namespace Host
 			view.ObservedComponents.Add(zombie);
 			Add<ZombieWeapon>(hand, w => { w.collider = reach; w.parentZombie = zombie; });
 			return z;
+		}
+
+		/// <summary>What the hit clip does to the weapon bone in a scene: forward into reach and back while it plays.</summary>
+		class Swing : MonoBehaviour
+		{
+			public Transform weapon;
+			public Animation clips;
+
+			void LateUpdate()
+			{
+				AnimationState hit = clips["hitAnimation"];
+				Vector3 p = weapon.localPosition;
+				p.z = -0.4f + (hit.enabled ? 1.2f * Mathf.Sin(Mathf.PI * hit.normalizedTime) : 0f);
+				weapon.localPosition = p;
+			}
 		}
 
 		/// <summary>An animal on layer "animal", walking on its CharacterController.</summary>
