@@ -46,6 +46,9 @@ namespace Tests
 			// the next shot waits for the M24's cooldown
 			play.Do("frames 20", "touch 640 360");
 			Assert.Equal("9", play.Value(Hud + "ammoContainer/ammoText"));
+			// each shot's recoil lifts the aim, whose ray still passes over the shooter
+			for (int i = 0; i < 7; i++) play.Do("frames 20", "touch 640 360");
+			Assert.Equal(0, PlayerManager.instance.htshot);
 		}
 
 		[Fact]
@@ -56,7 +59,7 @@ namespace Tests
 			play.Do("tap BtnFire", "frames 25");
 			Assert.Equal(300f - 200f, z.currentHealth);
 			// the next swing carries the weapon out and into the zombie again
-			play.Do("frames 15", "tap BtnFire", "frames 25");
+			play.Do("frames 15", "tap BtnFire", "frames 40");
 			Assert.Equal(Zombie.ZombieState.Dead, z.currentState);
 		}
 

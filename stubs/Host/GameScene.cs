@@ -53,8 +53,10 @@ namespace Host
 			GameObject hudCam = Obj("cameraHud", cams, typeof(Camera));
 			GameObject thirdHolder = Obj("playerCameraThirdPerson", cams), firstHolder = Obj("playerCameraFirstPerson", cams);
 			GameObject third = Obj("cameraThirdPerson", thirdHolder, typeof(Camera), typeof(ProtectCameraFromWallClip));
-			// behind, a little over the head (1.8 m) that the aim's ray passes over
-			third.transform.localPosition = new Vector3(0, 1.05f, -3.5f);
+			// behind, over the head and tilted 2 degrees down: the aim's ray passes the holder's pivot (0.87 m up) at
+			// 1.13 m, beyond the body's corners (1.06 m) at any pitch, and meets a standing zombie 1 to 12 m ahead
+			third.transform.localPosition = new Vector3(0, 1.25f, -3.5f);
+			third.transform.localRotation = Quaternion.Euler(2f, 0, 0);
 			GameObject first = Obj("cameraFirstPerson", firstHolder, typeof(Camera));
 			GameObject scope = Obj("cameraScope", firstHolder, typeof(Camera));
 			first.transform.localPosition = scope.transform.localPosition = new Vector3(0, 0.9f, 0.25f);
