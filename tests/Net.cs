@@ -1,6 +1,7 @@
 // Test helper for the online jobs: a cloud server of the test's own, and another player's client that speaks the
 // cloud's frames.
 using System;
+using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Tests
