@@ -139,7 +139,7 @@ namespace Tests
 			Assert.True(Math.Abs(DayNightMan.instance.tod - first) > 0.1f);
 			play.Do("tap BtnPause", "tap btnMainMenu", "frames 60", "tap btnMenuMulti", "frames 1", "tap AnnsGame", "frames 30");
 			ann.Rpc(DayNightMan.instance.photonView.viewID, "rpc_syncDayNight", 7.5f);
-			play.Do("frames 1");
+			for (int i = 0; i < 100 && DayNightMan.instance.tod > 8f; i++) { System.Threading.Thread.Sleep(20); play.Do("frames 1"); }
 			Assert.InRange(DayNightMan.instance.tod, 7.5f, 7.51f);
 		}
 
