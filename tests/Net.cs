@@ -1,6 +1,7 @@
 // Test helper for the online jobs: a cloud server of the test's own, and another player's client that speaks the
 // cloud's frames.
 using System;
+using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace Tests
@@ -59,6 +60,9 @@ namespace Tests
 
 		/// <summary>Calls an RPC of a view on the room's other players.</summary>
 		public void Rpc(int view, string method, params object[] args) { link.Send("rpc", "others", 0, view, method, args); }
+
+		/// <summary>Instantiates a prefab of its own (its first view ID) in the others' games.</summary>
+		public void Instantiate(string prefab, Vector3 at, Quaternion rot) { link.Send("inst", prefab, at, rot, new[] { Actor * PhotonNetwork.MAX_VIEW_IDS + 1 }, null, false); }
 
 		/// <summary>Calls an RPC of a view on the room's master.</summary>
 		public void ToMaster(int view, string method, params object[] args) { link.Send("rpc", "master", 0, view, method, args); }
