@@ -15,10 +15,10 @@ namespace Host
 			PhotonNetwork.Prefabs["Mutant"] = ZombiePrefab("Mutant", Zombie.ZombieType.Mutant, 800, 200f);
 			PhotonNetwork.Prefabs["Rabbit"] = Animal("Rabbit", Wildlife.AnimalType.Rabbit, 0.4f, 50, 12, 6, 7f, 1.5f);
 			PhotonNetwork.Prefabs["Stag"] = Animal("Stag", Wildlife.AnimalType.Stag, 1.8f, 300, 30, 15, 9f, 2f);
-			// a punch reaches 0.9 m ahead; a held weapon rests raised at the shoulder, drawn back out of a near zombie's
-			// box, and a swing carries it 1 m ahead at head height (over a zombie's outheld arms) and back
+			// a punch reaches 0.9 m ahead; a held weapon rests raised at head height, drawn back out of a near zombie's
+			// box, and a swing carries it 1 m ahead (over a zombie's outheld arms) and back
 			Transform weapon = Find(player, "weapon").transform;
-			weapon.localPosition = new Vector3(0.3f, 1.75f, -0.9f);
+			weapon.localPosition = new Vector3(0, 1.75f, -0.9f);
 			Add<Swing>(player, w => { w.weapon = weapon; w.clips = Find(player, "playerModel").GetComponent<Animation>(); });
 			foreach (string hand in new[] { "leftHandTrigger", "rightHandTrigger" })
 			{

@@ -185,7 +185,6 @@ namespace Photon
 		public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
 		public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
 		public virtual void OnConnectedToMaster() { }
-		public virtual void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged) { }
 		public virtual void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps) { }
 	}
 }

@@ -365,20 +365,11 @@ public static class PhotonCloud
 				players.Remove(sender);
 				PhotonNetwork.SendMonoMessage("OnPhotonPlayerDisconnected", sender);
 				break;
-			case "master":
-				master = sender;
-				room.MasterClientId = master.ID;
-				PhotonNetwork.SendMonoMessage("OnMasterClientSwitched", master);
-				break;
 			case "name": sender?.SetNameQuietly((string)f[2]); break;
 			case "pprops":
 				if (sender == null) break;
 				sender.CustomProperties.Merge((Hashtable)f[2]);
 				PhotonNetwork.SendMonoMessage("OnPhotonPlayerPropertiesChanged", new object[] { sender, f[2] });
-				break;
-			case "rprops":
-				room.CustomProperties.Merge((Hashtable)f[2]);
-				PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", f[2]);
 				break;
 			case "rpc": PhotonNetwork.ExecuteRPC(PhotonView.Find((int)f[2]), (string)f[3], (object[])f[4], sender); break;
 			case "inst":

@@ -85,8 +85,6 @@ namespace Server
 				case "leave": Leave(p); Send(p, "left"); break;
 				case "name": p.Name = (string)f[1]; ToRoom(p, false, "name", p.Actor, p.Name); break;
 				case "pprops": p.Props.Merge((Hashtable)f[1]); ToRoom(p, false, "pprops", p.Actor, f[1]); break;
-				case "rprops": if (r == null) break; r.Props.Merge((Hashtable)f[1]); ToRoom(p, false, "rprops", p.Actor, f[1]); LobbyChanged(r.App); break;
-				case "master": if (r == null) break; r.Master = (int)f[1]; ToRoom(p, true, "master", r.Master); break;
 				case "rpc":
 					// target ("others", "all", "master", "player"), player, view, method, args
 					object[] rpc = { "rpc", p.Actor, f[3], f[4], f[5] };
