@@ -112,10 +112,14 @@ namespace Tests
 			play.Do("frames 3");
 			Assert.True((stag.transform.position - fled).magnitude > 0.6f);
 			play.Do("tap BtnScope");
-			Player.LookAt(stag.transform);
-			play.Do("touch 640 360");
+			// a running stag may outrun one shot's aim: the next waits for the M24's cooldown
+			for (int i = 0; i < 3 && stag.CurrentState == Wildlife.MentalState.Fleeing; i++)
+			{
+				Player.LookAt(stag.transform);
+				play.Do("touch 640 360", "frames 20");
+			}
 			Assert.Equal(Wildlife.MentalState.Dying, stag.CurrentState);
-			play.Do("frames 195");
+			play.Do("frames 175");
 			// four pieces of meat by the stag, which sinks into the ground slowly
 			Assert.Equal(4, Engine.Objects.Count(g => g.name.StartsWith("food-meatsm") && (g.transform.position - stag.transform.position).magnitude < 2f));
 			Assert.InRange(stag.transform.position.y, -1f, 0f);
