@@ -55,13 +55,17 @@ namespace Tests
 		public void AMeleeSwingHitsTheZombieThatItsWeaponMeets()
 		{
 			var play = ByTheZone("ppgophealth", "1000", "ppinvHand", "hand-machete:A1");
-			Hunter(play, 3f);
+			Zombie z = Hunter(play, 3f);
 			// the machete's 200 land on the zombie in reach (of those that crowd there, the one that its weapon meets)
 			float Damage() => Zombie.AllZombiesById.Values.Sum(x => x.MaxHealth - x.currentHealth);
 			play.Do("tap BtnFire", "frames 25");
 			Assert.Equal(200f, Damage());
 			// the next swings carry the weapon out and into a zombie again (where zombies crowd, not each of them lands)
-			for (int i = 0; i < 3 && Damage() < 400f; i++) play.Do("frames 15", "tap BtnFire", "frames 40");
+			for (int i = 0; i < 3 && Damage() < 400f; i++)
+			{
+				Player.LookAt(z.transform);
+				play.Do("frames 15", "tap BtnFire", "frames 40");
+			}
 			Assert.True(Damage() >= 400f);
 		}
 
