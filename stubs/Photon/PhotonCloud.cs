@@ -153,7 +153,7 @@ public static class PhotonCloud
 	static PhotonPlayer master;
 	static readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
 	static RoomInfo[] roomList = new RoomInfo[0];
-	static int roomCount, playersOnline, serverTimeAtWelcome;
+	static int roomCount, serverTimeAtWelcome;
 	static readonly Stopwatch sinceWelcome = new Stopwatch();
 
 	public static string ServerAddress => Environment.GetEnvironmentVariable("PHOTON_SERVER") ?? "127.0.0.1:5055";
@@ -317,7 +317,6 @@ public static class PhotonCloud
 				break;
 			case "rooms":
 				roomCount = (int)f[1];
-				playersOnline = (int)f[2];
 				roomList = ((object[])f[3]).Cast<object[]>().Select(r =>
 				{
 					var info = new RoomInfo { nameField = (string)r[0], PlayerCount = (int)r[1], MaxPlayers = (byte)(int)r[2], IsOpen = (bool)r[3] };

@@ -98,13 +98,10 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
-		public bool playOnAwake = true;
 		public float startSize = 1f;
 		public float emissionRate = 10f;
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
-		internal override void OnEngineAwake() { if (playOnAwake) playing = true; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Terrain : Behaviour

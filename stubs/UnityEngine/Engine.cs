@@ -235,7 +235,7 @@ namespace UnityEngine
 
 		static void Step(Coroutine co)
 		{
-			co.resumeFrame = 0; co.waitUntil = 0; co.waitUntilRealtime = 0; co.endOfFrame = false; co.waitFor = null;
+			co.resumeFrame = 0; co.waitUntil = 0; co.endOfFrame = false; co.waitFor = null;
 			while (!co.done && co.stack.Count > 0)
 			{
 				IEnumerator top = co.stack.Peek();
@@ -249,7 +249,6 @@ namespace UnityEngine
 				{
 					case IEnumerator inner: co.stack.Push(inner); continue;
 					case WaitForSeconds w: co.waitUntil = Time.time + w.seconds; co.resumeFrame = Time.frameCount + 1; return;
-					case WaitForSecondsRealtime w: co.waitUntilRealtime = Time.realtimeSinceStartup + w.seconds; co.resumeFrame = Time.frameCount + 1; return;
 					case WaitForEndOfFrame _: co.endOfFrame = true; return;
 					case Coroutine c: co.waitFor = () => c.done; co.resumeFrame = Time.frameCount + 1; return;
 					case WWW www: co.waitFor = () => www.WaitDone(); return;
@@ -274,7 +273,7 @@ namespace UnityEngine
 				if (co.endOfFrame != endOfFrame) continue;
 				if (!endOfFrame)
 				{
-					if (Time.frameCount < co.resumeFrame || Time.time < co.waitUntil || Time.realtimeSinceStartup < co.waitUntilRealtime) continue;
+					if (Time.frameCount < co.resumeFrame || Time.time < co.waitUntil) continue;
 					if (co.waitFor != null && !co.waitFor()) continue;
 				}
 				Step(co);

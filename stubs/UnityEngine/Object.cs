@@ -228,7 +228,6 @@ namespace UnityEngine
 		internal bool done;
 		internal int resumeFrame;
 		internal float waitUntil;
-		internal double waitUntilRealtime;
 		internal bool endOfFrame;
 		internal Func<bool> waitFor;
 	}
@@ -236,10 +235,6 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-	public class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float seconds;
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 

@@ -47,8 +47,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), prev = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly HashSet<string> buttons = new HashSet<string>();
 		public static List<Touch> Touches = new List<Touch>();
 		public static bool[] MouseButtons = new bool[3];
 
@@ -63,7 +61,7 @@ namespace UnityEngine
 		}
 		internal static void EndFrame()
 		{
-			prev.Clear(); prev.UnionWith(held); held.Clear(); buttons.Clear(); axes.Clear(); Touches.Clear();
+			prev.Clear(); prev.UnionWith(held); held.Clear(); Touches.Clear();
 			for (int i = 0; i < MouseButtons.Length; i++) MouseButtons[i] = false;
 		}
 		internal static void Reset() { held.Clear(); prev.Clear(); down.Clear(); up.Clear(); EndFrame(); }
@@ -71,12 +69,13 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode k) => held.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => down.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
+		/// <summary>The host moves no axis: it plays through the game's own pads and keys.</summary>
+		public static float GetAxis(string name) => 0f;
 		/// <summary>The keys of the default Input Manager's buttons that the scripts ask for.</summary>
 		static readonly Dictionary<string, KeyCode> buttonKeys = new Dictionary<string, KeyCode> { { "Jump", KeyCode.Space } };
-		public static bool GetButton(string name) => buttons.Contains(name) || buttonKeys.TryGetValue(name, out KeyCode k) && GetKey(k);
+		public static bool GetButton(string name) => buttonKeys.TryGetValue(name, out KeyCode k) && GetKey(k);
 		public static bool GetMouseButton(int b) => MouseButtons[b];
-		public static void ResetInputAxes() { axes.Clear(); held.Clear(); }
+		public static void ResetInputAxes() { held.Clear(); }
 	}
 
 	public static class Debug
@@ -210,7 +209,6 @@ namespace UnityEngine
 	{
 		readonly Task task;
 		string body;
-		byte[] data;
 		string err;
 		public string url { get; }
 
@@ -228,12 +226,11 @@ namespace UnityEngine
 				{
 					using (HttpResponseMessage r = await client.GetAsync(url))
 					{
-						data = await r.Content.ReadAsByteArrayAsync();
-						body = System.Text.Encoding.UTF8.GetString(data);
+						body = System.Text.Encoding.UTF8.GetString(await r.Content.ReadAsByteArrayAsync());
 						if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
 					}
 				}
-				catch (Exception e) { err = e.InnerException?.Message ?? e.Message; body = string.Empty; data = new byte[0]; }
+				catch (Exception e) { err = e.InnerException?.Message ?? e.Message; body = string.Empty; }
 			});
 		}
 		// A coroutine that yields a WWW resumes once the answer is in; the frame waits for it.

@@ -55,8 +55,6 @@ namespace UnityEngine.EventSystems
 		public GameObject currentSelectedGameObject { get; private set; }
 		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
 	}
-	public interface IEventSystemHandler { }
-	public interface IPointerClickHandler : IEventSystemHandler { }
 
 	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag }
 	/// <summary>Holds the event handlers that a scene wires to pointer events; the host raises them.</summary>
@@ -83,8 +81,7 @@ namespace UnityEngine
 	}
 	public class CanvasRenderer : Component
 	{
-		float alpha = 1f;
-		public void SetAlpha(float a) { alpha = a; }
+		public void SetAlpha(float a) { }
 	}
 }
 
@@ -124,7 +121,7 @@ namespace UnityEngine.UI
 		public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
@@ -132,7 +129,7 @@ namespace UnityEngine.UI
 		public void Press() { if (IsActive() && interactable) { Select(); onClick.Invoke(); } }
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Selectable
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged = new ToggleEvent();
