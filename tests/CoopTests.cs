@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -119,10 +118,14 @@ namespace Tests
 			// the master pings every 3 s; Ann hears Bob talk; the voice toggle turns the voice off
 			ann.Do("frames 90");
 			Assert.Equal(1, cat.Heard("rpc_sendping")[0]);
-			Play.Find<EventTrigger>("BtnTalk").Raise(EventTriggerType.PointerDown, null);
+			play.Do("hold BtnTalk");
 			Both(ann, play, 1);
 			Assert.Equal("TRANSMIT", play.Value("UI/Menus/PlayerHUD/voiceStateText"));
 			Assert.Contains("UI/Menus/PlayerHUD/voiceStateText: Bob", ann.Do("show"));
+			play.Do("release BtnTalk");
+			Both(ann, play, 1);
+			Assert.Equal("Talk", play.Value("UI/Menus/PlayerHUD/voiceStateText"));
+			Assert.Contains("UI/Menus/PlayerHUD/voiceStateText: Talk", ann.Do("show"));
 			play.Do("tap BtnPause", "tap voiceToggle", "tap btnResume");
 			Assert.Equal("Disconnected", play.Value("UI/Menus/PlayerHUD/voiceStateText"));
 

@@ -97,7 +97,9 @@ namespace Tests
 			var tree = new Vector3(8, 2, 14);
 			Touch(play, tree);
 			Assert.Equal("Axe", play.Value("UI/Popups/RequiredTool/PopupTitle"));
-			play.Do("frames 70", "tap BtnInventory", "tap invBtn1", "tap useItemBtn", "tap btnInventoryClose");
+			play.Do("touch 640 360");
+			Assert.Null(play.Value("UI/Popups/RequiredTool/PopupTitle"));
+			play.Do("tap BtnInventory", "tap invBtn1", "tap useItemBtn", "tap btnInventoryClose", "frames 10");
 			Touch(play, tree);
 			Assert.Equal("Chopping", play.Value("UI/Popups/Gathering/actionDescription"));
 			play.Do("frames 130");

@@ -34,6 +34,7 @@ namespace Tests
 				Assert.StartsWith("Survivor", play.Value(Ui + "txtPlayerName"));
 				Assert.Equal("ISLAND NEWS", play.Value(Ui + "panelFrontPage/txtTitle"));
 				Assert.StartsWith("Welcome, survivor!", play.Value(Ui + "panelFrontPage/txtNews"));
+				play.Do("touch 640 360");
 				Assert.Equal("UPDATE AVAILABLE", play.Value("UI/Popups/VersionUpdate/PopupTitle"));
 				play.Do("tap btnOk", "tap btnMenuSettings", "frames 1");
 				Assert.Null(play.Value("UI/Popups/VersionUpdate/PopupTitle"));

@@ -1,5 +1,5 @@
 // Part of the host program that plays the engine's part: the typed commands (frames, tap, type, slide, key,
-// pad, touch, background, show, quit) as a player's hands and eyes.
+// pad, touch, hold, release, background, show, quit) as a player's hands and eyes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,6 +29,8 @@ namespace Host
 					case "key": return Key(w[1], Int(w, 2, 1));
 					case "pad": return Pad(w[1], Float(w, 2), Float(w, 3), Int(w, 4, 1));
 					case "touch": return Touch(Float(w, 1), Float(w, 2));
+					case "hold": return Finger(w[1], EventTriggerType.PointerDown);
+					case "release": return Finger(w[1], EventTriggerType.PointerUp);
 					case "show": return Show();
 					case "background": return Background();
 					case "quit": Application.Quit(); return string.Empty;
@@ -123,10 +125,20 @@ namespace Host
 			return string.Empty;
 		}
 
-		/// <summary>A tap at a screen point on the touch panel that takes presses on the world.</summary>
+		/// <summary>A finger put down on (or lifted from) the event trigger of the active object NAME; it stays down while later commands run.</summary>
+		public static string Finger(string name, EventTriggerType type)
+		{
+			EventTrigger trigger = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<EventTrigger>()).FirstOrDefault(t => t != null);
+			if (trigger == null) return "no active event trigger " + name;
+			trigger.Raise(type, new PointerEventData(EventSystem.current));
+			return string.Empty;
+		}
+
+		/// <summary>A tap at a screen point on the touch panel that takes presses on the world, or on a popup's dimmed background that lies over it.</summary>
 		public static string Touch(float x, float y)
 		{
-			EventTrigger panel = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventTrigger>())
+			GameObject cover = UI.Instance != null && UI.Instance.PopupBackground.activeInHierarchy ? UI.Instance.PopupBackground : null;
+			EventTrigger panel = Engine.Objects.Where(g => g.activeInHierarchy && (cover == null || g == cover)).Select(g => g.GetComponent<EventTrigger>())
 				.FirstOrDefault(t => t != null && t.triggers.Any(e => e.eventID == EventTriggerType.PointerClick));
 			if (panel == null) return "no touch panel";
 			var data = new PointerEventData(EventSystem.current) { position = new Vector2(x, y), pressPosition = new Vector2(x, y) };

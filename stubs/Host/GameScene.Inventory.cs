@@ -161,6 +161,7 @@ namespace Host
 			Add<UI_Popup>(full, p =>
 			{
 				p.Type = UI_Popup.PopupType.BackpackFull;
+				p.DismissOnScreenPress = true;
 				p.PopupTitle = Text("PopupTitle", full.transform, "BACKPACK FULL");
 				p.PopupSubtitle = Text("PopupSubtitle", full.transform, "Use or drop something first.");
 				Button("btnOk", full.transform, p.OnOk, "OK");
@@ -179,6 +180,7 @@ namespace Host
 			Add<UI_PopupRequiredTool>(tool, p =>
 			{
 				p.Type = UI_Popup.PopupType.RequiredTool;
+				p.DismissOnScreenPress = true;
 				p.PopupTitle = Text("PopupTitle", tool.transform);
 				p.PopupSubtitle = Text("PopupSubtitle", tool.transform, "TOOL REQUIRED");
 			});

@@ -41,13 +41,14 @@ namespace Host
 		{
 			GameObject ui = Obj("UI", (Transform)null, typeof(AudioSource));
 			GameObject menus = Obj("Menus", ui, typeof(CanvasGroup));
-			GameObject background = Obj("PopupBackground", ui, typeof(Image));
+			GameObject background = Obj("PopupBackground", ui, typeof(Image), typeof(EventTrigger));
 			GameObject loadingScreen = Panel("MenuBackground", ui.transform, false);
 			loadingScreen.AddComponent<CanvasGroup>();
 			Add<UI>(ui, u =>
 			{
 				u.menusCanvas = menus.GetComponent<CanvasGroup>();
 				u.PopupBackground = background;
+				background.GetComponent<EventTrigger>().Add(EventTriggerType.PointerClick, u.OnBackgroundTouch);
 				u.MenuBackground = loadingScreen;
 				u.loadingText = Text("loadingText", loadingScreen.transform);
 				u.loadingSlider = Slider("loadingSlider", loadingScreen.transform, 0f, 1f);
