@@ -44,6 +44,10 @@ namespace Host
 		static int Int(string[] w, int i, int def) => w.Length > i ? int.Parse(w[i], CultureInfo.InvariantCulture) : def;
 		static float Float(string[] w, int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
 
+		/// <summary>The component T of an active object named NAME.</summary>
+		static T Active<T>(string name) where T : Component =>
+			Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+
 		public static string Tap(string name)
 		{
 			foreach (GameObject go in Engine.Objects.Where(g => g.name == name && g.activeInHierarchy))
@@ -68,17 +72,17 @@ namespace Host
 
 		public static string Type(string name, string text)
 		{
-			GameObject go = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<InputField>() != null);
-			if (go == null) return "no active input field " + name;
-			if (!go.GetComponent<InputField>().interactable) return name + " is not interactable";
-			go.GetComponent<InputField>().Type(text);
+			InputField field = Active<InputField>(name);
+			if (field == null) return "no active input field " + name;
+			if (!field.interactable) return name + " is not interactable";
+			field.Type(text);
 			return string.Empty;
 		}
 
 		/// <summary>Drags the active slider NAME to a value.</summary>
 		public static string Slide(string name, float value)
 		{
-			Slider s = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Slider>()).FirstOrDefault(x => x != null);
+			Slider s = Active<Slider>(name);
 			if (s == null) return "no active slider " + name;
 			if (!s.interactable) return name + " is not interactable";
 			s.value = value;
@@ -128,7 +132,7 @@ namespace Host
 		/// <summary>A finger put down on (or lifted from) the event trigger of the active object NAME; it stays down while later commands run.</summary>
 		public static string Finger(string name, EventTriggerType type)
 		{
-			EventTrigger trigger = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<EventTrigger>()).FirstOrDefault(t => t != null);
+			EventTrigger trigger = Active<EventTrigger>(name);
 			if (trigger == null) return "no active event trigger " + name;
 			trigger.Raise(type, new PointerEventData(EventSystem.current));
 			return string.Empty;
