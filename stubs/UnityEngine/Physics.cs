@@ -117,7 +117,7 @@ namespace UnityEngine
 			collisionFlags = CollisionFlags.None;
 			// the step stops at a solid collider that it would enter, other than the controller's own and its children's
 			// and those on moving rigidbodies (the host's loose items and cars, whose rough boxes would catch it); as a
-			// capsule does, it slides round the collider that it meets, where nothing else stops that
+			// box does, it slides along the face of the collider that it meets, where nothing stops that
 			Vector3 side = new Vector3(motion.x, 0, motion.z);
 			Bounds from = WorldBounds, to = new Bounds(from.center + side, from.size);
 			bool Blocks(Collider c) => !c.isTrigger && to.Intersects(c.WorldBounds) && !from.Intersects(c.WorldBounds)
@@ -125,9 +125,8 @@ namespace UnityEngine
 			Collider met = Physics.Live().FirstOrDefault(Blocks);
 			if (met != null)
 			{
-				Vector3 away = from.center - met.WorldBounds.center;
-				away = new Vector3(away.x, 0, away.z).normalized;
-				side -= away * Vector3.Dot(side, away);
+				Bounds m = met.WorldBounds;
+				if (from.max.x < m.min.x || from.min.x > m.max.x) side.x = 0; else side.z = 0;
 				to = new Bounds(from.center + side, from.size);
 				if (Physics.Live().Any(Blocks)) side = Vector3.zero;
 				p = new Vector3(start.x + side.x, p.y, start.z + side.z);
