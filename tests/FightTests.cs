@@ -99,6 +99,8 @@ namespace Tests
 		[Fact]
 		public void AnimalsWanderTurnNervousAndFleeAndAShotStagDropsMeat()
 		{
+			// a fixed draw of the island's chances: the stag is first seen 29 m off, and no zombie or rabbit comes between
+			UnityEngine.Random.InitState(3);
 			var play = GameTests.Solo("ppgopos", "1", "ppgophealth", "1000", "ppgopx", "-60", "ppgopz", "-20", "ppinvHand", "hand-gunm24:A1", "ppammo", "5");
 			play.Do("frames 30");
 			Assert.Single(Wildlife.AllAnimalsById.Values, a => a.Type == Wildlife.AnimalType.Rabbit);
