@@ -21,6 +21,10 @@ public class AbilityArea : MonoBehaviour
         if (AreasWithin.ContainsKey(AbilityProvided) && AreasWithin[AbilityProvided].Contains(this))
         {
           AreasWithin[AbilityProvided].Remove(this);
+          if (AreasWithin[AbilityProvided].Count == 0 && AbilityLost != null)
+          {
+            AbilityLost(AbilityProvided);
+          }
         }
     }
 

@@ -39,8 +39,8 @@ public class CarUserControl : MonoBehaviour
 		if (rb) 
 		{
 			// Steering shrinks linearly with speed. With steerReducer 40, steering is halved at 20
-			// m/s and reaches zero at 40 m/s.
-			h*=(1-(rb.velocity.magnitude/steerReducer));
+			// m/s and reaches zero at 40 m/s, where it stays.
+			h*=Mathf.Max(0f, 1-(rb.velocity.magnitude/steerReducer));
 		}
     }
 

@@ -478,8 +478,8 @@ public class GameManager  : MonoBehaviour
 		if(respawn)
 		{
 			Vector3 thepos = SpawnMan.instance.spawnPlayerPosition();
-			tr.position = thepos;
 			thepos.y += 4f;
+			tr.position = thepos;
 			
 			tr.Rotate(0,Random.Range(-180,180),0); // face random direction
 			
@@ -657,6 +657,8 @@ public class GameManager  : MonoBehaviour
 		// no rooms available so create one
 		if(PhotonNetwork.countOfRooms == 0) {
 			joinOrCreateRoom();
+		} else {
+			noStart();
 		}
 	}
 	
@@ -758,6 +760,7 @@ public class GameManager  : MonoBehaviour
 			// for network game we stop connecting and let the disconnect process handle the rest
 			StopCoroutine("connectToPhoton");
 			StopAllCoroutines();
+			PhotonNetwork.Disconnect();
 		}
 			
 	}
@@ -1242,7 +1245,7 @@ public class GameManager  : MonoBehaviour
 		}
 		
 		Quaternion rot = Quaternion.identity;
-		rot.y = VehicleMan.instance.cars[currentCarNumber].transform.rotation.y;
+		rot = Quaternion.Euler(0f, VehicleMan.instance.cars[currentCarNumber].transform.eulerAngles.y, 0f);
 		player.transform.rotation = rot;
 		
 		if(currentDriveState == "driving") {
@@ -1316,7 +1319,7 @@ public class GameManager  : MonoBehaviour
 		}
 		
 		Quaternion rot = Quaternion.identity;
-		rot.y = VehicleMan.instance.cars[carNumber].transform.rotation.y;
+		rot = Quaternion.Euler(0f, VehicleMan.instance.cars[carNumber].transform.eulerAngles.y, 0f);
 		remoteplayer.transform.rotation = rot;
 
 		remoteplayer.GetComponent<NetworkPlayerMove>().remoteCollider.SetActive(true);

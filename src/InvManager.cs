@@ -1094,6 +1094,8 @@ public class InvManager : Photon.MonoBehaviour
 	private void removeBackPackItem(int theslot)
 	{
 		bpack[BackpackIndex][theslot - 1].itemName = string.Empty;
+		bpack[BackpackIndex][theslot - 1].itemGroup = string.Empty;
+		bpack[BackpackIndex][theslot - 1].itemType = string.Empty;
 		bpacks[BackpackIndex][theslot - 1].enabled = false;
         UI_Inventory.Instance.OnInventoryItemsChange();
     }
@@ -2681,11 +2683,11 @@ public class InvManager : Photon.MonoBehaviour
 				{
 					result = "hand-gunm24electrovibe";
 				}
-				else if (num2 > 88f)
+				else if (num2 > 90f)
 				{
 					result = "hand-gunm24sweetleaf";
 				}
-				else if (num2 > 90f)
+				else if (num2 > 88f)
 				{
 					result = "hand-gunm24nskull";
 				}

@@ -31,7 +31,7 @@ public class KOTH_Gas : MonoBehaviour
 
         if (!PhotonNetwork.isMasterClient && !PhotonNetwork.offlineMode)
         {
-            PView.RPC("GetState", PhotonTargets.MasterClient, PView.ownerId);
+            PView.RPC("GetState", PhotonTargets.MasterClient, PhotonNetwork.player.ID);
             return;
         }
         this.currentStageStartTime = PhotonNetwork.ServerTimestamp;

@@ -389,7 +389,7 @@ public class PlayerAnimations : MonoBehaviour
                 break;
 
             case "holdRifleDown":
-                playerAnimations.Stop(holdRifleAnimation.name);
+                playerAnimations.Stop(holdRifleDownAnimation.name);
                 break;
 
             case "punchLeft":

@@ -62,8 +62,7 @@ public class SimpleKeyboard : MonoBehaviour {
 
         if(OKbuttonText != null)
         {
-            // Scales the current font size, so each call multiplies the previous result.
-            OKbuttonText.fontSize = (int) (OKbuttonText.fontSize * size / 50f);
+            OKbuttonText.fontSize = (int) (size * 40f / 50f);
         }
         
     }

@@ -16,8 +16,7 @@ public class Tide : MonoBehaviour {
 			if (currentRotation>maxRotation)
 				increasing = false;
 		} else {
-			// The return swing uses a fixed 0.1 degrees per second, not speed.
-			currentRotation-=(Time.deltaTime *.1f);
+			currentRotation-=(Time.deltaTime * speed);
 			if (currentRotation<-maxRotation)
 				increasing = true;
 		}

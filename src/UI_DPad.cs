@@ -45,7 +45,7 @@ public class UI_DPad : MonoBehaviour
             if(!gameObject.activeInHierarchy)
                 return Vector2.zero;
 
-            Vector2 delta = Foreground.transform.position - Background.transform.position;
+            Vector2 delta = (Foreground.transform.position - Background.transform.position) / Background.transform.lossyScale.x;
             Vector2 Output = new Vector2(delta.x / maxRadius, delta.y / maxRadius);
 
             if(Mathf.Abs(Output.x) < DeadzoneAxis)
@@ -73,8 +73,8 @@ public class UI_DPad : MonoBehaviour
 
         Foreground.transform.position = data.position;
 
-        if((Foreground.transform.position - Background.transform.position).magnitude > maxRadius)
-            Foreground.transform.position = Background.transform.position + (Foreground.transform.position - Background.transform.position).normalized * maxRadius;
+        if((Foreground.transform.position - Background.transform.position).magnitude > maxRadius * Background.transform.lossyScale.x)
+            Foreground.transform.position = Background.transform.position + (Foreground.transform.position - Background.transform.position).normalized * maxRadius * Background.transform.lossyScale.x;
     }
 
     void Update()

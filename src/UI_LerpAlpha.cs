@@ -8,6 +8,7 @@ public class UI_LerpAlpha : MonoBehaviour
     {
         var img = GetComponent<RawImage>();
         img.color = Color.white;
+        img.canvasRenderer.SetAlpha(1f);
         img.CrossFadeAlpha(0, 0.5f, false);
         // Delay matches the fade length; method name must stay Close.
         Invoke("Close", 0.5f);

@@ -81,7 +81,7 @@ public class UI_PlayerHUD : UI_Menu
     void OnDestroy()
     {
         PhotonVoiceNetwork.Client.OnStateChangeAction -= OnPhotonVoiceStateChange;
-        I = null;
+        if(I == this) I = null;
     }
     private void OnPhotonVoiceStateChange(ClientState state)
     {

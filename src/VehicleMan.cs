@@ -163,14 +163,14 @@ public class VehicleMan : Photon.MonoBehaviour
             carplayers[4],
             cars[0].position,
             cars[1].position,
-            Vector3.zero,
-            Vector3.zero,
-            Vector3.zero,
+            cars[2].position,
+            cars[3].position,
+            cars[4].position,
             cars[0].rotation,
             cars[1].rotation,
-            Quaternion.identity,
-            Quaternion.identity,
-            Quaternion.identity,
+            cars[2].rotation,
+            cars[3].rotation,
+            cars[4].rotation,
         pid
         });
     }
@@ -198,10 +198,19 @@ public class VehicleMan : Photon.MonoBehaviour
         {
             carplayers[0] = p0;
             carplayers[1] = p1;
+            carplayers[2] = p2;
+            carplayers[3] = p3;
+            carplayers[4] = p4;
             cars[0].position = p0pos;
             cars[1].position = p1pos;
+            cars[2].position = p2pos;
+            cars[3].position = p3pos;
+            cars[4].position = p4pos;
             cars[0].rotation = p0rot;
             cars[1].rotation = p1rot;
+            cars[2].rotation = p2rot;
+            cars[3].rotation = p3rot;
+            cars[4].rotation = p4rot;
         
         }
     }

@@ -151,8 +151,8 @@ public class Wildlife : MonoBehaviour
                         }
                         currentStateTimer = StateRetainTimer;
                     }
-                    //Determine if animal should be walking instead
-                    else if ((t.transform.position - transform.position).sqrMagnitude < nervousSquare)
+                    //Determine if animal should be walking instead (a fleeing animal flees until its timer runs out)
+                    else if (CurrentState != MentalState.Fleeing && (t.transform.position - transform.position).sqrMagnitude < nervousSquare)
                     {
                         //Change to nervous state, unless already in nervous state
                         if (CurrentState != MentalState.Nervous)
@@ -178,7 +178,7 @@ public class Wildlife : MonoBehaviour
         if (PView.isMine)
         {
             currentHealth -= damage;
-            if (currentHealth < 0)
+            if (currentHealth < 0 && CurrentState != MentalState.Dying)
             {
                 //Begin now dying sequence
                 PView.RPC("Die", PhotonTargets.All, null);
@@ -371,7 +371,7 @@ public class Wildlife : MonoBehaviour
             if (CurrentState == MentalState.Fleeing)
             {
                 WildlifeManager WMan = transform.parent.GetComponent<WildlifeManager>();
-                PView.RPC("SetMovementTarget", PhotonTargets.All, WMan.GetPointWithin(transform.position, 30, 150));
+                if (PView.isMine) PView.RPC("SetMovementTarget", PhotonTargets.All, WMan.GetPointWithin(transform.position, 30, 150));
             }
             //If in nervous state, turn off walking and use nervous animation
             else if (CurrentState == MentalState.Nervous)
@@ -426,7 +426,7 @@ public class Wildlife : MonoBehaviour
         else if (CurrentState == MentalState.Nervous)
         {
             Anim.CrossFade("Nervous", 0.2f);
-            PView.RPC("SetMovementTarget", PhotonTargets.All, new object[] { null });
+            if (PView.isMine) PView.RPC("SetMovementTarget", PhotonTargets.All, new object[] { null });
         }
     }
 

@@ -201,7 +201,7 @@ public class Zombie : MonoBehaviour {
 
                                 // always run to this target
                                 Vector3 shortOfTarget = aliveTarget.transform.position - transform.position;
-                                agent.SetDestination( aliveTarget.transform.position - shortOfTarget * 0.8f );
+                                agent.SetDestination( aliveTarget.transform.position - shortOfTarget.normalized * 0.8f );
 
                                 if(!ChaseAudio.isPlaying) {
                                     ChaseAudio.Play();
@@ -285,7 +285,7 @@ public class Zombie : MonoBehaviour {
                 PView.RPC( "ChangeZombieState", PhotonTargets.All, (int)ZombieState.Dead, 0, timeOfDayWakeup );
             } else if(currentState == ZombieState.Dead) {
                 if(GameManager.instance.UseDayNightManager) {
-                    if(DayNightMan.instance.tod > timeOfDayWakeup) {
+                    if(DayNightMan.instance.tod > timeOfDayWakeup && DayNightMan.instance.tod - timeOfDayWakeup < 12.0f) {
                         PView.RPC( "ChangeZombieState", PhotonTargets.All, (int)ZombieState.Idle, 0, UnityEngine.Random.Range( 2.0f, 5.0f ) );
                     }
                 } else {

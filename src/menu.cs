@@ -1085,7 +1085,7 @@ public class menu : Photon.MonoBehaviour
 
 	string getHint()
 	{
-		switch(UnityEngine.Random.Range(1,20))
+		switch(UnityEngine.Random.Range(1,21))
 		{
 		case 1:
 			return "Hint: Get comfortable with the controls and check your settings in the menu.";
@@ -1614,7 +1614,8 @@ public class menu : Photon.MonoBehaviour
 
 	bool validCreateGame()
 	{
-		int roomSize = int.Parse(txtroom_mp.GetComponent<InputField>().text.Trim());
+		int roomSize;
+		int.TryParse(txtroom_mp.GetComponent<InputField>().text.Trim(), out roomSize);
 		if (roomSize < 2)
 		{
 			txtroom_mp.GetComponent<InputField>().text = "2";

@@ -34,8 +34,8 @@ public class netRBmove : MonoBehaviour
     {
          tr = transform;
         rb = GetComponent<Rigidbody>();
-        // The centre of mass sits at local (1, -1, 1), one unit below the origin.
-        rb.centerOfMass = new Vector3(1, -1, 1);
+        // The centre of mass sits one unit below the origin.
+        rb.centerOfMass = new Vector3(0, -1, 0);
 
     }
 

@@ -29,7 +29,7 @@ public class nxremote : MonoBehaviour {
 	public void settarget(Vector3 pos, Quaternion rot, Vector3 target)
 	{
 		pos.y += 3;
-		targ.y += 3;
+		targ = target + Vector3.up * 3;
 		transform.position = pos;
 		transform.rotation = rot;
 	}

@@ -94,7 +94,8 @@ public class photonVars : MonoBehaviour
         Debug.Log("Firebase: Fetch Async");
 
         Task fetchTask = Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        fetchTask.ContinueWith(this.FetchComplete);
+        while (!fetchTask.IsCompleted) yield return null;
+        this.FetchComplete(fetchTask);
     }
 
     private void FetchComplete(Task fetchTask)

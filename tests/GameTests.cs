@@ -55,6 +55,7 @@ namespace Tests
 		public void PadsAndKeysMoveTurnAndJumpTheCameraSwitches()
 		{
 			var play = Solo();
+			play.Do("frames 30"); // the player drops in from above the spawn point
 			Vector3 start = Player.position, forward = Player.forward;
 			play.Do("key W 30");
 			Vector3 walked = Player.position - start;

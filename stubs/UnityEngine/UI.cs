@@ -79,9 +79,12 @@ namespace UnityEngine
 		public float alpha = 1f;
 		public bool interactable = true;
 	}
+	/// <summary>Keeps the alpha that a graphic's cross-fade sets, apart from the graphic's colour.</summary>
 	public class CanvasRenderer : Component
 	{
-		public void SetAlpha(float a) { }
+		float alpha = 1f;
+		public float GetAlpha() => alpha;
+		public void SetAlpha(float a) { alpha = a; }
 	}
 }
 
@@ -94,7 +97,23 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 		public RectTransform rectTransform => transform as RectTransform;
 		public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
+		/// <summary>Fades the canvas renderer's alpha (not the colour) to this over the duration; an inactive graphic takes it at once.</summary>
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+		{
+			Engine.StopCoroutines(this, c => c.name == "CrossFadeAlpha");
+			if (!gameObject.activeInHierarchy || duration <= 0f) canvasRenderer.SetAlpha(alpha);
+			else Engine.StartCoroutine(this, Fade(canvasRenderer, alpha, duration, ignoreTimeScale), "CrossFadeAlpha");
+		}
+		static System.Collections.IEnumerator Fade(CanvasRenderer r, float to, float duration, bool ignoreTimeScale)
+		{
+			float from = r.GetAlpha();
+			for (float t = 0f; t < duration; t += ignoreTimeScale ? Time.FrameLength : Time.deltaTime)
+			{
+				r.SetAlpha(Mathf.Lerp(from, to, t / duration));
+				yield return null;
+			}
+			r.SetAlpha(to);
+		}
 	}
 	public class MaskableGraphic : Graphic { }
 
