@@ -125,10 +125,44 @@ namespace Tests
 				play.Do("touch 640 360", "frames 20");
 			}
 			Assert.Equal(Wildlife.MentalState.Dying, stag.CurrentState);
+			// a hit on the dying stag does not kill it again
+			DamageMan.instance.hit("playergun", "hand-gunm24", 400, Player.position, PhotonNetwork.player.ID, "player", stag.gameObject, stag.transform.position, Vector3.zero, 0f);
 			play.Do("frames 175");
 			// four pieces of meat by the stag, which sinks into the ground slowly
 			Assert.Equal(4, Engine.Objects.Count(g => g.name.StartsWith("food-meatsm") && (g.transform.position - stag.transform.position).magnitude < 2f));
 			Assert.InRange(stag.transform.position.y, -1f, 0f);
+		}
+
+		/// <summary>Online, with another player (Cat) on the cloud: the host's animal flees from the nearest player, and
+		/// Cat's animal here goes only where Cat sends it.</summary>
+		[Fact]
+		public void AnimalsFleeTheNearestPlayerAndGoWhereTheirOwnerSends()
+		{
+			UnityEngine.Random.InitState(3);
+			using var net = new Net();
+			var play = net.Host();
+			play.Do("tap btnMenuMulti", "tap btnMenuCreateGame", "type txtNewGameName Wild", "tap btnCreateGame", "frames 90");
+			using var cat = new Peer(net, "Cat").JoinRandom();
+			play.Do("frames 2");
+			cat.Heard("rpc_sendFullInventory");
+			// Cat's player is within the stag's nervous range, this player within its fleeing range
+			Wildlife stag = Wildlife.AllAnimalsById.Values.First(a => a.Type == Wildlife.AnimalType.Stag);
+			cat.Instantiate("Player", stag.transform.position + new Vector3(25, 0, 0), Quaternion.identity);
+			Player.position = stag.transform.position - new Vector3(5, 0, 0);
+			play.Do("frames 20");
+			Assert.Equal(Wildlife.MentalState.Fleeing, stag.CurrentState);
+
+			// Cat's stag turns nervous, then flees and reaches its point: its next steps are Cat's to send
+			int view = cat.Instantiate("Stag", new Vector3(-90, 0, -50), Quaternion.identity, 2, new object[] { WildlifeManager.AllWildlifeManagersById.Keys.First() });
+			play.Do("frames 2");
+			cat.Rpc(view, "ChangeAnimalState", (int)Wildlife.MentalState.Nervous);
+			cat.Rpc(view, "ChangeAnimalState", (int)Wildlife.MentalState.Fleeing);
+			cat.Rpc(view, "SetMovementTarget", new object[] { null });
+			play.Do("frames 5");
+			cat.ToMaster(InvManager.instance.photonView.viewID, "rpc_requestFullInventory", cat.Actor);
+			play.Do("frames 2");
+			for (object[] f; (string)(f = cat.Next("rpc"))[3] != "rpc_sendFullInventory";)
+				Assert.False((int)f[2] == view, (string)f[3]);
 		}
 
 		[Fact]

@@ -61,8 +61,12 @@ namespace Tests
 		/// <summary>Calls an RPC of a view on the room's other players.</summary>
 		public void Rpc(int view, string method, params object[] args) { link.Send("rpc", "others", 0, view, method, args); }
 
-		/// <summary>Instantiates a prefab of its own (its first view ID) in the others' games.</summary>
-		public void Instantiate(string prefab, Vector3 at, Quaternion rot) { link.Send("inst", prefab, at, rot, new[] { Actor * PhotonNetwork.MAX_VIEW_IDS + 1 }, null, false); }
+		/// <summary>Instantiates a prefab of its own (its n-th view ID) in the others' games.</summary>
+		public int Instantiate(string prefab, Vector3 at, Quaternion rot, int n = 1, object[] data = null)
+		{
+			link.Send("inst", prefab, at, rot, new[] { Actor * PhotonNetwork.MAX_VIEW_IDS + n }, data, false);
+			return Actor * PhotonNetwork.MAX_VIEW_IDS + n;
+		}
 
 		/// <summary>Calls an RPC of a view on the room's master.</summary>
 		public void ToMaster(int view, string method, params object[] args) { link.Send("rpc", "master", 0, view, method, args); }

@@ -57,6 +57,10 @@ namespace Tests
 			Assert.True(PhotonNetwork.isMasterClient);
 			var props = room.customProperties;
 			Assert.Equal(("16", "1", "SECRET", "1", "1"), ((string)props["mp"], (string)props["pp"], (string)props["ps"], (string)props["sv"], (string)props["pv"]));
+			// the pause menu's exit leaves the game and quits
+			play.Do("frames 60", "tap BtnPause", "tap btnExit", "frames 5");
+			Assert.False(PhotonNetwork.connected);
+			Assert.True(Engine.QuitRequested);
 		}
 
 		[Fact]
@@ -108,6 +112,13 @@ namespace Tests
 			using var bob = new Peer(net, "Bob").JoinRandom();
 			var play = net.Host();
 			play.Do("tap btnMenuMulti", "tap btnMenuJoinRandom", "tap btnJoinRandom", "frames 30");
+			Assert.Equal("testmenu", SceneManager.GetActiveScene().name);
+			// a room with space when chosen is full when the game asks for it: back to the menu
+			using var cat = new Peer(net, "Cat").Create("Last", 2);
+			play.Do("frames 60", "tap btnMenuMulti", "tap btnMenuJoinRandom", "tap btnJoinRandom", "frames 1");
+			Assert.Equal("testmain2", SceneManager.GetActiveScene().name);
+			using var dan = new Peer(net, "Dan").JoinRandom();
+			play.Do("frames 60");
 			Assert.Equal("testmenu", SceneManager.GetActiveScene().name);
 		}
 

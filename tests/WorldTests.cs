@@ -60,6 +60,9 @@ namespace Tests
 			Assert.NotNull(GameObject.Find(Hud + "bloodFrame"));
 			play.Do("frames 20");
 			Assert.Null(GameObject.Find(Hud + "bloodFrame"));
+			// the next hit's flash shows at full strength again
+			DamageMan.instance.hit("zombie", "hand", 10, Player.position, 0, "zombie", Player.gameObject, Player.position, Vector3.back, 0f);
+			Assert.Equal(1f, GameObject.Find(Hud + "bloodFrame").GetComponent<RawImage>().canvasRenderer.GetAlpha());
 			play.Do("tap BtnInventory");
 			Assert.Equal("playing buttonClick", play.Value("UI"));
 		}

@@ -106,7 +106,8 @@ namespace Host
 		{
 			UI_DPad pad = Engine.Objects.Where(g => g.name == name).Select(g => g.GetComponent<UI_DPad>()).FirstOrDefault(p => p != null);
 			if (pad == null) return "no pad " + name;
-			float radius = pad.Background.rectTransform.rect.width * 0.5f - pad.Foreground.rectTransform.rect.width * 0.5f;
+			// the pad's reach on the screen: its rect's, scaled with its canvas
+			float radius = (pad.Background.rectTransform.rect.width * 0.5f - pad.Foreground.rectTransform.rect.width * 0.5f) * pad.Background.transform.lossyScale.x;
 			// a pad that the keyboard stands in for is held with its keys
 			bool arrows = pad.SubstitutionMode == UI_DPad.KeyboardSubstitution.Arrows;
 			var keys = new List<KeyCode>();
