@@ -285,7 +285,7 @@ public class Zombie : MonoBehaviour {
                 PView.RPC( "ChangeZombieState", PhotonTargets.All, (int)ZombieState.Dead, 0, timeOfDayWakeup );
             } else if(currentState == ZombieState.Dead) {
                 if(GameManager.instance.UseDayNightManager) {
-                    if(DayNightMan.instance.tod > timeOfDayWakeup && DayNightMan.instance.tod - timeOfDayWakeup < 12.0f) {
+                    if(DayNightMan.instance.tod > timeOfDayWakeup && DayNightMan.instance.tod - timeOfDayWakeup < 12.0f) { // a wake-up wrapped past midnight waits for the new day
                         PView.RPC( "ChangeZombieState", PhotonTargets.All, (int)ZombieState.Idle, 0, UnityEngine.Random.Range( 2.0f, 5.0f ) );
                     }
                 } else {
