@@ -65,11 +65,12 @@ namespace Tests
 			play.Do("pad lookPad 1 0 30");
 			Assert.InRange(Mathf.DeltaAngle(yaw, Player.eulerAngles.y), 80f, 95f);
 			// on a smaller screen the canvas scales the pads down: the same hold turns the same
-			GameObject.Find("UI").transform.localScale = Vector3.one * 0.5f;
+			Transform canvas = GameObject.Find("UI").transform;
+			canvas.localScale = Vector3.one * 0.5f;
 			yaw = Player.eulerAngles.y;
 			play.Do("pad lookPad 1 0 30");
 			Assert.InRange(Mathf.DeltaAngle(yaw, Player.eulerAngles.y), 80f, 95f);
-			GameObject.Find("UI").transform.localScale = Vector3.one;
+			canvas.localScale = Vector3.one;
 			play.Do("key Space 1", "frames 2");
 			Assert.True(Player.position.y > 0.7f);
 			play.Do("frames 30");

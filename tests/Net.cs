@@ -64,8 +64,9 @@ namespace Tests
 		/// <summary>Instantiates a prefab of its own (its n-th view ID) in the others' games.</summary>
 		public int Instantiate(string prefab, Vector3 at, Quaternion rot, int n = 1, object[] data = null)
 		{
-			link.Send("inst", prefab, at, rot, new[] { Actor * PhotonNetwork.MAX_VIEW_IDS + n }, data, false);
-			return Actor * PhotonNetwork.MAX_VIEW_IDS + n;
+			int view = Actor * PhotonNetwork.MAX_VIEW_IDS + n;
+			link.Send("inst", prefab, at, rot, new[] { view }, data, false);
+			return view;
 		}
 
 		/// <summary>Calls an RPC of a view on the room's master.</summary>
