@@ -168,6 +168,7 @@ namespace Tests
 		[Fact]
 		public void ArmourLessensTheZombiesHitsAndDeathShowsTheRagdollAndDeathCameraDropsTheKitAndRespawns()
 		{
+			UnityEngine.Random.InitState(1);
 			var play = ByTheZone("ppgophealth", "400", "ppinvTops", "tops-heavygear:A1", "ppinvHead", "head-heavyhelmet:A3", "ppinvLegs", "legs-heavypants:A4", "ppinvHand", "hand-gunm24:A2");
 			Hunter(play, 3f);
 			float before = PlayerManager.instance.health;
