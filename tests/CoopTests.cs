@@ -36,7 +36,7 @@ namespace Tests
 		public void Dispose() { if (!p.HasExited) p.Kill(); p.Dispose(); }
 	}
 
-	/// <summary>Co-op (job 32).</summary>
+	/// <summary>Co-op.</summary>
 	public class CoopTests
 	{
 		/// <summary>Both games run on, ten frames at a time, each handling what the other has sent.</summary>

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Fighting, zombies, wildlife, damage and death in a solo game (jobs 19, 25, 26, 27).</summary>
+	/// <summary>Fighting, zombies, wildlife, damage and death in a solo game.</summary>
 	public class FightTests
 	{
 		static Transform Player => LocalPlayerMove.Instance.transform;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The solo game: boot, moving, survival, day and night, pause, ads and saving (jobs 6, 15-17, 28, 29, 33, 34).</summary>
+	/// <summary>The solo game: boot, moving, survival, day and night, pause, ads and saving.</summary>
 	public class GameTests
 	{
 		/// <summary>A player whose saved data holds these key/value pairs starts a solo game from the menu.</summary>

@@ -6,7 +6,7 @@ using static Tests.GameTests;
 
 namespace Tests
 {
-	/// <summary>The inventory, the in-game shop, crafting, gathering and placing (jobs 18, 20-23).</summary>
+	/// <summary>The inventory, the in-game shop, crafting, gathering and placing.</summary>
 	public class InventoryTests
 	{
 		const string Inv = "UI/Menus/Inventory/", Page = Inv + "Backpacks/mainBackpack/", Shop = "UI/Menus/ShopInGame/", Craft = "UI/Menus/Crafting/";

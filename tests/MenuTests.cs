@@ -24,7 +24,7 @@ namespace Tests
 		static int Sounds(Play play, string clip) => Regex.Matches(play.Show(), ": playing " + clip + "$", RegexOptions.Multiline).Count;
 
 		[Fact]
-		public void Job01_BootShowsSavedDataSettingsNewsAndUpdatePopup()
+		public void BootShowsSavedDataSettingsNewsAndUpdatePopup()
 		{
 			using (new Web(motdVersion: "4"))
 			{
@@ -64,7 +64,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job07_SettingsAreSavedAndShownAgainNextStart()
+		public void SettingsAreSavedAndShownAgainNextStart()
 		{
 			var play = new Play();
 			play.Do("frames 5", "tap btnMenuSettings", "tap btnQuality3", "tap btnSens1", "tap btnNoclipOn", "slide drawDistance 1200",
@@ -80,7 +80,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job08_UnpaidShopButtonsFailWithSoundAndGiveNothing()
+		public void UnpaidShopButtonsFailWithSoundAndGiveNothing()
 		{
 			var play = new Play(Prefs("ppinvs0", "food-chips:AB12"));
 			play.Do("frames 5", "tap btnMenuShop");
@@ -143,7 +143,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job09_CouponCheckShowsTheServersRefusal()
+		public void CouponCheckShowsTheServersRefusal()
 		{
 			using (new Web())
 			{
@@ -158,7 +158,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job10_RewardVideoGives20ZCoins()
+		public void RewardVideoGives20ZCoins()
 		{
 			var play = new Play();
 			play.Do("frames 5", "tap btnMenuReward", "tap btnWatchReward", "frames 1");
@@ -167,7 +167,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job11_LeadersShowOwnKillsAndBothTopLists()
+		public void LeadersShowOwnKillsAndBothTopLists()
 		{
 			using (new Web())
 			{
@@ -182,7 +182,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job12_DailyBonusCreditsOnceADayAndTheOfferShows()
+		public void DailyBonusCreditsOnceADayAndTheOfferShows()
 		{
 			int today = aa.UTCDaysNow;
 			string popup = "UI/Popups/ZBonusGranted/dailyZRewardText";
@@ -208,7 +208,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job13_RemoteConfigSetsSpeedsBonusTimingsAndVersion()
+		public void RemoteConfigSetsSpeedsBonusTimingsAndVersion()
 		{
 			LocalPlayerMove.walkSpeed = 4f;
 			ZombieAreaManager.MutantsEnabled = false;
@@ -221,7 +221,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Job14_EscapeSavesThenQuitsAfterAnAdOrAtOnce()
+		public void EscapeSavesThenQuitsAfterAnAdOrAtOnce()
 		{
 			var play = new Play();
 			int ads = AdMediator.InterstitialsShown;

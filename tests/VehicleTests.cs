@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Vehicles (job 24): enter as driver or passenger, drive with fuel, headlights, car camera, leave.</summary>
+	/// <summary>Vehicles: enter as driver or passenger, drive with fuel, headlights, car camera, leave.</summary>
 	public class VehicleTests
 	{
 		/// <summary>A solo game resumed at (-60, 40) facing north with this much fuel, and car 0 parked 6 m ahead.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Chat and friends, minimap and map areas, sounds and the small scene components (jobs 30, 31, 35).</summary>
+	/// <summary>Chat and friends, minimap and map areas, sounds and the small scene components.</summary>
 	public class WorldTests
 	{
 		const string Hud = "UI/Menus/PlayerHUD/";
