@@ -352,14 +352,14 @@ public class GameManager  : MonoBehaviour
 	// sets up a Player
 	void initPlayer () {
 		
-		GameObject[] objects = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject obj in objects){
-			CharacterController thecontroller = obj.transform.GetComponent<CharacterController>();
+		GameObject[] taggedPlayers = GameObject.FindGameObjectsWithTag("Player");
+		foreach (GameObject taggedPlayer in taggedPlayers){
+			CharacterController thecontroller = taggedPlayer.transform.GetComponent<CharacterController>();
 			if(thecontroller) Destroy(thecontroller); // remove all CharacterControllers from menu...leftover
 		}
 		// only LocalPlayers (you) create your network world instantiation.; remote players get created on other devices when they see you by PhotonNetworkMessaging
 
-		player = (GameObject) PhotonNetwork.Instantiate("Player", new Vector3(0,0,0), Quaternion.identity,0);  
+		player = PhotonNetwork.Instantiate("Player", new Vector3(0,0,0), Quaternion.identity,0);  
 		player.name = "playerID" + PhotonNetwork.player.ID;
 		tr = player.transform;	
 			
@@ -485,7 +485,6 @@ public class GameManager  : MonoBehaviour
 			
 			// spawn some stuff with the player
 			string[] newItems = new string[]{"food-chips","food-soup","food-orange","drnk-water"};
-			Vector3 p = tr.position;
 			for(int i =0; i < 3; i++)
 			{
 				InvManager.instance.SpawnItem(newItems[Random.Range(0,newItems.Length)], new Vector3(tr.position.x + Random.Range(-1f,1f), tr.position.y, tr.position.z + Random.Range(-1f,1f)));
@@ -641,7 +640,6 @@ public class GameManager  : MonoBehaviour
 				{"cc",pubs.Instance.room_cc},
 			};
 			// setting  up query to search for rooms with the proper room settings
-			string[] roomQuery = new string[] {"mp","pp","sv","pv", "ps", "sd", "td","cc"};
 			MyRoomOptions.CustomRoomPropertiesForLobby = new string[]{"mp","pp","sv","pv", "ps", "sd", "td","cc"};
             PhotonNetwork.JoinOrCreateRoom(photonVars.instance.photonRoomName, MyRoomOptions, TypedLobby.Default);
 		
@@ -1043,10 +1041,10 @@ public class GameManager  : MonoBehaviour
             if (Physics.Raycast(ray, out hit, 2000, layerMask))
             {
                 print("Gun Hit collider=" + hit.collider.name + " tag=" + hit.collider.gameObject.tag + " hit distance=" + hit.distance);
-                var pStat = hit.collider.GetComponent<Zombie>();
-                if (pStat != null)
+                var hitZombie = hit.collider.GetComponent<Zombie>();
+                if (hitZombie != null)
                 {
-                    pStat.TakeHitFromLocalPlayer((int)gun.BaseDamage, PhotonNetwork.player.ID, hit.point);
+                    hitZombie.TakeHitFromLocalPlayer((int)gun.BaseDamage, PhotonNetwork.player.ID, hit.point);
                 }
                 else
                 {
@@ -1244,8 +1242,7 @@ public class GameManager  : MonoBehaviour
 			player.transform.position = VehicleMan.instance.getOutPositionPassenger(currentCarNumber);
 		}
 		
-		Quaternion rot = Quaternion.identity;
-		rot = Quaternion.Euler(0f, VehicleMan.instance.cars[currentCarNumber].transform.eulerAngles.y, 0f);
+		Quaternion rot = Quaternion.Euler(0f, VehicleMan.instance.cars[currentCarNumber].transform.eulerAngles.y, 0f);
 		player.transform.rotation = rot;
 		
 		if(currentDriveState == "driving") {
@@ -1318,8 +1315,7 @@ public class GameManager  : MonoBehaviour
 			remoteplayer.transform.position = VehicleMan.instance.getOutPositionPassenger(carNumber);
 		}
 		
-		Quaternion rot = Quaternion.identity;
-		rot = Quaternion.Euler(0f, VehicleMan.instance.cars[carNumber].transform.eulerAngles.y, 0f);
+		Quaternion rot = Quaternion.Euler(0f, VehicleMan.instance.cars[carNumber].transform.eulerAngles.y, 0f);
 		remoteplayer.transform.rotation = rot;
 
 		remoteplayer.GetComponent<NetworkPlayerMove>().remoteCollider.SetActive(true);
