@@ -470,16 +470,15 @@ public class VehicleMan : Photon.MonoBehaviour
             {
                 if (car.GetComponent<CarController>() != null)
                 {
-                    Vector3 sp;
+                    Vector3 spawnPosition;
                     if (!car.GetComponent<CarController>().IsActuallyBoat)
                     {
-                        sp = SpawnMan.instance.spawnCarPosition();
+                        spawnPosition = SpawnMan.instance.spawnCarPosition();
                     } else
                     {
-                        sp = SpawnMan.instance.spawnBoatPosition();
+                        spawnPosition = SpawnMan.instance.spawnBoatPosition();
                     }
-                    car.position = sp;
-                    car.position = sp;
+                    car.position = spawnPosition;
                     car.Rotate(0, UnityEngine.Random.Range(-180, 180), 0);
                 }
             }
