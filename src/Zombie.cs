@@ -193,10 +193,10 @@ public class Zombie : MonoBehaviour {
                 if(NetworkPlayerMove.AllPlayersByViewId.TryGetValue( TargetPlayerId, out NetworkPlayerMove aliveTarget )) {
                     if(!Animator.IsInTransition( 0 )) {
                         if(!Animator.GetCurrentAnimatorStateInfo( 0 ).IsName( "Alerted" )) {
-                            Vector3 vector = aliveTarget.transform.position - transform.position;
-                            Animator.SetFloat( "distanceToTarget", vector.magnitude );
+                            Vector3 toTarget = aliveTarget.transform.position - transform.position;
+                            Animator.SetFloat( "distanceToTarget", toTarget.magnitude );
 
-                            if(vector.sqrMagnitude > 1.0f) {
+                            if(toTarget.sqrMagnitude > 1.0f) {
                                 agent.updateRotation = true;
 
                                 // always run to this target
@@ -460,7 +460,7 @@ public class Zombie : MonoBehaviour {
 
         if(!PView.isMine) {
             if(this.gameObject.activeInHierarchy) {
-                this.clientPositionDelta = (Vector3)this.lastMasterPosition - this.transform.position;
+                this.clientPositionDelta = this.lastMasterPosition - this.transform.position;
                 if(!this.initialSet || this.clientPositionDelta.sqrMagnitude > 16.0f) { this.initialSet = true;
                     this.agent.enabled = true;
                     this.agent.updatePosition = true;
