@@ -138,10 +138,10 @@ public class Wildlife : MonoBehaviour
                 lastMasterPosition = transform.position;
 
                 //Goes through all players, gets distance from ai
-                foreach (NetworkPlayerMove t in NetworkPlayerMove.AllPlayersByViewId.Values)
+                foreach (NetworkPlayerMove player in NetworkPlayerMove.AllPlayersByViewId.Values)
                 {
                     //If it is within fleeing distance
-                    if ((t.transform.position - transform.position).sqrMagnitude < fleeingSquare)
+                    if ((player.transform.position - transform.position).sqrMagnitude < fleeingSquare)
                     {
                         //Change to fleeing state, unless already fleeing
                         if (CurrentState != MentalState.Fleeing)
@@ -152,7 +152,7 @@ public class Wildlife : MonoBehaviour
                         currentStateTimer = StateRetainTimer;
                     }
                     //Determine if animal should be walking instead (a fleeing animal flees until its timer runs out)
-                    else if (CurrentState != MentalState.Fleeing && (t.transform.position - transform.position).sqrMagnitude < nervousSquare)
+                    else if (CurrentState != MentalState.Fleeing && (player.transform.position - transform.position).sqrMagnitude < nervousSquare)
                     {
                         //Change to nervous state, unless already in nervous state
                         if (CurrentState != MentalState.Nervous)
