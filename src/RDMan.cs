@@ -91,9 +91,9 @@ public class RDMan : Photon.MonoBehaviour {
     // 활성화 되지 않은 래그돌을 반환해준다.
     string getRagdoll() {
         // Start value for the search; any real lastactive time should be below it.
-        float sm = 11111111.0f;
+        float oldestActive = 11111111.0f;
         GameObject selected = null;
-        string o = string.Empty;
+        string selectedName = string.Empty;
 
         // Takes the first hidden ragdoll. If all are in use, it reuses the one with the oldest
         // lastactive. The pool must not be empty.
@@ -103,21 +103,21 @@ public class RDMan : Photon.MonoBehaviour {
                 break;
             }
             else {
-                float t = p.GetComponent<RDscript>().lastactive;
-                if (t < sm) {
-                    sm = t;
+                float lastActive = p.GetComponent<RDscript>().lastactive;
+                if (lastActive < oldestActive) {
+                    oldestActive = lastActive;
                     selected = p;
                 }
             }
         }
-        o = selected.name;
+        selectedName = selected.name;
 
         // Marked active on the master right away, so a second request before the notice arrives
         // picks a different one.
         selected.SetActive(true);
         selected.GetComponent<RDscript>().lastactive = Time.time;
 
-        return o;
+        return selectedName;
     }
 
     void createRagDoll(GameObject deadPlayer, GameObject playerRD, Vector3 pos, Quaternion rot) {
@@ -156,9 +156,9 @@ public class RDMan : Photon.MonoBehaviour {
         // PlayerRD + id
         foreach (var m in aMarkers) {
             // The number after "playerRD"/"playerXD". Returns null when no marker matches.
-            string f = m.name.Substring(8);
-            string t = rdname.Substring(8);
-            if (f == t) {
+            string markerNumber = m.name.Substring(8);
+            string ragdollNumber = rdname.Substring(8);
+            if (markerNumber == ragdollNumber) {
                 return m;
             }
         }
