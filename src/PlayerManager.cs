@@ -90,17 +90,17 @@ public class PlayerManager : Photon.MonoBehaviour {
                     return;
                 }
 
-                PhotonPlayer op = PhotonPlayer.Find(ownerID);
+                PhotonPlayer attacker = PhotonPlayer.Find(ownerID);
 
-                if (op != null)
+                if (attacker != null)
                 {
-                    string otd = (string)op.CustomProperties["td"];
-                    if(otd == "1")
+                    string attackerTd = (string)attacker.CustomProperties["td"];
+                    if(attackerTd == "1")
                     {
                         return;
                     }
 
-                    killedby = (string)op.CustomProperties["nickname"];
+                    killedby = (string)attacker.CustomProperties["nickname"];
                 }         
 
                 string check = "~" + ownerID + "/";
@@ -137,12 +137,12 @@ public class PlayerManager : Photon.MonoBehaviour {
 
                 if ( string.IsNullOrEmpty(InvManager.instance.bbody[i].itemName) ) { continue; }
 
-                GameObject thisiprefab = InvManager.instance.getPrefab( InvManager.instance.getGroup(InvManager.instance.bbody[i].itemName) );
+                GameObject bodyItemPrefab = InvManager.instance.getPrefab( InvManager.instance.getGroup(InvManager.instance.bbody[i].itemName) );
 
-                if (thisiprefab != null) {
-                    ItemProps _ip = thisiprefab.GetComponent<ItemProps>();
-                    if (_ip != null) {
-                        totalarmour = totalarmour + _ip.armourProvided;
+                if (bodyItemPrefab != null) {
+                    ItemProps props = bodyItemPrefab.GetComponent<ItemProps>();
+                    if (props != null) {
+                        totalarmour = totalarmour + props.armourProvided;
                     }
                 }
             }
@@ -158,10 +158,10 @@ public class PlayerManager : Photon.MonoBehaviour {
 
                 if (ownerType == "player")
                 {
-                    PhotonPlayer o = PhotonPlayer.Find(ownerID);
-                    if (o != null)
+                    PhotonPlayer killer = PhotonPlayer.Find(ownerID);
+                    if (killer != null)
                     {
-                        killedby = (string)o.CustomProperties["nickname"];
+                        killedby = (string)killer.CustomProperties["nickname"];
                     }
 
                     photonView.RPC("rpc_allocateKills", PhotonTargets.Others, ownerID, (string)PhotonNetwork.player.CustomProperties["nickname"]);
