@@ -41,9 +41,9 @@ public class MapArea : MonoBehaviour {
 	bool isMe(GameObject obj) {
 		return obj.GetComponent<PhotonView>() != null && obj.GetComponent<PhotonView>().isMine && obj.tag == "Player";
 	}
-	void OnTriggerEnter (Collider t) {
+	void OnTriggerEnter (Collider other) {
 		// Reacts to the local player's own object or to the vehicle that player is driving.
-		if(isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform) {
+		if(isMe(other.gameObject) || GameManager.instance.currentVehicle == other.transform) {
 			// The banner holds 2s and fades in about 1s, so this 5s guard keeps a second fade from
 			// overlapping the first.
 			if(Time.time - lastShowLocationTime > 5) {
@@ -58,10 +58,9 @@ public class MapArea : MonoBehaviour {
 			}
 		}
 	}
-	void OnTriggerExit (Collider t) {
+	void OnTriggerExit (Collider other) {
 
-		if(isMe(t.gameObject) || GameManager.instance.currentVehicle == t.transform) {
-			Minimap.Instance.locationText.text = string.Empty;
+		if(isMe(other.gameObject) || GameManager.instance.currentVehicle == other.transform) {
 			Minimap.Instance.locationText.text = string.Empty;
 		}
 	}
