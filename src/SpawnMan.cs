@@ -13,8 +13,8 @@ public class SpawnMan : Photon.MonoBehaviour {
                 s_Instance = FindObjectOfType (typeof(SpawnMan)) as SpawnMan;
             }
             if (s_Instance == null) {
-                GameObject SpawnMan = new GameObject ("SpawnMan");
-                s_Instance = SpawnMan.AddComponent (typeof(SpawnMan)) as SpawnMan;
+                GameObject singleton = new GameObject ("SpawnMan");
+                s_Instance = singleton.AddComponent (typeof(SpawnMan)) as SpawnMan;
                 Debug.Log ("Could not locate an SpawnMan object.  AManager was Generated Automaticly.");
             }
             return s_Instance;
