@@ -238,9 +238,9 @@ public class UI : MonoBehaviour
         return null;
     }
 
-    void UI_Closing(UI_Popup obj)
+    void UI_Closing(UI_Popup popup)
     {
-        obj.Closing -= UI_Closing;
+        popup.Closing -= UI_Closing;
         menusCanvas.alpha = 1f;
     }
 

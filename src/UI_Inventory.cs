@@ -34,10 +34,10 @@ public class UI_Inventory : UI_Menu
 			if(string.IsNullOrEmpty(InvManager.instance.bbody[i].itemName))
 				continue;
 
-			GameObject obj = InvManager.instance.getPrefab(InvManager.instance.getGroup(InvManager.instance.bbody[i].itemName));
-			if(obj != null)
+			GameObject prefab = InvManager.instance.getPrefab(InvManager.instance.getGroup(InvManager.instance.bbody[i].itemName));
+			if(prefab != null)
 			{
-				ItemProps props = obj.GetComponent<ItemProps>();
+				ItemProps props = prefab.GetComponent<ItemProps>();
 				if(props != null)
 				{
 					armourSlider.value += props.armourProvided;

@@ -101,15 +101,15 @@ public class UI_PlayerHudChatSystem : MonoBehaviour
 
         {
             friendsList.Add(friendName);
-            string text = string.Join("|", friendsList.ToArray());
-            PlayerPrefs.SetString("LSFriendList", text);
+            string savedList = string.Join("|", friendsList.ToArray());
+            PlayerPrefs.SetString("LSFriendList", savedList);
             AddChat("Game", "Added '" + friendName + "' as a friend");
         }
         else
         {
             friendsList.Remove(friendName);
-            string text = string.Join("|", friendsList.ToArray());
-            PlayerPrefs.SetString("LSFriendList", text);
+            string savedList = string.Join("|", friendsList.ToArray());
+            PlayerPrefs.SetString("LSFriendList", savedList);
             AddChat("Game", "Removed '" + friendName + "' from friends");
         }
 
