@@ -1142,8 +1142,7 @@ public class menu : Photon.MonoBehaviour
 	void showPlayerClothing()
 	{
 		string shownItems = string.Empty;
-		List<GameObject> clothes = null;
-		clothes = new List<GameObject>();
+		List<GameObject> clothes = new List<GameObject>();
 		Transform[] allChildren = menuplayer.transform.GetComponentsInChildren<Transform>();
 		foreach (Transform child in allChildren)
 		{
@@ -1584,27 +1583,25 @@ public class menu : Photon.MonoBehaviour
 
 	void splitScores(string names, string ltype)
 	{
-		string[] names1 = null;
 		char[] spliter1 = {'~'};
-		names1 = names.Split(spliter1);
-		for (int i = 0; i <= names1.Length-1; i++)
+		string[] entries = names.Split(spliter1);
+		for (int i = 0; i <= entries.Length-1; i++)
 		{
-			string[] names2 = null;
 			char[] spliter2 = {';'};
-			names2 = names1[i].Split(spliter2);
-			if (names1[i].Trim () != string.Empty)
+			string[] fields = entries[i].Split(spliter2);
+			if (entries[i].Trim () != string.Empty)
 			{
 				string pname = string.Empty;
 				int pscore = 0;
-				for (int j = 0; j <= names2.Length - 1; j++)
+				for (int j = 0; j <= fields.Length - 1; j++)
 				{
 					if (j == 0)
 					{
-						pname = names2 [j].Trim();
+						pname = fields [j].Trim();
 					}
 					if (j == 1)
 					{
-						pscore = int.Parse(names2 [j].Trim());
+						pscore = int.Parse(fields [j].Trim());
 					}
 				}
 				createTop50Button (pname, pscore, ltype);
