@@ -938,14 +938,14 @@ public class LocalPlayerMove : MonoBehaviour
 			lookSpeed = 150;
 		}
 		// Under water, both turning and movement are halved.
-		float ts = turnSpeed * (underWater == true ? 0.5f : 1f);
-		float rs = speed * (underWater == true ? 0.5f : 1f);
+		float currentTurnSpeed = turnSpeed * (underWater == true ? 0.5f : 1f);
+		float currentSpeed = speed * (underWater == true ? 0.5f : 1f);
 		xRotation += lookupdown * Time.deltaTime * lookSpeed;
 		xRotation = Mathf.Clamp(xRotation, spineRotateLowerLimit, spineRotateUpperLimit);
 		currentXRotation = xRotation;
-		tr.Rotate(0, turnleftright * ts * Time.deltaTime, 0);
+		tr.Rotate(0, turnleftright * currentTurnSpeed * Time.deltaTime, 0);
 		// The y of the previous frame is kept, so vertical velocity carries over between frames.
-		moveDirection = new Vector3(strafeleftright * rs, moveDirection.y, moveforwardreverse * rs);
+		moveDirection = new Vector3(strafeleftright * currentSpeed, moveDirection.y, moveforwardreverse * currentSpeed);
 		moveDirection = tr.TransformDirection(moveDirection);
 		if(cc.isGrounded == false)
 		{
