@@ -103,11 +103,11 @@ public class KOTH_Gas : MonoBehaviour
         if (this.currentStage < (this.Stage_Radii.Length - 1) && this.currentStage < (this.Stage_Delay.Length - 1))
         {
             float maxSize = this.Stage_Radii[this.currentStage] - this.Stage_Radii[this.currentStage + 1];
-            var maxTime = (timeFromStart - (this.Stage_Delay[this.currentStage] * 1000));
-            if (maxTime > 0 && maxTime < (this.Stage_ContractionTime[this.currentStage]*1000)) // is contracting
+            var timeIntoContraction = (timeFromStart - (this.Stage_Delay[this.currentStage] * 1000));
+            if (timeIntoContraction > 0 && timeIntoContraction < (this.Stage_ContractionTime[this.currentStage]*1000)) // is contracting
             {
-                float contractionFactor = maxTime / (this.Stage_ContractionTime[this.currentStage] * 1000);
-                float newSize = Mathf.Clamp((this.Stage_Radii[this.currentStage] - (maxSize * ((maxTime) / (this.Stage_ContractionTime[this.currentStage]*1000)))), this.Stage_Radii[this.currentStage + 1], this.Stage_Radii[this.currentStage]);
+                float contractionFactor = timeIntoContraction / (this.Stage_ContractionTime[this.currentStage] * 1000);
+                float newSize = Mathf.Clamp((this.Stage_Radii[this.currentStage] - (maxSize * ((timeIntoContraction) / (this.Stage_ContractionTime[this.currentStage]*1000)))), this.Stage_Radii[this.currentStage + 1], this.Stage_Radii[this.currentStage]);
                 this.blueZone.transform.localScale = new Vector3(newSize, newSize, newSize);
                 var diff = this.whiteZone.transform.position - this.blueZoneOrigin;
                 this.blueZone.transform.position = this.blueZoneOrigin + (diff * contractionFactor);
