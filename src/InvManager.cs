@@ -178,8 +178,7 @@ public class InvManager : Photon.MonoBehaviour
 	public void createDefaultInventory()
 	{
 		pitems = new Hashtable(inventoryPrefabs.Length);
-		GameObject[] array = inventoryPrefabs;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in inventoryPrefabs)
 		{
 			ItemClass itemClass = new ItemClass();
 			itemClass.itemGO = gameObject;
@@ -238,8 +237,7 @@ public class InvManager : Photon.MonoBehaviour
 		}
 		resetUIsprites();
 		int num2 = 0;
-		GameObject[] array2 = aitems;
-		foreach (GameObject gameObject2 in array2)
+		foreach (GameObject gameObject2 in aitems)
 		{
 			num2++;
 			gameObject2.name = gameObject2.name + ":" + num2;
@@ -401,8 +399,7 @@ public class InvManager : Photon.MonoBehaviour
 	public GameObject getPrefab(string groupname)
 	{
 		GameObject result = null;
-		GameObject[] array = inventoryPrefabs;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in inventoryPrefabs)
 		{
 			if (gameObject.name == groupname)
 			{
@@ -454,7 +451,7 @@ public class InvManager : Photon.MonoBehaviour
 				itemGO.GetComponentInChildren<Renderer>().enabled = true;
 			}
 			weaponBone = getPlayerWeaponBone(pid);
-			if ((bool)weaponBone)
+			if (weaponBone)
 			{
 				itemGO.transform.parent = weaponBone.transform;
 				itemGO.transform.localPosition = Vector3.zero;
@@ -646,13 +643,11 @@ public class InvManager : Photon.MonoBehaviour
 			if (itemClass.itemGO == null || itemClass.remove)
 			{
 				text3 = "4";
-				string text4 = text;
-				text = text4 + itemClass.itemName + ";" + text3 + ";" + Vector3.zero.ToString("F2") + ";" + Quaternion.identity.ToString("F2") + ";0~";
+				text = text + itemClass.itemName + ";" + text3 + ";" + Vector3.zero.ToString("F2") + ";" + Quaternion.identity.ToString("F2") + ";0~";
 			}
 			else
 			{
-				string text5 = text;
-				text = text5 + itemClass.itemName + ";" + text3 + ";" + itemClass.itemGO.transform.position.ToString("F2") + ";" + itemClass.itemGO.transform.rotation.ToString("F2") + ";" + itemClass.ownerID.ToString() + "~";
+				text = text + itemClass.itemName + ";" + text3 + ";" + itemClass.itemGO.transform.position.ToString("F2") + ";" + itemClass.itemGO.transform.rotation.ToString("F2") + ";" + itemClass.ownerID.ToString() + "~";
 			}
 		}
 		photonView.RPC("rpc_sendFullInventory", PhotonTargets.Others, pid, text);
@@ -677,15 +672,12 @@ public class InvManager : Photon.MonoBehaviour
 		Vector3 pos = Vector3.zero;
 		Quaternion rot = Quaternion.identity;
 		bool flag = false;
-		int num2 = 0;
-		string[] array = null;
 		char[] separator = new char[1] { '~' };
-		array = allitems.Split(separator);
+		string[] array = allitems.Split(separator);
 		for (int i = 0; i <= array.Length - 1; i++)
 		{
-			string[] array2 = null;
 			char[] separator2 = new char[1] { ';' };
-			array2 = array[i].Split(separator2);
+			string[] array2 = array[i].Split(separator2);
 			text = string.Empty;
 			text2 = "inventory";
 			gameObject = null;
@@ -739,7 +731,6 @@ public class InvManager : Photon.MonoBehaviour
 							gameObject2.transform.SetParent(base.transform);
 						}
 					}
-					num2++;
 				}
 			}
 		}
@@ -769,7 +760,6 @@ public class InvManager : Photon.MonoBehaviour
 	private void putInHand(string itemName)
 	{
 		ItemClass itemClass = (ItemClass)hitems[itemName];
-		itemClass = (ItemClass)hitems[itemName];
 		setItemProps(itemClass.itemGO, "inventoryhand", PhotonNetwork.player.ID, Vector3.zero, Quaternion.identity);
 		itemClass.itemLayer = "inventoryhand";
 		itemClass.ownerID = PhotonNetwork.player.ID;
@@ -781,8 +771,7 @@ public class InvManager : Photon.MonoBehaviour
 	private void putItemInHand(string itemName, int pid)
 	{
 		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in array)
 		{
 			if (!(gameObject == player) && gameObject.GetComponent<PhotonView>().ownerId == pid)
 			{
@@ -1611,8 +1600,7 @@ public class InvManager : Photon.MonoBehaviour
 		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
 		GameObject gameObject = null;
 		GameObject result = null;
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject2 in array2)
+		foreach (GameObject gameObject2 in array)
 		{
 			if (gameObject2.GetComponent<PhotonView>().ownerId == pid)
 			{
@@ -1620,7 +1608,7 @@ public class InvManager : Photon.MonoBehaviour
 				break;
 			}
 		}
-		if ((bool)gameObject)
+		if (gameObject)
 		{
 			result = gameObject.GetComponent<NetworkPlayerMove>().weaponBone;
 		}
@@ -1663,8 +1651,7 @@ public class InvManager : Photon.MonoBehaviour
 	private void rpc_sendBodyItems(int pid, string bodyitems, string handitem, int turd)
 	{
 		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in array)
 		{
 			if (gameObject.GetComponent<PhotonView>().ownerId == pid)
 			{
@@ -1766,7 +1753,7 @@ public class InvManager : Photon.MonoBehaviour
 	private void removeInventoryItem(string itemName)
 	{
 		GameObject gameObject = GameObject.Find(itemName);
-		if ((bool)gameObject)
+		if (gameObject)
 		{
 			UnityEngine.Object.Destroy(gameObject);
 			return;
