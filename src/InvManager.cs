@@ -138,39 +138,39 @@ public class InvManager : Photon.MonoBehaviour
 	private void Start()
 	{
 		inventoryPrefabs = Resources.LoadAll<GameObject>("Prefabs Inventory");
-		List<Image> list = new List<Image>();
-		mainBackpack.transform.GetComponentsInChildren(true, list);
-		for (int num = list.Count - 1; num >= 0; num--)
+		List<Image> itemImages = new List<Image>();
+		mainBackpack.transform.GetComponentsInChildren(true, itemImages);
+		for (int i = itemImages.Count - 1; i >= 0; i--)
 		{
-			if (list[num].name != "Item")
+			if (itemImages[i].name != "Item")
 			{
-				list.RemoveAt(num);
+				itemImages.RemoveAt(i);
 			}
 		}
-		bpack[0] = new bp[list.Count];
-		bpacks[0] = list.ToArray();
-		list.Clear();
-		secondBackpack.transform.GetComponentsInChildren(true, list);
-		for (int num2 = list.Count - 1; num2 >= 0; num2--)
+		bpack[0] = new bp[itemImages.Count];
+		bpacks[0] = itemImages.ToArray();
+		itemImages.Clear();
+		secondBackpack.transform.GetComponentsInChildren(true, itemImages);
+		for (int i = itemImages.Count - 1; i >= 0; i--)
 		{
-			if (list[num2].name != "Item")
+			if (itemImages[i].name != "Item")
 			{
-				list.RemoveAt(num2);
+				itemImages.RemoveAt(i);
 			}
 		}
-		bpack[1] = new bp[list.Count];
-		bpacks[1] = list.ToArray();
-		list.Clear();
-		thirdBackpack.transform.GetComponentsInChildren(true, list);
-		for (int num3 = list.Count - 1; num3 >= 0; num3--)
+		bpack[1] = new bp[itemImages.Count];
+		bpacks[1] = itemImages.ToArray();
+		itemImages.Clear();
+		thirdBackpack.transform.GetComponentsInChildren(true, itemImages);
+		for (int i = itemImages.Count - 1; i >= 0; i--)
 		{
-			if (list[num3].name != "Item")
+			if (itemImages[i].name != "Item")
 			{
-				list.RemoveAt(num3);
+				itemImages.RemoveAt(i);
 			}
 		}
-		bpack[2] = new bp[list.Count];
-		bpacks[2] = list.ToArray();
+		bpack[2] = new bp[itemImages.Count];
+		bpacks[2] = itemImages.ToArray();
 		showInventoryActionBtn(string.Empty);
 		createDefaultInventory();
 	}
@@ -178,15 +178,15 @@ public class InvManager : Photon.MonoBehaviour
 	public void createDefaultInventory()
 	{
 		pitems = new Hashtable(inventoryPrefabs.Length);
-		foreach (GameObject gameObject in inventoryPrefabs)
+		foreach (GameObject prefab in inventoryPrefabs)
 		{
 			ItemClass itemClass = new ItemClass();
-			itemClass.itemGO = gameObject;
-			itemClass.itemName = gameObject.name;
-			itemClass.itemGroup = getGroup(gameObject.name);
-			itemClass.itemType = getType(gameObject.name);
-			itemClass.itemPrice = getItemCost(gameObject.name);
-			pitems[gameObject.name] = itemClass;
+			itemClass.itemGO = prefab;
+			itemClass.itemName = prefab.name;
+			itemClass.itemGroup = getGroup(prefab.name);
+			itemClass.itemType = getType(prefab.name);
+			itemClass.itemPrice = getItemCost(prefab.name);
+			pitems[prefab.name] = itemClass;
 		}
 		playerClothing = new List<GameObject>();
 		playerHudClothing = new List<GameObject>();
@@ -236,12 +236,12 @@ public class InvManager : Photon.MonoBehaviour
 			bbody[l].itemName = string.Empty;
 		}
 		resetUIsprites();
-		int num2 = 0;
-		foreach (GameObject gameObject2 in aitems)
+		int itemNumber = 0;
+		foreach (GameObject sceneItem in aitems)
 		{
-			num2++;
-			gameObject2.name = gameObject2.name + ":" + num2;
-			addInventoryItem(gameObject2.name, gameObject2, "inventory", -1, gameObject2.transform.position, gameObject2.transform.rotation);
+			itemNumber++;
+			sceneItem.name = sceneItem.name + ":" + itemNumber;
+			addInventoryItem(sceneItem.name, sceneItem, "inventory", -1, sceneItem.transform.position, sceneItem.transform.rotation);
 		}
 	}
 
@@ -283,7 +283,7 @@ public class InvManager : Photon.MonoBehaviour
 		ItemClass itemClass = (ItemClass)hitems[itemName];
 		if (itemClass == null)
 		{
-			ItemClass itemClass2 = new ItemClass();
+			ItemClass newItemClass = new ItemClass();
 			if (itemGO == null)
 			{
 				itemGO = createPrefab(itemName, pos, rot);
@@ -293,14 +293,14 @@ public class InvManager : Photon.MonoBehaviour
 				return null;
 			}
 			setItemProps(itemGO, itemLayer, pid, pos, rot);
-			itemClass2.itemGO = itemGO;
-			itemClass2.itemName = itemName;
-			itemClass2.itemGroup = itemGroup;
-			itemClass2.itemType = itemType;
-			itemClass2.itemLayer = itemLayer;
-			itemClass2.ownerID = pid;
-			itemClass2.remove = false;
-			hitems[itemName] = itemClass2;
+			newItemClass.itemGO = itemGO;
+			newItemClass.itemName = itemName;
+			newItemClass.itemGroup = itemGroup;
+			newItemClass.itemType = itemType;
+			newItemClass.itemLayer = itemLayer;
+			newItemClass.ownerID = pid;
+			newItemClass.remove = false;
+			hitems[itemName] = newItemClass;
 			
 		}
 		else
@@ -319,63 +319,63 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void createBackPackInventory()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string itemName = string.Empty;
+		string itemGroup = string.Empty;
+		string itemType = string.Empty;
 		Vector3 zero = Vector3.zero;
 		Quaternion identity = Quaternion.identity;
 		if (aa.instance.ppinvHead != string.Empty)
 		{
-			text = aa.instance.ppinvHead;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvHead;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvFace != string.Empty)
 		{
-			text = aa.instance.ppinvFace;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvFace;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvTops != string.Empty)
 		{
-			text = aa.instance.ppinvTops;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvTops;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvLegs != string.Empty)
 		{
-			text = aa.instance.ppinvLegs;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvLegs;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvFeet != string.Empty)
 		{
-			text = aa.instance.ppinvFeet;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvFeet;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvHand != string.Empty)
 		{
-			text = aa.instance.ppinvHand;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			GameObject gameObject = addInventoryItem(text, null, "inventoryhand", PhotonNetwork.player.ID, zero, identity);
-			newInventoryItems = newInventoryItems + text + ",";
-			addBodyItem(text);
-			updatePlayerHandAnimation(text, text2, text3);
+			itemName = aa.instance.ppinvHand;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addInventoryItem(itemName, null, "inventoryhand", PhotonNetwork.player.ID, zero, identity);
+			newInventoryItems = newInventoryItems + itemName + ",";
+			addBodyItem(itemName);
+			updatePlayerHandAnimation(itemName, itemGroup, itemType);
 		}
 		for (int i = 0; i < aa.instance.ppinvs.Length; i++)
 		{
 			if (aa.instance.ppinvs[i] != string.Empty)
 			{
-				text = aa.instance.ppinvs[i];
-				text2 = getGroup(aa.instance.ppinvs[i]);
-				text3 = getType(aa.instance.ppinvs[i]);
+				itemName = aa.instance.ppinvs[i];
+				itemGroup = getGroup(aa.instance.ppinvs[i]);
+				itemType = getType(aa.instance.ppinvs[i]);
 				addBackPackItem(aa.instance.ppinvs[i],null);
 			}
 		}
@@ -391,19 +391,19 @@ public class InvManager : Photon.MonoBehaviour
 			Debug.LogError("Attempting to create prefab from: " + itemName + " - does not exist");
 			return null;
 		}
-		GameObject gameObject = Instantiate(prefab, pos, rot);
-		gameObject.name = itemName;
-		return gameObject;
+		GameObject newItem = Instantiate(prefab, pos, rot);
+		newItem.name = itemName;
+		return newItem;
 	}
 
 	public GameObject getPrefab(string groupname)
 	{
 		GameObject result = null;
-		foreach (GameObject gameObject in inventoryPrefabs)
+		foreach (GameObject prefab in inventoryPrefabs)
 		{
-			if (gameObject.name == groupname)
+			if (prefab.name == groupname)
 			{
-				result = gameObject;
+				result = prefab;
 				break;
 			}
 		}
@@ -428,8 +428,8 @@ public class InvManager : Photon.MonoBehaviour
 		{
 			return;
 		}
-		string text = getGroup(itemGO.name);
-		if (meleeWeapons.Contains(text) && pid == PhotonNetwork.player.ID)
+		string itemGroup = getGroup(itemGO.name);
+		if (meleeWeapons.Contains(itemGroup) && pid == PhotonNetwork.player.ID)
 		{
 			currentHandItem = itemGO;
 		}
@@ -504,7 +504,7 @@ public class InvManager : Photon.MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool added = false;
 		for (int i = 0; i < 3; i++)
 		{
 			for (int j = 0; j < bpack[i].Length; j++)
@@ -521,7 +521,7 @@ public class InvManager : Photon.MonoBehaviour
 					bpack[i][j].itemGO = invGO;
 					bpacks[i][j].enabled = true;
 					bpacks[i][j].sprite = getPrefab(group).GetComponent<ItemProps>().icon;
-					flag = true;
+					added = true;
 					break;
 				}
 				catch (Exception)
@@ -534,7 +534,7 @@ public class InvManager : Photon.MonoBehaviour
 					break;
 				}
 			}
-			if (flag)
+			if (added)
 			{
 				break;
 			}
@@ -558,15 +558,15 @@ public class InvManager : Photon.MonoBehaviour
 
 	public int ItemCount(string itemName)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < aa.instance.ppinvs.Length; i++)
 		{
 			if (aa.instance.ppinvs[i].Contains(itemName))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public void listItems()
@@ -582,75 +582,75 @@ public class InvManager : Photon.MonoBehaviour
 		string group = getGroup(itemName);
 		string type = getType(itemName);
 		Sprite sprite = getPrefab(group).GetComponent<ItemProps>().icon;
-		int num = 0;
+		int bodySlot = 0;
 		switch (type)
 		{
 		case "head":
-			num = 0;
+			bodySlot = 0;
 			imgHead.enabled = true;
 			imgHead.sprite = sprite;
 			break;
 		case "face":
-			num = 1;
+			bodySlot = 1;
 			imgFace.enabled = true;
 			imgFace.sprite = sprite;
 			break;
 		case "tops":
-			num = 2;
+			bodySlot = 2;
 			imgTops.enabled = true;
 			imgTops.sprite = sprite;
 			break;
 		case "legs":
-			num = 3;
+			bodySlot = 3;
 			imgLegs.enabled = true;
 			imgLegs.sprite = sprite;
 			break;
 		case "feet":
-			num = 4;
+			bodySlot = 4;
 			imgFeet.enabled = true;
 			imgFeet.sprite = sprite;
 			break;
 		case "hand":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = true;
 			imgHand.sprite = sprite;
 			break;
 		case "reso":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = true;
 			imgHand.sprite = sprite;
 			break;
 		}
-		bbody[num].itemName = itemName;
+		bbody[bodySlot].itemName = itemName;
 	}
 
 	public void sendFullInventory(int pid)
 	{
-		string text = string.Empty;
+		string allItems = string.Empty;
 		foreach (DictionaryEntry hitem in hitems)
 		{
 			ItemClass itemClass = (ItemClass)hitems[hitem.Key];
-			string text2 = (string)hitem.Key;
-			string text3 = "1";
+			string itemKey = (string)hitem.Key;
+			string layerCode = "1";
 			if (itemClass.itemLayer == "inventoryhidden")
 			{
-				text3 = "2";
+				layerCode = "2";
 			}
 			if (itemClass.itemLayer == "inventoryhand")
 			{
-				text3 = "3";
+				layerCode = "3";
 			}
 			if (itemClass.itemGO == null || itemClass.remove)
 			{
-				text3 = "4";
-				text = text + itemClass.itemName + ";" + text3 + ";" + Vector3.zero.ToString("F2") + ";" + Quaternion.identity.ToString("F2") + ";0~";
+				layerCode = "4";
+				allItems = allItems + itemClass.itemName + ";" + layerCode + ";" + Vector3.zero.ToString("F2") + ";" + Quaternion.identity.ToString("F2") + ";0~";
 			}
 			else
 			{
-				text = text + itemClass.itemName + ";" + text3 + ";" + itemClass.itemGO.transform.position.ToString("F2") + ";" + itemClass.itemGO.transform.rotation.ToString("F2") + ";" + itemClass.ownerID.ToString() + "~";
+				allItems = allItems + itemClass.itemName + ";" + layerCode + ";" + itemClass.itemGO.transform.position.ToString("F2") + ";" + itemClass.itemGO.transform.rotation.ToString("F2") + ";" + itemClass.ownerID.ToString() + "~";
 			}
 		}
-		photonView.RPC("rpc_sendFullInventory", PhotonTargets.Others, pid, text);
+		photonView.RPC("rpc_sendFullInventory", PhotonTargets.Others, pid, allItems);
 	}
 
 	[PunRPC]
@@ -665,70 +665,70 @@ public class InvManager : Photon.MonoBehaviour
 
 	private void setFullInventory(string allitems)
 	{
-		string text = string.Empty;
-		string text2 = "inventoryhidden";
-		int num = -1;
-		GameObject gameObject = null;
+		string itemName = string.Empty;
+		string itemLayer = "inventoryhidden";
+		int ownerId = -1;
+		GameObject itemGO = null;
 		Vector3 pos = Vector3.zero;
 		Quaternion rot = Quaternion.identity;
-		bool flag = false;
+		bool remove = false;
 		char[] separator = new char[1] { '~' };
-		string[] array = allitems.Split(separator);
-		for (int i = 0; i <= array.Length - 1; i++)
+		string[] entries = allitems.Split(separator);
+		for (int i = 0; i <= entries.Length - 1; i++)
 		{
-			char[] separator2 = new char[1] { ';' };
-			string[] array2 = array[i].Split(separator2);
-			text = string.Empty;
-			text2 = "inventory";
-			gameObject = null;
-			flag = false;
-			for (int j = 0; j <= array2.Length - 1; j++)
+			char[] fieldSeparator = new char[1] { ';' };
+			string[] fields = entries[i].Split(fieldSeparator);
+			itemName = string.Empty;
+			itemLayer = "inventory";
+			itemGO = null;
+			remove = false;
+			for (int j = 0; j <= fields.Length - 1; j++)
 			{
 				if (j == 0)
 				{
-					text = array2[j].Trim();
+					itemName = fields[j].Trim();
 				}
 				if (j == 1)
 				{
-					if (array2[j].Trim() == "1")
+					if (fields[j].Trim() == "1")
 					{
-						text2 = "inventory";
+						itemLayer = "inventory";
 					}
-					if (array2[j].Trim() == "2")
+					if (fields[j].Trim() == "2")
 					{
-						text2 = "inventoryhidden";
+						itemLayer = "inventoryhidden";
 					}
-					if (array2[j].Trim() == "3")
+					if (fields[j].Trim() == "3")
 					{
-						text2 = "inventoryhand";
+						itemLayer = "inventoryhand";
 					}
-					if (array2[j].Trim() == "4")
+					if (fields[j].Trim() == "4")
 					{
-						text2 = "remove";
-						flag = true;
+						itemLayer = "remove";
+						remove = true;
 					}
 				}
 				if (j == 2)
 				{
-					pos = getVector3(array2[j].Trim());
+					pos = getVector3(fields[j].Trim());
 				}
 				if (j == 3)
 				{
-					rot = getQuaternion(array2[j].Trim());
+					rot = getQuaternion(fields[j].Trim());
 				}
 				if (j == 4)
 				{
-					num = int.Parse(array2[j].Trim());
-					if (flag)
+					ownerId = int.Parse(fields[j].Trim());
+					if (remove)
 					{
-						removeInventoryItem(text);
+						removeInventoryItem(itemName);
 					}
 					else
 					{
-						GameObject gameObject2 = addInventoryItem(text, gameObject, text2, num, pos, rot);
-						if (num == 0)
+						GameObject addedItem = addInventoryItem(itemName, itemGO, itemLayer, ownerId, pos, rot);
+						if (ownerId == 0)
 						{
-							gameObject2.transform.SetParent(base.transform);
+							addedItem.transform.SetParent(base.transform);
 						}
 					}
 				}
@@ -738,21 +738,21 @@ public class InvManager : Photon.MonoBehaviour
 
 	private Vector3 getVector3(string rString)
 	{
-		string[] array = rString.Substring(1, rString.Length - 2).Split(',');
-		float x = float.Parse(array[0]);
-		float y = float.Parse(array[1]);
-		float z = float.Parse(array[2]);
+		string[] parts = rString.Substring(1, rString.Length - 2).Split(',');
+		float x = float.Parse(parts[0]);
+		float y = float.Parse(parts[1]);
+		float z = float.Parse(parts[2]);
 		Vector3 result = new Vector3(x, y, z);
 		return result;
 	}
 
 	private Quaternion getQuaternion(string rString)
 	{
-		string[] array = rString.Substring(1, rString.Length - 2).Split(',');
-		float x = float.Parse(array[0]);
-		float y = float.Parse(array[1]);
-		float z = float.Parse(array[2]);
-		float w = float.Parse(array[3]);
+		string[] parts = rString.Substring(1, rString.Length - 2).Split(',');
+		float x = float.Parse(parts[0]);
+		float y = float.Parse(parts[1]);
+		float z = float.Parse(parts[2]);
+		float w = float.Parse(parts[3]);
 		Quaternion result = new Quaternion(x, y, z, w);
 		return result;
 	}
@@ -770,39 +770,39 @@ public class InvManager : Photon.MonoBehaviour
 	[PunRPC]
 	private void putItemInHand(string itemName, int pid)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject gameObject in array)
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		foreach (GameObject playerGO in players)
 		{
-			if (!(gameObject == player) && gameObject.GetComponent<PhotonView>().ownerId == pid)
+			if (!(playerGO == player) && playerGO.GetComponent<PhotonView>().ownerId == pid)
 			{
-				showRemotePlayerHandItem(gameObject, itemName, pid);
+				showRemotePlayerHandItem(playerGO, itemName, pid);
 			}
 		}
 	}
 
 	private void showRemotePlayerHandItem(GameObject pplayer, string itemName, int pid)
 	{
-		GameObject gameObject = null;
-		List<GameObject> list = new List<GameObject>();
+		GameObject remoteWeaponBone = null;
+		List<GameObject> handItems = new List<GameObject>();
 		Transform[] componentsInChildren = pplayer.transform.GetComponentsInChildren<Transform>();
 		foreach (Transform transform in componentsInChildren)
 		{
 			if (transform.gameObject.name == "weapon")
 			{
-				gameObject = transform.gameObject;
+				remoteWeaponBone = transform.gameObject;
 			}
 			if (transform.gameObject.name.StartsWith("hand"))
 			{
-				list.Add(transform.gameObject);
+				handItems.Add(transform.gameObject);
 			}
 		}
-		foreach (GameObject item in list)
+		foreach (GameObject item in handItems)
 		{
 			putAwayWeaponRemotePlayer(item);
 		}
-		if (itemName != string.Empty && itemName != string.Empty && gameObject != null)
+		if (itemName != string.Empty && itemName != string.Empty && remoteWeaponBone != null)
 		{
-			holdWeaponRemotePlayer(gameObject, itemName, pid);
+			holdWeaponRemotePlayer(remoteWeaponBone, itemName, pid);
 		}
 	}
 
