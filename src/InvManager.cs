@@ -833,9 +833,9 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void processBtn(GameObject btnGO)
 	{
-		Toggle component = btnGO.GetComponent<Toggle>();
-		lastSelection = component;
-		if (component != null && !component.isOn)
+		Toggle toggle = btnGO.GetComponent<Toggle>();
+		lastSelection = toggle;
+		if (toggle != null && !toggle.isOn)
 		{
 			return;
 		}
@@ -1004,7 +1004,7 @@ public class InvManager : Photon.MonoBehaviour
 				currentItem = getBackPackItemAt(BackpackIndex, currentSlot);
 				currentItemType = getType(currentItem);
 				currentItemGroup = getGroup(currentItem);
-				List<string> list = new List<string>();
+				List<string> actions = new List<string>();
 				GameObject prefab = getPrefab(currentItemGroup);
 				if (prefab == null)
 				{
@@ -1014,27 +1014,27 @@ public class InvManager : Photon.MonoBehaviour
 				{
 					if (aa.instance.ppbackpack1 && aa.instance.ppbackpack2)
 					{
-						list.Add("drop");
+						actions.Add("drop");
 					}
 					else
 					{
-						list.Add("use");
-						list.Add("drop");
+						actions.Add("use");
+						actions.Add("drop");
 					}
 				}
 				else
 				{
-					ItemProps component2 = prefab.GetComponent<ItemProps>();
-					if (component2.Droppable)
+					ItemProps itemProps = prefab.GetComponent<ItemProps>();
+					if (itemProps.Droppable)
 					{
-						list.Add("drop");
+						actions.Add("drop");
 					}
-					if (component2.Useable)
+					if (itemProps.Useable)
 					{
-						list.Add("use");
+						actions.Add("use");
 					}
 				}
-				showInventoryActionBtn(string.Join(",", list.ToArray()));
+				showInventoryActionBtn(string.Join(",", actions.ToArray()));
 			}
 		}
 		else
@@ -1053,31 +1053,31 @@ public class InvManager : Photon.MonoBehaviour
 
 	public int totalBackPackSlotsUsed()
 	{
-		int num = 0;
+		int used = 0;
 		for (int i = 0; i <3; i++)
 		{
 			for (int j = 0; j < bpack[i].Length; j++)
 			{
 				if (bpack[i][j].itemName != string.Empty)
 				{
-					num++;
+					used++;
 				}
 			}
 		}
-		return num;
+		return used;
 	}
 
 	public int backPackSlotsUsed()
 	{
-		int num = 0;
+		int used = 0;
 		for (int i = 0; i < bpack[BackpackIndex].Length; i++)
 		{
 			if (bpack[BackpackIndex][i].itemName != string.Empty)
 			{
-				num++;
+				used++;
 			}
 		}
-		return num;
+		return used;
 	}
 
 	private void removeBackPackItem(int theslot)
@@ -1240,7 +1240,7 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void ConsumeItems(string itemGroup, int count) {
 
-		int num=0;
+		int consumed=0;
         for (int i = 0; i < 3; i++)
 		{
 			for (int j = 0; j <bpack[i].Length; j++)
@@ -1253,8 +1253,8 @@ public class InvManager : Photon.MonoBehaviour
 					bpack[i][j].itemGO=null;
 					bpack[i][j].inPack=false;
 					bpacks[i][j].enabled=false;
-					num++;
-					if (num == count) 
+					consumed++;
+					if (consumed == count) 
 					{
 						return;	
 					}
@@ -1267,7 +1267,7 @@ public class InvManager : Photon.MonoBehaviour
 
 	public int ItemGroupCount(string itemGroup)
 	{
-		int num = 0;
+		int count = 0;
 
         for (int i = 0; i < 3; i++)
         {
@@ -1275,13 +1275,13 @@ public class InvManager : Photon.MonoBehaviour
             {
                 if (bpack[i][j].itemGroup == itemGroup)
                 {
-                    num++;
+                    count++;
                 }
             }
 
         }
 
-        return num;
+        return count;
     }
 
 	public void ConsumeHeldItem() {
@@ -1325,41 +1325,41 @@ public class InvManager : Photon.MonoBehaviour
 	{
 		changedBodyItems = true;
 		string itemName = string.Empty;
-		int num = 0;
+		int bodySlot = 0;
 		switch (currentItemType)
 		{
 		case "head":
-			num = 0;
+			bodySlot = 0;
 			imgHead.enabled = false;
 			break;
 		case "face":
-			num = 1;
+			bodySlot = 1;
 			imgFace.enabled = false;
 			break;
 		case "tops":
-			num = 2;
+			bodySlot = 2;
 			imgTops.enabled = false;
 			break;
 		case "legs":
-			num = 3;
+			bodySlot = 3;
 			imgLegs.enabled = false;
 			break;
 		case "feet":
-			num = 4;
+			bodySlot = 4;
 			imgFeet.enabled = false;
 			break;
 		case "hand":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = false;
 			break;
 		case "reso":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = false;
 			PlaceItem.Instance.resourceBeingPlaced = null;
 			break;
 		}
-		itemName = bbody[num].itemName;
-		bbody[num].itemName = string.Empty;
+		itemName = bbody[bodySlot].itemName;
+		bbody[bodySlot].itemName = string.Empty;
 		if (currentItemType == "tops")
 		{
 			bbody[2].itemName = "tops-tshirt";
@@ -1400,9 +1400,9 @@ public class InvManager : Photon.MonoBehaviour
 		Quaternion rotation = UnityEngine.Random.rotation;
 		if (currentButtonType == "body")
 		{
-			string empty = string.Empty;
+			string bodyItem = string.Empty;
 			changedBodyItems = true;
-			empty = getBodyItemAt(currentItemType);
+			bodyItem = getBodyItemAt(currentItemType);
 			clearBodySlot(currentItemType);
 			if (aa.instance.ppturd == 0)
 			{
@@ -1491,9 +1491,9 @@ public class InvManager : Photon.MonoBehaviour
 
 	private void moveBackPackItemToBody2(int bodyslotnum)
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string itemName = string.Empty;
+		string itemType = string.Empty;
+		string itemGroup = string.Empty;
 		GameObject itemGO = null;
 		if (bbody[bodyslotnum].itemName == string.Empty)
 		{
@@ -1505,16 +1505,16 @@ public class InvManager : Photon.MonoBehaviour
 		}
 		else
 		{
-			text = bbody[bodyslotnum].itemName;
-			text2 = bbody[bodyslotnum].itemType;
-			text3 = getGroup(bbody[bodyslotnum].itemName);
+			itemName = bbody[bodyslotnum].itemName;
+			itemType = bbody[bodyslotnum].itemType;
+			itemGroup = getGroup(bbody[bodyslotnum].itemName);
 			itemGO = bbody[bodyslotnum].itemGO;
 			bbody[bodyslotnum].itemName = bpack[BackpackIndex][currentSlot - 1].itemName;
 			bbody[bodyslotnum].itemType = bpack[BackpackIndex][currentSlot - 1].itemType;
 			bbody[bodyslotnum].itemGroup = bpack[BackpackIndex][currentSlot - 1].itemGroup;
 			bbody[bodyslotnum].itemGO = bpack[BackpackIndex][currentSlot - 1].itemGO;
 			removeBackPackItem(currentSlot);
-			addBackPackItem(text, itemGO);
+			addBackPackItem(itemName, itemGO);
 		}
 	}
 
@@ -1538,38 +1538,38 @@ public class InvManager : Photon.MonoBehaviour
 
 	private void showBodyItems()
 	{
-		string empty = string.Empty;
-		empty = empty + getGroup(bbody[0].itemName) + ",";
-		empty = empty + getGroup(bbody[1].itemName) + ",";
-		empty = empty + getGroup(bbody[2].itemName) + ",";
-		empty = empty + getGroup(bbody[3].itemName) + ",";
-		empty = empty + getGroup(bbody[4].itemName) + ",";
-		empty = empty + getGroup(bbody[5].itemName) + ",";
-		string text = empty;
+		string bodyGroups = string.Empty;
+		bodyGroups = bodyGroups + getGroup(bbody[0].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[1].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[2].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[3].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[4].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[5].itemName) + ",";
+		string playerGroups = bodyGroups;
 		if (aa.instance.ppturd == 1)
 		{
-			text += "turd,";
+			playerGroups += "turd,";
 		}
-		foreach (GameObject item in playerClothing)
+		foreach (GameObject clothing in playerClothing)
 		{
-			if (text.Contains(item.name))
+			if (playerGroups.Contains(clothing.name))
 			{
-				item.GetComponentInChildren<Renderer>().enabled = true;
+				clothing.GetComponentInChildren<Renderer>().enabled = true;
 			}
 			else
 			{
-				item.GetComponentInChildren<Renderer>().enabled = false;
+				clothing.GetComponentInChildren<Renderer>().enabled = false;
 			}
 		}
-		foreach (GameObject item2 in playerHudClothing)
+		foreach (GameObject hudClothing in playerHudClothing)
 		{
-			if (empty.Contains(item2.name))
+			if (bodyGroups.Contains(hudClothing.name))
 			{
-				item2.GetComponentInChildren<Renderer>().enabled = true;
+				hudClothing.GetComponentInChildren<Renderer>().enabled = true;
 			}
 			else
 			{
-				item2.GetComponentInChildren<Renderer>().enabled = false;
+				hudClothing.GetComponentInChildren<Renderer>().enabled = false;
 			}
 		}
 	}
@@ -1597,20 +1597,20 @@ public class InvManager : Photon.MonoBehaviour
 
 	private GameObject getPlayerWeaponBone(int pid)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		GameObject gameObject = null;
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		GameObject owner = null;
 		GameObject result = null;
-		foreach (GameObject gameObject2 in array)
+		foreach (GameObject playerGO in players)
 		{
-			if (gameObject2.GetComponent<PhotonView>().ownerId == pid)
+			if (playerGO.GetComponent<PhotonView>().ownerId == pid)
 			{
-				gameObject = gameObject2;
+				owner = playerGO;
 				break;
 			}
 		}
-		if (gameObject)
+		if (owner)
 		{
-			result = gameObject.GetComponent<NetworkPlayerMove>().weaponBone;
+			result = owner.GetComponent<NetworkPlayerMove>().weaponBone;
 		}
 		else
 		{
@@ -1636,26 +1636,26 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void sendBodyItems()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		text = text + getGroup(bbody[0].itemName) + ",";
-		text = text + getGroup(bbody[1].itemName) + ",";
-		text = text + getGroup(bbody[2].itemName) + ",";
-		text = text + getGroup(bbody[3].itemName) + ",";
-		text = text + getGroup(bbody[4].itemName) + ",";
-		text2 = bbody[5].itemName;
-		photonView.RPC("rpc_sendBodyItems", PhotonTargets.Others, PhotonNetwork.player.ID, text, text2, aa.instance.ppturd);
+		string bodyItems = string.Empty;
+		string handItem = string.Empty;
+		bodyItems = bodyItems + getGroup(bbody[0].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[1].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[2].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[3].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[4].itemName) + ",";
+		handItem = bbody[5].itemName;
+		photonView.RPC("rpc_sendBodyItems", PhotonTargets.Others, PhotonNetwork.player.ID, bodyItems, handItem, aa.instance.ppturd);
 	}
 
 	[PunRPC]
 	private void rpc_sendBodyItems(int pid, string bodyitems, string handitem, int turd)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject gameObject in array)
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		foreach (GameObject playerGO in players)
 		{
-			if (gameObject.GetComponent<PhotonView>().ownerId == pid)
+			if (playerGO.GetComponent<PhotonView>().ownerId == pid)
 			{
-				updateRemotePlayerClothes(pid, bodyitems, handitem, gameObject, turd);
+				updateRemotePlayerClothes(pid, bodyitems, handitem, playerGO, turd);
 			}
 		}
 	}
@@ -1737,48 +1737,48 @@ public class InvManager : Photon.MonoBehaviour
 			ItemClass itemClass = (ItemClass)hitems[hitem.Key];
 			if (itemClass.ownerID == oldPlayerID && itemClass.itemLayer != "inventory")
 			{
-				ItemClass itemClass2 = new ItemClass();
-				itemClass2.itemGO = itemClass.itemGO;
-				itemClass2.itemName = itemClass.itemName;
-				itemClass2.itemGroup = itemClass.itemGroup;
-				itemClass2.itemType = itemClass.itemType;
-				itemClass2.itemLayer = itemClass.itemLayer;
-				itemClass2.ownerID = itemClass.ownerID;
-				itemClass2.remove = true;
-				hitems[itemClass.itemName] = itemClass2;
+				ItemClass removedItem = new ItemClass();
+				removedItem.itemGO = itemClass.itemGO;
+				removedItem.itemName = itemClass.itemName;
+				removedItem.itemGroup = itemClass.itemGroup;
+				removedItem.itemType = itemClass.itemType;
+				removedItem.itemLayer = itemClass.itemLayer;
+				removedItem.ownerID = itemClass.ownerID;
+				removedItem.remove = true;
+				hitems[itemClass.itemName] = removedItem;
 			}
 		}
 	}
 
 	private void removeInventoryItem(string itemName)
 	{
-		GameObject gameObject = GameObject.Find(itemName);
-		if (gameObject)
+		GameObject itemGO = GameObject.Find(itemName);
+		if (itemGO)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(itemGO);
 			return;
 		}
 	}
 
 	public string getBodyItems()
 	{
-		string empty = string.Empty;
-		empty = empty + bbody[0].itemName + ",";
-		empty = empty + bbody[1].itemName + ",";
-		empty = empty + bbody[2].itemName + ",";
-		empty = empty + bbody[3].itemName + ",";
-		empty = empty + bbody[4].itemName + ",";
-		return empty + bbody[5].itemName + ",";
+		string bodyItems = string.Empty;
+		bodyItems = bodyItems + bbody[0].itemName + ",";
+		bodyItems = bodyItems + bbody[1].itemName + ",";
+		bodyItems = bodyItems + bbody[2].itemName + ",";
+		bodyItems = bodyItems + bbody[3].itemName + ",";
+		bodyItems = bodyItems + bbody[4].itemName + ",";
+		return bodyItems + bbody[5].itemName + ",";
 	}
 
 	public string getBackPackItems()
 	{
-		string empty = string.Empty;
+		string items = string.Empty;
 		for (int i = 1;  i <= bpack[BackpackIndex].Length; i++)
 		{
-			empty = empty + getBackPackItemAt(BackpackIndex, i) + ",";
+			items = items + getBackPackItemAt(BackpackIndex, i) + ",";
 		}
-		return empty;
+		return items;
 	}
 
 	public void dropAll()
@@ -1791,105 +1791,105 @@ public class InvManager : Photon.MonoBehaviour
 		position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 		position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 		Quaternion rotation = UnityEngine.Random.rotation;
-		string text = string.Empty;
+		string itemName = string.Empty;
 		for (int i = 0; i < 16; i++)
 		{
-			text = getBackPackItemAt(0, i + 1);
-			if (text != string.Empty)
+			itemName = getBackPackItemAt(0, i + 1);
+			if (itemName != string.Empty)
 			{
 				position = player.transform.position;
 				position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 				position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 				rotation = UnityEngine.Random.rotation;
-				addInventoryItem(text, null, "inventory", -1, position, rotation);
-				updateRemoteInventory(text, "inventory", -1, position, rotation);
+				addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+				updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 			}
 		}
 		for (int j = 0; j < 8; j++)
 		{
-			text = getBackPackItemAt(1, j + 1);
-			if (text != string.Empty)
+			itemName = getBackPackItemAt(1, j + 1);
+			if (itemName != string.Empty)
 			{
 				position = player.transform.position;
 				position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 				position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 				rotation = UnityEngine.Random.rotation;
-				addInventoryItem(text, null, "inventory", -1, position, rotation);
-				updateRemoteInventory(text, "inventory", -1, position, rotation);
+				addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+				updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 			}
 		}
 		for (int k = 0; k < 8; k++)
 		{
-			text = getBackPackItemAt(2, k + 1);
-			if (text != string.Empty)
+			itemName = getBackPackItemAt(2, k + 1);
+			if (itemName != string.Empty)
 			{
 				position = player.transform.position;
 				position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 				position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 				rotation = UnityEngine.Random.rotation;
-				addInventoryItem(text, null, "inventory", -1, position, rotation);
-				updateRemoteInventory(text, "inventory", -1, position, rotation);
+				addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+				updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 			}
 		}
-		text = bbody[0].itemName;
-		if (text != string.Empty)
+		itemName = bbody[0].itemName;
+		if (itemName != string.Empty)
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[1].itemName;
-		if (text != string.Empty)
+		itemName = bbody[1].itemName;
+		if (itemName != string.Empty)
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[2].itemName;
-		if (text != string.Empty && getGroup(text) != "tops-tshirt")
+		itemName = bbody[2].itemName;
+		if (itemName != string.Empty && getGroup(itemName) != "tops-tshirt")
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[3].itemName;
-		if (text != string.Empty && getGroup(text) != "legs-jeans")
+		itemName = bbody[3].itemName;
+		if (itemName != string.Empty && getGroup(itemName) != "legs-jeans")
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[4].itemName;
-		if (text != string.Empty && getGroup(text) != "feet-runners")
+		itemName = bbody[4].itemName;
+		if (itemName != string.Empty && getGroup(itemName) != "feet-runners")
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[5].itemName;
-		if (text != string.Empty)
+		itemName = bbody[5].itemName;
+		if (itemName != string.Empty)
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
 	}
 
@@ -1906,29 +1906,29 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void resetHandItem()
 	{
-		string text = bbody[5].itemName;
-		if (text != string.Empty)
+		string handItem = bbody[5].itemName;
+		if (handItem != string.Empty)
 		{
-			currentHandItem = findHandGO(text);
+			currentHandItem = findHandGO(handItem);
 		}
 	}
 
 	public void savePlayerItems()
 	{
-		int num = 0;
+		int slot = 0;
         for (int i = 0; i < 16; i++)
         {
-            aa.instance.ppinvs[num++] = getBackPackItemAt(0, i + 1);
+            aa.instance.ppinvs[slot++] = getBackPackItemAt(0, i + 1);
         }
 
         for (int j = 0; j < 8; j++)
 		{
-			aa.instance.ppinvs[num++] = getBackPackItemAt(1, j + 1);
+			aa.instance.ppinvs[slot++] = getBackPackItemAt(1, j + 1);
 		}
 
         for (int k = 0; k < 8; k++)
         {
-            aa.instance.ppinvs[num++] = getBackPackItemAt(2, k + 1);
+            aa.instance.ppinvs[slot++] = getBackPackItemAt(2, k + 1);
         }
 
         aa.instance.ppinvHead = bbody[0].itemName;
