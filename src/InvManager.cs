@@ -127,8 +127,8 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			if (s_Instance == null)
 			{
-				GameObject gameObject = new GameObject("InvManager");
-				s_Instance = gameObject.AddComponent(typeof(InvManager)) as InvManager;
+				GameObject managerGO = new GameObject("InvManager");
+				s_Instance = managerGO.AddComponent(typeof(InvManager)) as InvManager;
 				Debug.Log("Could not locate an InvManager object.  InvManager was Generated Automaticly.");
 			}
 			return s_Instance;
@@ -839,13 +839,13 @@ public class InvManager : Photon.MonoBehaviour
 		{
 			return;
 		}
-		string name = btnGO.name;
+		string btnName = btnGO.name;
 		showInventoryActionBtn(string.Empty);
-		if (name != "putAwayItemBtn" && name != "useItemBtn" && name != "dropItemBtn" && name != "shopItemBtn" && name != "rotateBtn")
+		if (btnName != "putAwayItemBtn" && btnName != "useItemBtn" && btnName != "dropItemBtn" && btnName != "shopItemBtn" && btnName != "rotateBtn")
 		{
 			SoundManager.instance.playSound("buttonClick", Camera.main.transform.position, 1f, 1f, false);
 			showInventoryActionBtn(string.Empty);
-			switch (name)
+			switch (btnName)
 			{
 			case "btnHead":
 				currentButtonType = "body";
@@ -990,16 +990,16 @@ public class InvManager : Photon.MonoBehaviour
 				}
 				break;
 			}
-			if (name.StartsWith("invBtn"))
+			if (btnName.StartsWith("invBtn"))
 			{
 				currentButtonType = "backpack";
-				if (name.Length == 7)
+				if (btnName.Length == 7)
 				{
-					currentSlot = int.Parse(name.Substring(6, 1));
+					currentSlot = int.Parse(btnName.Substring(6, 1));
 				}
 				else
 				{
-					currentSlot = int.Parse(name.Substring(6, 2));
+					currentSlot = int.Parse(btnName.Substring(6, 2));
 				}
 				currentItem = getBackPackItemAt(BackpackIndex, currentSlot);
 				currentItemType = getType(currentItem);
@@ -1039,7 +1039,7 @@ public class InvManager : Photon.MonoBehaviour
 		}
 		else
 		{
-			clickActionBtn(name);
+			clickActionBtn(btnName);
 		}
 		savePlayerItems();
 	}
@@ -2534,155 +2534,155 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void SpawnSmallMeat(Vector3 pos)
 	{
-		string name = aa.instance.adjustName("food-meatsm");
-		Quaternion identity = Quaternion.identity;
-		identity.y = UnityEngine.Random.Range(-180f, 180f);
-		GameObject gameObject = addInventoryItem(name, null, "inventory", 0, pos, identity);
-		gameObject.transform.SetParent(base.transform);
+		string itemName = aa.instance.adjustName("food-meatsm");
+		Quaternion rotation = Quaternion.identity;
+		rotation.y = UnityEngine.Random.Range(-180f, 180f);
+		GameObject meat = addInventoryItem(itemName, null, "inventory", 0, pos, rotation);
+		meat.transform.SetParent(base.transform);
 	}
 
 	public void SpawnItem(string name, Vector3 pos)
 	{
-		string name2 = aa.instance.adjustName(name);
-		Quaternion identity = Quaternion.identity;
-		identity.y = UnityEngine.Random.Range(-180f, 180f);
-		GameObject gameObject = addInventoryItem(name2, null, "inventory", 0, pos, identity);
-		gameObject.transform.SetParent(base.transform);
+		string itemName = aa.instance.adjustName(name);
+		Quaternion rotation = Quaternion.identity;
+		rotation.y = UnityEngine.Random.Range(-180f, 180f);
+		GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, pos, rotation);
+		spawnedItem.transform.SetParent(base.transform);
 	}
 
 	public void spawnInventory()
 	{
-		string text = string.Empty;
+		string itemName = string.Empty;
 		for (int i = 0; i < 25; i++)
 		{
-			text = getItemChance("hand");
-			if (text != string.Empty)
+			itemName = getItemChance("hand");
+			if (itemName != string.Empty)
 			{
-				text = aa.instance.adjustName(text);
+				itemName = aa.instance.adjustName(itemName);
 				Vector3 position = SpawnMan.instance.spawnInventoryPosition();
-				Quaternion identity = Quaternion.identity;
-				identity.y = UnityEngine.Random.Range(-180f, 180f);
-				GameObject gameObject = addInventoryItem(text, null, "inventory", 0, position, identity);
-				gameObject.transform.SetParent(base.transform);
+				Quaternion rotation = Quaternion.identity;
+				rotation.y = UnityEngine.Random.Range(-180f, 180f);
+				GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+				spawnedItem.transform.SetParent(base.transform);
 			}
 		}
-		for (int j = 0; j < 25; j++)
+		for (int i = 0; i < 25; i++)
 		{
-			text = getItemChance("tops");
-			text = aa.instance.adjustName(text);
-			Vector3 position2 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity2 = Quaternion.identity;
-			identity2.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject2 = addInventoryItem(text, null, "inventory", 0, position2, identity2);
-			gameObject2.transform.SetParent(base.transform);
+			itemName = getItemChance("tops");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int k = 0; k < 15; k++)
+		for (int i = 0; i < 15; i++)
 		{
-			text = getItemChance("legs");
-			text = aa.instance.adjustName(text);
-			Vector3 position3 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity3 = Quaternion.identity;
-			identity3.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject3 = addInventoryItem(text, null, "inventory", 0, position3, identity3);
-			gameObject3.transform.SetParent(base.transform);
+			itemName = getItemChance("legs");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int l = 0; l < 12; l++)
+		for (int i = 0; i < 12; i++)
 		{
-			text = getItemChance("feet");
-			text = aa.instance.adjustName(text);
-			Vector3 position4 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity4 = Quaternion.identity;
-			identity4.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject4 = addInventoryItem(text, null, "inventory", 0, position4, identity4);
-			gameObject4.transform.SetParent(base.transform);
+			itemName = getItemChance("feet");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int m = 0; m < 20; m++)
+		for (int i = 0; i < 20; i++)
 		{
-			text = getItemChance("head");
-			text = aa.instance.adjustName(text);
-			Vector3 position5 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity5 = Quaternion.identity;
-			identity5.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject5 = addInventoryItem(text, null, "inventory", 0, position5, identity5);
-			gameObject5.transform.SetParent(base.transform);
+			itemName = getItemChance("head");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int n = 0; n < 20; n++)
+		for (int i = 0; i < 20; i++)
 		{
-			text = getItemChance("face");
-			text = aa.instance.adjustName(text);
-			Vector3 position6 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity6 = Quaternion.identity;
-			identity6.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject6 = addInventoryItem(text, null, "inventory", 0, position6, identity6);
-			gameObject6.transform.SetParent(base.transform);
+			itemName = getItemChance("face");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int num = 0; num < 40; num++)
+		for (int i = 0; i < 40; i++)
 		{
-			text = getItemChance("food");
-			text = aa.instance.adjustName(text);
-			Vector3 position7 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity7 = Quaternion.identity;
-			identity7.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject7 = addInventoryItem(text, null, "inventory", 0, position7, identity7);
-			gameObject7.transform.SetParent(base.transform);
+			itemName = getItemChance("food");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int num2 = 0; num2 < 8; num2++)
+		for (int i = 0; i < 8; i++)
 		{
-			text = getItemChance("xtra");
-			text = aa.instance.adjustName(text);
-			Vector3 position8 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity8 = Quaternion.identity;
-			identity8.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject8 = addInventoryItem(text, null, "inventory", 0, position8, identity8);
-			gameObject8.transform.SetParent(base.transform);
+			itemName = getItemChance("xtra");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int num3 = 0; num3 < 20; num3++)
+		for (int i = 0; i < 20; i++)
 		{
-			text = getItemChance("meds");
-			text = aa.instance.adjustName(text);
-			Vector3 position9 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity9 = Quaternion.identity;
-			identity9.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject9 = addInventoryItem(text, null, "inventory", 0, position9, identity9);
-			gameObject9.transform.SetParent(base.transform);
+			itemName = getItemChance("meds");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
 	}
 
 	public string getItemChance(string itype)
 	{
-		float num = UnityEngine.Random.Range(0, 100);
+		float roll = UnityEngine.Random.Range(0, 100);
 		string result = string.Empty;
 		switch (itype)
 		{
 		case "hand":
-			if (num > 85f)
+			if (roll > 85f)
 			{
-				float num2 = UnityEngine.Random.Range(0, 100);
-				if (num2 > 96f)
+				float gunRoll = UnityEngine.Random.Range(0, 100);
+				if (gunRoll > 96f)
 				{
 					result = "hand-gunautosniper";
 				}
-				else if (num2 > 93f)
+				else if (gunRoll > 93f)
 				{
 					result = "hand-guncarbinemg";
 				}
-				else if (num2 > 91f)
+				else if (gunRoll > 91f)
 				{
 					result = "hand-gunm24electrovibe";
 				}
-				else if (num2 > 90f)
+				else if (gunRoll > 90f)
 				{
 					result = "hand-gunm24sweetleaf";
 				}
-				else if (num2 > 88f)
+				else if (gunRoll > 88f)
 				{
 					result = "hand-gunm24nskull";
 				}
-				else if (num2 > 80f)
+				else if (gunRoll > 80f)
 				{
 					result = "hand-gunm24";
 				}
-				else if (num2 > 70f)
+				else if (gunRoll > 70f)
 				{
 					result = "hand-guncarbine";
 				}
@@ -2691,31 +2691,31 @@ public class InvManager : Photon.MonoBehaviour
 					result = "hand-wrench";
 				}
 			}
-			else if (num > 80f)
+			else if (roll > 80f)
 			{
 				result = "hand-hatchet";
 			}
-			else if (num > 70f)
+			else if (roll > 70f)
 			{
 				result = "hand-crowbar";
 			}
-			else if (num > 60f)
+			else if (roll > 60f)
 			{
 				result = "hand-rollingpin";
 			}
-			else if (num > 50f)
+			else if (roll > 50f)
 			{
 				result = "hand-machete";
 			}
-			else if (num > 40f)
+			else if (roll > 40f)
 			{
 				result = "hand-pipe";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "hand-wrench";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "hand-pickaxe";
 			}
@@ -2725,27 +2725,27 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "tops":
-			if (num > 95f)
+			if (roll > 95f)
 			{
 				result = "tops-blackassault";
 			}
-			else if (num > 90f)
+			else if (roll > 90f)
 			{
 				result = "tops-camohoodie";
 			}
-			else if (num > 80f)
+			else if (roll > 80f)
 			{
 				result = "tops-suit";
 			}
-			else if (num > 60f)
+			else if (roll > 60f)
 			{
 				result = "tops-tacshirt";
 			}
-			else if (num > 40f)
+			else if (roll > 40f)
 			{
 				result = "tops-leatherjacket";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "tops-checkshirt";
 			}
@@ -2755,15 +2755,15 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "legs":
-			if (num > 95f)
+			if (roll > 95f)
 			{
 				result = "legs-blackcargo";
 			}
-			else if (num > 80f)
+			else if (roll > 80f)
 			{
 				result = "legs-greencargo";
 			}
-			else if (num > 50f)
+			else if (roll > 50f)
 			{
 				result = "legs-tacpants";
 			}
@@ -2773,11 +2773,11 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "feet":
-			if (num > 70f)
+			if (roll > 70f)
 			{
 				result = "feet-loafers";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "feet-beigeworkboots";
 			}
@@ -2787,45 +2787,45 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "head":
-			if (num > 70f)
+			if (roll > 70f)
 			{
 				result = "head-baseballcap";
 			}
-			else if (num > 50f)
+			else if (roll > 50f)
 			{
 				result = "head-booniehat";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "head-armyhelmet";
 			}
-			else if (num <= 20f)
+			else if (roll <= 20f)
 			{
 				result = "head-cowboyhat";
 			}
 			break;
 		case "face":
-			if (num > 80f)
+			if (roll > 80f)
 			{
 				result = "face-raybans";
 			}
-			else if (num > 60f)
+			else if (roll > 60f)
 			{
 				result = "face-aviators";
 			}
-			else if (num > 40f)
+			else if (roll > 40f)
 			{
 				result = "face-bandana";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "face-gasmask";
 			}
-			else if (num > 15f)
+			else if (roll > 15f)
 			{
 				result = "face-anonmask";
 			}
-			else if (num > 8f)
+			else if (roll > 8f)
 			{
 				result = "face-blackmask";
 			}
@@ -2835,21 +2835,21 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "food":
-			if (num > 80f)
+			if (roll > 80f)
 			{
 				result = "food-chips";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "food-soup";
 			}
-			else if (num <= 30f)
+			else if (roll <= 30f)
 			{
 				result = "food-orange";
 			}
 			break;
 		case "drnk":
-			if (num > 40f)
+			if (roll > 40f)
 			{
 				result = "drnk-water";
 			}
@@ -2859,7 +2859,7 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "meds":
-			if (num > 40f)
+			if (roll > 40f)
 			{
 				result = "meds-bandage";
 			}
@@ -2869,11 +2869,11 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "xtra":
-			if (num > 40f)
+			if (roll > 40f)
 			{
 				result = "xtra-ammo";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "xtra-fuel";
 			}
@@ -2890,10 +2890,10 @@ public class InvManager : Photon.MonoBehaviour
 	{
 		citem = citem.Split(':')[0];
 		GameObject prefab = getPrefab(citem);
-		ItemProps component = prefab.GetComponent<ItemProps>();
-		PlayerManager.instance.increaseHealth(component.healthIncrease);
-		PlayerManager.instance.food = Mathf.Clamp(PlayerManager.instance.food + component.foodIncrease, 0f, 100f);
-		PlayerManager.instance.energy = Mathf.Clamp(PlayerManager.instance.energy + component.energyIncrease, 0f, 50f);
+		ItemProps itemProps = prefab.GetComponent<ItemProps>();
+		PlayerManager.instance.increaseHealth(itemProps.healthIncrease);
+		PlayerManager.instance.food = Mathf.Clamp(PlayerManager.instance.food + itemProps.foodIncrease, 0f, 100f);
+		PlayerManager.instance.energy = Mathf.Clamp(PlayerManager.instance.energy + itemProps.energyIncrease, 0f, 50f);
 	}
 
 	private void consumeXtraItem(string citemgroup)
