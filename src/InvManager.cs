@@ -191,31 +191,31 @@ public class InvManager : Photon.MonoBehaviour
 		playerClothing = new List<GameObject>();
 		playerHudClothing = new List<GameObject>();
 		Transform[] componentsInChildren = hudPlayer.transform.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject.name.StartsWith("face"))
+			if (child.gameObject.name.StartsWith("face"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("feet"))
+			if (child.gameObject.name.StartsWith("feet"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("head"))
+			if (child.gameObject.name.StartsWith("head"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("legs"))
+			if (child.gameObject.name.StartsWith("legs"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("tops"))
+			if (child.gameObject.name.StartsWith("tops"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.tag == "clothes")
+			if (child.gameObject.tag == "clothes")
 			{
-				playerHudClothing.Add(transform.gameObject);
+				playerHudClothing.Add(child.gameObject);
 			}
 		}
 		aitems = GameObject.FindGameObjectsWithTag("inventory");
@@ -785,20 +785,20 @@ public class InvManager : Photon.MonoBehaviour
 		GameObject remoteWeaponBone = null;
 		List<GameObject> handItems = new List<GameObject>();
 		Transform[] componentsInChildren = pplayer.transform.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject.name == "weapon")
+			if (child.gameObject.name == "weapon")
 			{
-				remoteWeaponBone = transform.gameObject;
+				remoteWeaponBone = child.gameObject;
 			}
-			if (transform.gameObject.name.StartsWith("hand"))
+			if (child.gameObject.name.StartsWith("hand"))
 			{
-				handItems.Add(transform.gameObject);
+				handItems.Add(child.gameObject);
 			}
 		}
-		foreach (GameObject item in handItems)
+		foreach (GameObject handItem in handItems)
 		{
-			putAwayWeaponRemotePlayer(item);
+			putAwayWeaponRemotePlayer(handItem);
 		}
 		if (itemName != string.Empty && itemName != string.Empty && remoteWeaponBone != null)
 		{
@@ -1663,33 +1663,33 @@ public class InvManager : Photon.MonoBehaviour
 	private void updateRemotePlayerClothes(int pid, string bodyitems, string handitem, GameObject pplayer, int turd)
 	{
 		Transform[] componentsInChildren = pplayer.transform.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject.name.StartsWith("head") || transform.gameObject.name.StartsWith("face") || transform.gameObject.name.StartsWith("tops") || transform.gameObject.name.StartsWith("legs") || transform.gameObject.name.StartsWith("feet"))
+			if (child.gameObject.name.StartsWith("head") || child.gameObject.name.StartsWith("face") || child.gameObject.name.StartsWith("tops") || child.gameObject.name.StartsWith("legs") || child.gameObject.name.StartsWith("feet"))
 			{
-				if (bodyitems.Contains(transform.gameObject.name))
+				if (bodyitems.Contains(child.gameObject.name))
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = true;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = true;
 				}
 				else
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = false;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = false;
 				}
 			}
-			if (transform.gameObject.name == "turd")
+			if (child.gameObject.name == "turd")
 			{
 				if (turd == 1)
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = true;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = true;
 				}
 				else
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = false;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = false;
 				}
 			}
-			if (transform.gameObject.name.StartsWith("hand"))
+			if (child.gameObject.name.StartsWith("hand"))
 			{
-				setItemProps(transform.gameObject, "inventoryhidden", pid, Vector3.zero, Quaternion.identity);
+				setItemProps(child.gameObject, "inventoryhidden", pid, Vector3.zero, Quaternion.identity);
 			}
 		}
 		if (handitem != string.Empty)
