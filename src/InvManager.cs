@@ -127,8 +127,8 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			if (s_Instance == null)
 			{
-				GameObject gameObject = new GameObject("InvManager");
-				s_Instance = gameObject.AddComponent(typeof(InvManager)) as InvManager;
+				GameObject managerGO = new GameObject("InvManager");
+				s_Instance = managerGO.AddComponent(typeof(InvManager)) as InvManager;
 				Debug.Log("Could not locate an InvManager object.  InvManager was Generated Automaticly.");
 			}
 			return s_Instance;
@@ -138,39 +138,39 @@ public class InvManager : Photon.MonoBehaviour
 	private void Start()
 	{
 		inventoryPrefabs = Resources.LoadAll<GameObject>("Prefabs Inventory");
-		List<Image> list = new List<Image>();
-		mainBackpack.transform.GetComponentsInChildren(true, list);
-		for (int num = list.Count - 1; num >= 0; num--)
+		List<Image> itemImages = new List<Image>();
+		mainBackpack.transform.GetComponentsInChildren(true, itemImages);
+		for (int i = itemImages.Count - 1; i >= 0; i--)
 		{
-			if (list[num].name != "Item")
+			if (itemImages[i].name != "Item")
 			{
-				list.RemoveAt(num);
+				itemImages.RemoveAt(i);
 			}
 		}
-		bpack[0] = new bp[list.Count];
-		bpacks[0] = list.ToArray();
-		list.Clear();
-		secondBackpack.transform.GetComponentsInChildren(true, list);
-		for (int num2 = list.Count - 1; num2 >= 0; num2--)
+		bpack[0] = new bp[itemImages.Count];
+		bpacks[0] = itemImages.ToArray();
+		itemImages.Clear();
+		secondBackpack.transform.GetComponentsInChildren(true, itemImages);
+		for (int i = itemImages.Count - 1; i >= 0; i--)
 		{
-			if (list[num2].name != "Item")
+			if (itemImages[i].name != "Item")
 			{
-				list.RemoveAt(num2);
+				itemImages.RemoveAt(i);
 			}
 		}
-		bpack[1] = new bp[list.Count];
-		bpacks[1] = list.ToArray();
-		list.Clear();
-		thirdBackpack.transform.GetComponentsInChildren(true, list);
-		for (int num3 = list.Count - 1; num3 >= 0; num3--)
+		bpack[1] = new bp[itemImages.Count];
+		bpacks[1] = itemImages.ToArray();
+		itemImages.Clear();
+		thirdBackpack.transform.GetComponentsInChildren(true, itemImages);
+		for (int i = itemImages.Count - 1; i >= 0; i--)
 		{
-			if (list[num3].name != "Item")
+			if (itemImages[i].name != "Item")
 			{
-				list.RemoveAt(num3);
+				itemImages.RemoveAt(i);
 			}
 		}
-		bpack[2] = new bp[list.Count];
-		bpacks[2] = list.ToArray();
+		bpack[2] = new bp[itemImages.Count];
+		bpacks[2] = itemImages.ToArray();
 		showInventoryActionBtn(string.Empty);
 		createDefaultInventory();
 	}
@@ -178,45 +178,44 @@ public class InvManager : Photon.MonoBehaviour
 	public void createDefaultInventory()
 	{
 		pitems = new Hashtable(inventoryPrefabs.Length);
-		GameObject[] array = inventoryPrefabs;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject prefab in inventoryPrefabs)
 		{
 			ItemClass itemClass = new ItemClass();
-			itemClass.itemGO = gameObject;
-			itemClass.itemName = gameObject.name;
-			itemClass.itemGroup = getGroup(gameObject.name);
-			itemClass.itemType = getType(gameObject.name);
-			itemClass.itemPrice = getItemCost(gameObject.name);
-			pitems[gameObject.name] = itemClass;
+			itemClass.itemGO = prefab;
+			itemClass.itemName = prefab.name;
+			itemClass.itemGroup = getGroup(prefab.name);
+			itemClass.itemType = getType(prefab.name);
+			itemClass.itemPrice = getItemCost(prefab.name);
+			pitems[prefab.name] = itemClass;
 		}
 		playerClothing = new List<GameObject>();
 		playerHudClothing = new List<GameObject>();
 		Transform[] componentsInChildren = hudPlayer.transform.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject.name.StartsWith("face"))
+			if (child.gameObject.name.StartsWith("face"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("feet"))
+			if (child.gameObject.name.StartsWith("feet"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("head"))
+			if (child.gameObject.name.StartsWith("head"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("legs"))
+			if (child.gameObject.name.StartsWith("legs"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.name.StartsWith("tops"))
+			if (child.gameObject.name.StartsWith("tops"))
 			{
-				transform.gameObject.tag = "clothes";
+				child.gameObject.tag = "clothes";
 			}
-			if (transform.gameObject.tag == "clothes")
+			if (child.gameObject.tag == "clothes")
 			{
-				playerHudClothing.Add(transform.gameObject);
+				playerHudClothing.Add(child.gameObject);
 			}
 		}
 		aitems = GameObject.FindGameObjectsWithTag("inventory");
@@ -237,13 +236,12 @@ public class InvManager : Photon.MonoBehaviour
 			bbody[l].itemName = string.Empty;
 		}
 		resetUIsprites();
-		int num2 = 0;
-		GameObject[] array2 = aitems;
-		foreach (GameObject gameObject2 in array2)
+		int itemNumber = 0;
+		foreach (GameObject sceneItem in aitems)
 		{
-			num2++;
-			gameObject2.name = gameObject2.name + ":" + num2;
-			addInventoryItem(gameObject2.name, gameObject2, "inventory", -1, gameObject2.transform.position, gameObject2.transform.rotation);
+			itemNumber++;
+			sceneItem.name = sceneItem.name + ":" + itemNumber;
+			addInventoryItem(sceneItem.name, sceneItem, "inventory", -1, sceneItem.transform.position, sceneItem.transform.rotation);
 		}
 	}
 
@@ -285,7 +283,7 @@ public class InvManager : Photon.MonoBehaviour
 		ItemClass itemClass = (ItemClass)hitems[itemName];
 		if (itemClass == null)
 		{
-			ItemClass itemClass2 = new ItemClass();
+			ItemClass newItemClass = new ItemClass();
 			if (itemGO == null)
 			{
 				itemGO = createPrefab(itemName, pos, rot);
@@ -295,14 +293,14 @@ public class InvManager : Photon.MonoBehaviour
 				return null;
 			}
 			setItemProps(itemGO, itemLayer, pid, pos, rot);
-			itemClass2.itemGO = itemGO;
-			itemClass2.itemName = itemName;
-			itemClass2.itemGroup = itemGroup;
-			itemClass2.itemType = itemType;
-			itemClass2.itemLayer = itemLayer;
-			itemClass2.ownerID = pid;
-			itemClass2.remove = false;
-			hitems[itemName] = itemClass2;
+			newItemClass.itemGO = itemGO;
+			newItemClass.itemName = itemName;
+			newItemClass.itemGroup = itemGroup;
+			newItemClass.itemType = itemType;
+			newItemClass.itemLayer = itemLayer;
+			newItemClass.ownerID = pid;
+			newItemClass.remove = false;
+			hitems[itemName] = newItemClass;
 			
 		}
 		else
@@ -321,63 +319,63 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void createBackPackInventory()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string itemName = string.Empty;
+		string itemGroup = string.Empty;
+		string itemType = string.Empty;
 		Vector3 zero = Vector3.zero;
 		Quaternion identity = Quaternion.identity;
 		if (aa.instance.ppinvHead != string.Empty)
 		{
-			text = aa.instance.ppinvHead;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvHead;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvFace != string.Empty)
 		{
-			text = aa.instance.ppinvFace;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvFace;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvTops != string.Empty)
 		{
-			text = aa.instance.ppinvTops;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvTops;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvLegs != string.Empty)
 		{
-			text = aa.instance.ppinvLegs;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvLegs;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvFeet != string.Empty)
 		{
-			text = aa.instance.ppinvFeet;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			addBodyItem(text);
+			itemName = aa.instance.ppinvFeet;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addBodyItem(itemName);
 		}
 		if (aa.instance.ppinvHand != string.Empty)
 		{
-			text = aa.instance.ppinvHand;
-			text2 = getGroup(text);
-			text3 = getType(text);
-			GameObject gameObject = addInventoryItem(text, null, "inventoryhand", PhotonNetwork.player.ID, zero, identity);
-			newInventoryItems = newInventoryItems + text + ",";
-			addBodyItem(text);
-			updatePlayerHandAnimation(text, text2, text3);
+			itemName = aa.instance.ppinvHand;
+			itemGroup = getGroup(itemName);
+			itemType = getType(itemName);
+			addInventoryItem(itemName, null, "inventoryhand", PhotonNetwork.player.ID, zero, identity);
+			newInventoryItems = newInventoryItems + itemName + ",";
+			addBodyItem(itemName);
+			updatePlayerHandAnimation(itemName, itemGroup, itemType);
 		}
 		for (int i = 0; i < aa.instance.ppinvs.Length; i++)
 		{
 			if (aa.instance.ppinvs[i] != string.Empty)
 			{
-				text = aa.instance.ppinvs[i];
-				text2 = getGroup(aa.instance.ppinvs[i]);
-				text3 = getType(aa.instance.ppinvs[i]);
+				itemName = aa.instance.ppinvs[i];
+				itemGroup = getGroup(aa.instance.ppinvs[i]);
+				itemType = getType(aa.instance.ppinvs[i]);
 				addBackPackItem(aa.instance.ppinvs[i],null);
 			}
 		}
@@ -393,20 +391,19 @@ public class InvManager : Photon.MonoBehaviour
 			Debug.LogError("Attempting to create prefab from: " + itemName + " - does not exist");
 			return null;
 		}
-		GameObject gameObject = Instantiate(prefab, pos, rot);
-		gameObject.name = itemName;
-		return gameObject;
+		GameObject newItem = Instantiate(prefab, pos, rot);
+		newItem.name = itemName;
+		return newItem;
 	}
 
 	public GameObject getPrefab(string groupname)
 	{
 		GameObject result = null;
-		GameObject[] array = inventoryPrefabs;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject prefab in inventoryPrefabs)
 		{
-			if (gameObject.name == groupname)
+			if (prefab.name == groupname)
 			{
-				result = gameObject;
+				result = prefab;
 				break;
 			}
 		}
@@ -431,8 +428,8 @@ public class InvManager : Photon.MonoBehaviour
 		{
 			return;
 		}
-		string text = getGroup(itemGO.name);
-		if (meleeWeapons.Contains(text) && pid == PhotonNetwork.player.ID)
+		string itemGroup = getGroup(itemGO.name);
+		if (meleeWeapons.Contains(itemGroup) && pid == PhotonNetwork.player.ID)
 		{
 			currentHandItem = itemGO;
 		}
@@ -454,7 +451,7 @@ public class InvManager : Photon.MonoBehaviour
 				itemGO.GetComponentInChildren<Renderer>().enabled = true;
 			}
 			weaponBone = getPlayerWeaponBone(pid);
-			if ((bool)weaponBone)
+			if (weaponBone)
 			{
 				itemGO.transform.parent = weaponBone.transform;
 				itemGO.transform.localPosition = Vector3.zero;
@@ -507,7 +504,7 @@ public class InvManager : Photon.MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool added = false;
 		for (int i = 0; i < 3; i++)
 		{
 			for (int j = 0; j < bpack[i].Length; j++)
@@ -524,7 +521,7 @@ public class InvManager : Photon.MonoBehaviour
 					bpack[i][j].itemGO = invGO;
 					bpacks[i][j].enabled = true;
 					bpacks[i][j].sprite = getPrefab(group).GetComponent<ItemProps>().icon;
-					flag = true;
+					added = true;
 					break;
 				}
 				catch (Exception)
@@ -537,7 +534,7 @@ public class InvManager : Photon.MonoBehaviour
 					break;
 				}
 			}
-			if (flag)
+			if (added)
 			{
 				break;
 			}
@@ -561,15 +558,15 @@ public class InvManager : Photon.MonoBehaviour
 
 	public int ItemCount(string itemName)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < aa.instance.ppinvs.Length; i++)
 		{
 			if (aa.instance.ppinvs[i].Contains(itemName))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public void listItems()
@@ -585,77 +582,75 @@ public class InvManager : Photon.MonoBehaviour
 		string group = getGroup(itemName);
 		string type = getType(itemName);
 		Sprite sprite = getPrefab(group).GetComponent<ItemProps>().icon;
-		int num = 0;
+		int bodySlot = 0;
 		switch (type)
 		{
 		case "head":
-			num = 0;
+			bodySlot = 0;
 			imgHead.enabled = true;
 			imgHead.sprite = sprite;
 			break;
 		case "face":
-			num = 1;
+			bodySlot = 1;
 			imgFace.enabled = true;
 			imgFace.sprite = sprite;
 			break;
 		case "tops":
-			num = 2;
+			bodySlot = 2;
 			imgTops.enabled = true;
 			imgTops.sprite = sprite;
 			break;
 		case "legs":
-			num = 3;
+			bodySlot = 3;
 			imgLegs.enabled = true;
 			imgLegs.sprite = sprite;
 			break;
 		case "feet":
-			num = 4;
+			bodySlot = 4;
 			imgFeet.enabled = true;
 			imgFeet.sprite = sprite;
 			break;
 		case "hand":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = true;
 			imgHand.sprite = sprite;
 			break;
 		case "reso":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = true;
 			imgHand.sprite = sprite;
 			break;
 		}
-		bbody[num].itemName = itemName;
+		bbody[bodySlot].itemName = itemName;
 	}
 
 	public void sendFullInventory(int pid)
 	{
-		string text = string.Empty;
+		string allItems = string.Empty;
 		foreach (DictionaryEntry hitem in hitems)
 		{
 			ItemClass itemClass = (ItemClass)hitems[hitem.Key];
-			string text2 = (string)hitem.Key;
-			string text3 = "1";
+			string itemKey = (string)hitem.Key;
+			string layerCode = "1";
 			if (itemClass.itemLayer == "inventoryhidden")
 			{
-				text3 = "2";
+				layerCode = "2";
 			}
 			if (itemClass.itemLayer == "inventoryhand")
 			{
-				text3 = "3";
+				layerCode = "3";
 			}
 			if (itemClass.itemGO == null || itemClass.remove)
 			{
-				text3 = "4";
-				string text4 = text;
-				text = text4 + itemClass.itemName + ";" + text3 + ";" + Vector3.zero.ToString("F2") + ";" + Quaternion.identity.ToString("F2") + ";0~";
+				layerCode = "4";
+				allItems = allItems + itemClass.itemName + ";" + layerCode + ";" + Vector3.zero.ToString("F2") + ";" + Quaternion.identity.ToString("F2") + ";0~";
 			}
 			else
 			{
-				string text5 = text;
-				text = text5 + itemClass.itemName + ";" + text3 + ";" + itemClass.itemGO.transform.position.ToString("F2") + ";" + itemClass.itemGO.transform.rotation.ToString("F2") + ";" + itemClass.ownerID.ToString() + "~";
+				allItems = allItems + itemClass.itemName + ";" + layerCode + ";" + itemClass.itemGO.transform.position.ToString("F2") + ";" + itemClass.itemGO.transform.rotation.ToString("F2") + ";" + itemClass.ownerID.ToString() + "~";
 			}
 		}
-		photonView.RPC("rpc_sendFullInventory", PhotonTargets.Others, pid, text);
+		photonView.RPC("rpc_sendFullInventory", PhotonTargets.Others, pid, allItems);
 	}
 
 	[PunRPC]
@@ -670,76 +665,72 @@ public class InvManager : Photon.MonoBehaviour
 
 	private void setFullInventory(string allitems)
 	{
-		string text = string.Empty;
-		string text2 = "inventoryhidden";
-		int num = -1;
-		GameObject gameObject = null;
+		string itemName = string.Empty;
+		string itemLayer = "inventoryhidden";
+		int ownerId = -1;
+		GameObject itemGO = null;
 		Vector3 pos = Vector3.zero;
 		Quaternion rot = Quaternion.identity;
-		bool flag = false;
-		int num2 = 0;
-		string[] array = null;
+		bool remove = false;
 		char[] separator = new char[1] { '~' };
-		array = allitems.Split(separator);
-		for (int i = 0; i <= array.Length - 1; i++)
+		string[] entries = allitems.Split(separator);
+		for (int i = 0; i <= entries.Length - 1; i++)
 		{
-			string[] array2 = null;
-			char[] separator2 = new char[1] { ';' };
-			array2 = array[i].Split(separator2);
-			text = string.Empty;
-			text2 = "inventory";
-			gameObject = null;
-			flag = false;
-			for (int j = 0; j <= array2.Length - 1; j++)
+			char[] fieldSeparator = new char[1] { ';' };
+			string[] fields = entries[i].Split(fieldSeparator);
+			itemName = string.Empty;
+			itemLayer = "inventory";
+			itemGO = null;
+			remove = false;
+			for (int j = 0; j <= fields.Length - 1; j++)
 			{
 				if (j == 0)
 				{
-					text = array2[j].Trim();
+					itemName = fields[j].Trim();
 				}
 				if (j == 1)
 				{
-					if (array2[j].Trim() == "1")
+					if (fields[j].Trim() == "1")
 					{
-						text2 = "inventory";
+						itemLayer = "inventory";
 					}
-					if (array2[j].Trim() == "2")
+					if (fields[j].Trim() == "2")
 					{
-						text2 = "inventoryhidden";
+						itemLayer = "inventoryhidden";
 					}
-					if (array2[j].Trim() == "3")
+					if (fields[j].Trim() == "3")
 					{
-						text2 = "inventoryhand";
+						itemLayer = "inventoryhand";
 					}
-					if (array2[j].Trim() == "4")
+					if (fields[j].Trim() == "4")
 					{
-						text2 = "remove";
-						flag = true;
+						itemLayer = "remove";
+						remove = true;
 					}
 				}
 				if (j == 2)
 				{
-					pos = getVector3(array2[j].Trim());
+					pos = getVector3(fields[j].Trim());
 				}
 				if (j == 3)
 				{
-					rot = getQuaternion(array2[j].Trim());
+					rot = getQuaternion(fields[j].Trim());
 				}
 				if (j == 4)
 				{
-					num = int.Parse(array2[j].Trim());
-					if (flag)
+					ownerId = int.Parse(fields[j].Trim());
+					if (remove)
 					{
-						removeInventoryItem(text);
+						removeInventoryItem(itemName);
 					}
 					else
 					{
-						GameObject gameObject2 = addInventoryItem(text, gameObject, text2, num, pos, rot);
-						if (num == 0)
+						GameObject addedItem = addInventoryItem(itemName, itemGO, itemLayer, ownerId, pos, rot);
+						if (ownerId == 0)
 						{
-							gameObject2.transform.SetParent(base.transform);
+							addedItem.transform.SetParent(base.transform);
 						}
 					}
-					num2++;
 				}
 			}
 		}
@@ -747,21 +738,21 @@ public class InvManager : Photon.MonoBehaviour
 
 	private Vector3 getVector3(string rString)
 	{
-		string[] array = rString.Substring(1, rString.Length - 2).Split(',');
-		float x = float.Parse(array[0]);
-		float y = float.Parse(array[1]);
-		float z = float.Parse(array[2]);
+		string[] parts = rString.Substring(1, rString.Length - 2).Split(',');
+		float x = float.Parse(parts[0]);
+		float y = float.Parse(parts[1]);
+		float z = float.Parse(parts[2]);
 		Vector3 result = new Vector3(x, y, z);
 		return result;
 	}
 
 	private Quaternion getQuaternion(string rString)
 	{
-		string[] array = rString.Substring(1, rString.Length - 2).Split(',');
-		float x = float.Parse(array[0]);
-		float y = float.Parse(array[1]);
-		float z = float.Parse(array[2]);
-		float w = float.Parse(array[3]);
+		string[] parts = rString.Substring(1, rString.Length - 2).Split(',');
+		float x = float.Parse(parts[0]);
+		float y = float.Parse(parts[1]);
+		float z = float.Parse(parts[2]);
+		float w = float.Parse(parts[3]);
 		Quaternion result = new Quaternion(x, y, z, w);
 		return result;
 	}
@@ -769,7 +760,6 @@ public class InvManager : Photon.MonoBehaviour
 	private void putInHand(string itemName)
 	{
 		ItemClass itemClass = (ItemClass)hitems[itemName];
-		itemClass = (ItemClass)hitems[itemName];
 		setItemProps(itemClass.itemGO, "inventoryhand", PhotonNetwork.player.ID, Vector3.zero, Quaternion.identity);
 		itemClass.itemLayer = "inventoryhand";
 		itemClass.ownerID = PhotonNetwork.player.ID;
@@ -780,40 +770,39 @@ public class InvManager : Photon.MonoBehaviour
 	[PunRPC]
 	private void putItemInHand(string itemName, int pid)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		foreach (GameObject playerGO in players)
 		{
-			if (!(gameObject == player) && gameObject.GetComponent<PhotonView>().ownerId == pid)
+			if (!(playerGO == player) && playerGO.GetComponent<PhotonView>().ownerId == pid)
 			{
-				showRemotePlayerHandItem(gameObject, itemName, pid);
+				showRemotePlayerHandItem(playerGO, itemName, pid);
 			}
 		}
 	}
 
 	private void showRemotePlayerHandItem(GameObject pplayer, string itemName, int pid)
 	{
-		GameObject gameObject = null;
-		List<GameObject> list = new List<GameObject>();
+		GameObject remoteWeaponBone = null;
+		List<GameObject> handItems = new List<GameObject>();
 		Transform[] componentsInChildren = pplayer.transform.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject.name == "weapon")
+			if (child.gameObject.name == "weapon")
 			{
-				gameObject = transform.gameObject;
+				remoteWeaponBone = child.gameObject;
 			}
-			if (transform.gameObject.name.StartsWith("hand"))
+			if (child.gameObject.name.StartsWith("hand"))
 			{
-				list.Add(transform.gameObject);
+				handItems.Add(child.gameObject);
 			}
 		}
-		foreach (GameObject item in list)
+		foreach (GameObject handItem in handItems)
 		{
-			putAwayWeaponRemotePlayer(item);
+			putAwayWeaponRemotePlayer(handItem);
 		}
-		if (itemName != string.Empty && itemName != string.Empty && gameObject != null)
+		if (itemName != string.Empty && itemName != string.Empty && remoteWeaponBone != null)
 		{
-			holdWeaponRemotePlayer(gameObject, itemName, pid);
+			holdWeaponRemotePlayer(remoteWeaponBone, itemName, pid);
 		}
 	}
 
@@ -844,19 +833,19 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void processBtn(GameObject btnGO)
 	{
-		Toggle component = btnGO.GetComponent<Toggle>();
-		lastSelection = component;
-		if (component != null && !component.isOn)
+		Toggle toggle = btnGO.GetComponent<Toggle>();
+		lastSelection = toggle;
+		if (toggle != null && !toggle.isOn)
 		{
 			return;
 		}
-		string name = btnGO.name;
+		string btnName = btnGO.name;
 		showInventoryActionBtn(string.Empty);
-		if (name != "putAwayItemBtn" && name != "useItemBtn" && name != "dropItemBtn" && name != "shopItemBtn" && name != "rotateBtn")
+		if (btnName != "putAwayItemBtn" && btnName != "useItemBtn" && btnName != "dropItemBtn" && btnName != "shopItemBtn" && btnName != "rotateBtn")
 		{
 			SoundManager.instance.playSound("buttonClick", Camera.main.transform.position, 1f, 1f, false);
 			showInventoryActionBtn(string.Empty);
-			switch (name)
+			switch (btnName)
 			{
 			case "btnHead":
 				currentButtonType = "body";
@@ -1001,21 +990,21 @@ public class InvManager : Photon.MonoBehaviour
 				}
 				break;
 			}
-			if (name.StartsWith("invBtn"))
+			if (btnName.StartsWith("invBtn"))
 			{
 				currentButtonType = "backpack";
-				if (name.Length == 7)
+				if (btnName.Length == 7)
 				{
-					currentSlot = int.Parse(name.Substring(6, 1));
+					currentSlot = int.Parse(btnName.Substring(6, 1));
 				}
 				else
 				{
-					currentSlot = int.Parse(name.Substring(6, 2));
+					currentSlot = int.Parse(btnName.Substring(6, 2));
 				}
 				currentItem = getBackPackItemAt(BackpackIndex, currentSlot);
 				currentItemType = getType(currentItem);
 				currentItemGroup = getGroup(currentItem);
-				List<string> list = new List<string>();
+				List<string> actions = new List<string>();
 				GameObject prefab = getPrefab(currentItemGroup);
 				if (prefab == null)
 				{
@@ -1025,32 +1014,32 @@ public class InvManager : Photon.MonoBehaviour
 				{
 					if (aa.instance.ppbackpack1 && aa.instance.ppbackpack2)
 					{
-						list.Add("drop");
+						actions.Add("drop");
 					}
 					else
 					{
-						list.Add("use");
-						list.Add("drop");
+						actions.Add("use");
+						actions.Add("drop");
 					}
 				}
 				else
 				{
-					ItemProps component2 = prefab.GetComponent<ItemProps>();
-					if (component2.Droppable)
+					ItemProps itemProps = prefab.GetComponent<ItemProps>();
+					if (itemProps.Droppable)
 					{
-						list.Add("drop");
+						actions.Add("drop");
 					}
-					if (component2.Useable)
+					if (itemProps.Useable)
 					{
-						list.Add("use");
+						actions.Add("use");
 					}
 				}
-				showInventoryActionBtn(string.Join(",", list.ToArray()));
+				showInventoryActionBtn(string.Join(",", actions.ToArray()));
 			}
 		}
 		else
 		{
-			clickActionBtn(name);
+			clickActionBtn(btnName);
 		}
 		savePlayerItems();
 	}
@@ -1064,31 +1053,31 @@ public class InvManager : Photon.MonoBehaviour
 
 	public int totalBackPackSlotsUsed()
 	{
-		int num = 0;
+		int used = 0;
 		for (int i = 0; i <3; i++)
 		{
 			for (int j = 0; j < bpack[i].Length; j++)
 			{
 				if (bpack[i][j].itemName != string.Empty)
 				{
-					num++;
+					used++;
 				}
 			}
 		}
-		return num;
+		return used;
 	}
 
 	public int backPackSlotsUsed()
 	{
-		int num = 0;
+		int used = 0;
 		for (int i = 0; i < bpack[BackpackIndex].Length; i++)
 		{
 			if (bpack[BackpackIndex][i].itemName != string.Empty)
 			{
-				num++;
+				used++;
 			}
 		}
-		return num;
+		return used;
 	}
 
 	private void removeBackPackItem(int theslot)
@@ -1251,7 +1240,7 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void ConsumeItems(string itemGroup, int count) {
 
-		int num=0;
+		int consumed=0;
         for (int i = 0; i < 3; i++)
 		{
 			for (int j = 0; j <bpack[i].Length; j++)
@@ -1264,8 +1253,8 @@ public class InvManager : Photon.MonoBehaviour
 					bpack[i][j].itemGO=null;
 					bpack[i][j].inPack=false;
 					bpacks[i][j].enabled=false;
-					num++;
-					if (num == count) 
+					consumed++;
+					if (consumed == count) 
 					{
 						return;	
 					}
@@ -1278,7 +1267,7 @@ public class InvManager : Photon.MonoBehaviour
 
 	public int ItemGroupCount(string itemGroup)
 	{
-		int num = 0;
+		int count = 0;
 
         for (int i = 0; i < 3; i++)
         {
@@ -1286,13 +1275,13 @@ public class InvManager : Photon.MonoBehaviour
             {
                 if (bpack[i][j].itemGroup == itemGroup)
                 {
-                    num++;
+                    count++;
                 }
             }
 
         }
 
-        return num;
+        return count;
     }
 
 	public void ConsumeHeldItem() {
@@ -1336,41 +1325,41 @@ public class InvManager : Photon.MonoBehaviour
 	{
 		changedBodyItems = true;
 		string itemName = string.Empty;
-		int num = 0;
+		int bodySlot = 0;
 		switch (currentItemType)
 		{
 		case "head":
-			num = 0;
+			bodySlot = 0;
 			imgHead.enabled = false;
 			break;
 		case "face":
-			num = 1;
+			bodySlot = 1;
 			imgFace.enabled = false;
 			break;
 		case "tops":
-			num = 2;
+			bodySlot = 2;
 			imgTops.enabled = false;
 			break;
 		case "legs":
-			num = 3;
+			bodySlot = 3;
 			imgLegs.enabled = false;
 			break;
 		case "feet":
-			num = 4;
+			bodySlot = 4;
 			imgFeet.enabled = false;
 			break;
 		case "hand":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = false;
 			break;
 		case "reso":
-			num = 5;
+			bodySlot = 5;
 			imgHand.enabled = false;
 			PlaceItem.Instance.resourceBeingPlaced = null;
 			break;
 		}
-		itemName = bbody[num].itemName;
-		bbody[num].itemName = string.Empty;
+		itemName = bbody[bodySlot].itemName;
+		bbody[bodySlot].itemName = string.Empty;
 		if (currentItemType == "tops")
 		{
 			bbody[2].itemName = "tops-tshirt";
@@ -1411,9 +1400,9 @@ public class InvManager : Photon.MonoBehaviour
 		Quaternion rotation = UnityEngine.Random.rotation;
 		if (currentButtonType == "body")
 		{
-			string empty = string.Empty;
+			string bodyItem = string.Empty;
 			changedBodyItems = true;
-			empty = getBodyItemAt(currentItemType);
+			bodyItem = getBodyItemAt(currentItemType);
 			clearBodySlot(currentItemType);
 			if (aa.instance.ppturd == 0)
 			{
@@ -1502,9 +1491,9 @@ public class InvManager : Photon.MonoBehaviour
 
 	private void moveBackPackItemToBody2(int bodyslotnum)
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string itemName = string.Empty;
+		string itemType = string.Empty;
+		string itemGroup = string.Empty;
 		GameObject itemGO = null;
 		if (bbody[bodyslotnum].itemName == string.Empty)
 		{
@@ -1516,16 +1505,16 @@ public class InvManager : Photon.MonoBehaviour
 		}
 		else
 		{
-			text = bbody[bodyslotnum].itemName;
-			text2 = bbody[bodyslotnum].itemType;
-			text3 = getGroup(bbody[bodyslotnum].itemName);
+			itemName = bbody[bodyslotnum].itemName;
+			itemType = bbody[bodyslotnum].itemType;
+			itemGroup = getGroup(bbody[bodyslotnum].itemName);
 			itemGO = bbody[bodyslotnum].itemGO;
 			bbody[bodyslotnum].itemName = bpack[BackpackIndex][currentSlot - 1].itemName;
 			bbody[bodyslotnum].itemType = bpack[BackpackIndex][currentSlot - 1].itemType;
 			bbody[bodyslotnum].itemGroup = bpack[BackpackIndex][currentSlot - 1].itemGroup;
 			bbody[bodyslotnum].itemGO = bpack[BackpackIndex][currentSlot - 1].itemGO;
 			removeBackPackItem(currentSlot);
-			addBackPackItem(text, itemGO);
+			addBackPackItem(itemName, itemGO);
 		}
 	}
 
@@ -1549,38 +1538,38 @@ public class InvManager : Photon.MonoBehaviour
 
 	private void showBodyItems()
 	{
-		string empty = string.Empty;
-		empty = empty + getGroup(bbody[0].itemName) + ",";
-		empty = empty + getGroup(bbody[1].itemName) + ",";
-		empty = empty + getGroup(bbody[2].itemName) + ",";
-		empty = empty + getGroup(bbody[3].itemName) + ",";
-		empty = empty + getGroup(bbody[4].itemName) + ",";
-		empty = empty + getGroup(bbody[5].itemName) + ",";
-		string text = empty;
+		string bodyGroups = string.Empty;
+		bodyGroups = bodyGroups + getGroup(bbody[0].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[1].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[2].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[3].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[4].itemName) + ",";
+		bodyGroups = bodyGroups + getGroup(bbody[5].itemName) + ",";
+		string playerGroups = bodyGroups;
 		if (aa.instance.ppturd == 1)
 		{
-			text += "turd,";
+			playerGroups += "turd,";
 		}
-		foreach (GameObject item in playerClothing)
+		foreach (GameObject clothing in playerClothing)
 		{
-			if (text.Contains(item.name))
+			if (playerGroups.Contains(clothing.name))
 			{
-				item.GetComponentInChildren<Renderer>().enabled = true;
+				clothing.GetComponentInChildren<Renderer>().enabled = true;
 			}
 			else
 			{
-				item.GetComponentInChildren<Renderer>().enabled = false;
+				clothing.GetComponentInChildren<Renderer>().enabled = false;
 			}
 		}
-		foreach (GameObject item2 in playerHudClothing)
+		foreach (GameObject hudClothing in playerHudClothing)
 		{
-			if (empty.Contains(item2.name))
+			if (bodyGroups.Contains(hudClothing.name))
 			{
-				item2.GetComponentInChildren<Renderer>().enabled = true;
+				hudClothing.GetComponentInChildren<Renderer>().enabled = true;
 			}
 			else
 			{
-				item2.GetComponentInChildren<Renderer>().enabled = false;
+				hudClothing.GetComponentInChildren<Renderer>().enabled = false;
 			}
 		}
 	}
@@ -1608,21 +1597,20 @@ public class InvManager : Photon.MonoBehaviour
 
 	private GameObject getPlayerWeaponBone(int pid)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		GameObject gameObject = null;
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		GameObject owner = null;
 		GameObject result = null;
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject2 in array2)
+		foreach (GameObject playerGO in players)
 		{
-			if (gameObject2.GetComponent<PhotonView>().ownerId == pid)
+			if (playerGO.GetComponent<PhotonView>().ownerId == pid)
 			{
-				gameObject = gameObject2;
+				owner = playerGO;
 				break;
 			}
 		}
-		if ((bool)gameObject)
+		if (owner)
 		{
-			result = gameObject.GetComponent<NetworkPlayerMove>().weaponBone;
+			result = owner.GetComponent<NetworkPlayerMove>().weaponBone;
 		}
 		else
 		{
@@ -1648,27 +1636,26 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void sendBodyItems()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		text = text + getGroup(bbody[0].itemName) + ",";
-		text = text + getGroup(bbody[1].itemName) + ",";
-		text = text + getGroup(bbody[2].itemName) + ",";
-		text = text + getGroup(bbody[3].itemName) + ",";
-		text = text + getGroup(bbody[4].itemName) + ",";
-		text2 = bbody[5].itemName;
-		photonView.RPC("rpc_sendBodyItems", PhotonTargets.Others, PhotonNetwork.player.ID, text, text2, aa.instance.ppturd);
+		string bodyItems = string.Empty;
+		string handItem = string.Empty;
+		bodyItems = bodyItems + getGroup(bbody[0].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[1].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[2].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[3].itemName) + ",";
+		bodyItems = bodyItems + getGroup(bbody[4].itemName) + ",";
+		handItem = bbody[5].itemName;
+		photonView.RPC("rpc_sendBodyItems", PhotonTargets.Others, PhotonNetwork.player.ID, bodyItems, handItem, aa.instance.ppturd);
 	}
 
 	[PunRPC]
 	private void rpc_sendBodyItems(int pid, string bodyitems, string handitem, int turd)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Player");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		foreach (GameObject playerGO in players)
 		{
-			if (gameObject.GetComponent<PhotonView>().ownerId == pid)
+			if (playerGO.GetComponent<PhotonView>().ownerId == pid)
 			{
-				updateRemotePlayerClothes(pid, bodyitems, handitem, gameObject, turd);
+				updateRemotePlayerClothes(pid, bodyitems, handitem, playerGO, turd);
 			}
 		}
 	}
@@ -1676,33 +1663,33 @@ public class InvManager : Photon.MonoBehaviour
 	private void updateRemotePlayerClothes(int pid, string bodyitems, string handitem, GameObject pplayer, int turd)
 	{
 		Transform[] componentsInChildren = pplayer.transform.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.gameObject.name.StartsWith("head") || transform.gameObject.name.StartsWith("face") || transform.gameObject.name.StartsWith("tops") || transform.gameObject.name.StartsWith("legs") || transform.gameObject.name.StartsWith("feet"))
+			if (child.gameObject.name.StartsWith("head") || child.gameObject.name.StartsWith("face") || child.gameObject.name.StartsWith("tops") || child.gameObject.name.StartsWith("legs") || child.gameObject.name.StartsWith("feet"))
 			{
-				if (bodyitems.Contains(transform.gameObject.name))
+				if (bodyitems.Contains(child.gameObject.name))
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = true;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = true;
 				}
 				else
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = false;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = false;
 				}
 			}
-			if (transform.gameObject.name == "turd")
+			if (child.gameObject.name == "turd")
 			{
 				if (turd == 1)
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = true;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = true;
 				}
 				else
 				{
-					transform.gameObject.GetComponentInChildren<Renderer>().enabled = false;
+					child.gameObject.GetComponentInChildren<Renderer>().enabled = false;
 				}
 			}
-			if (transform.gameObject.name.StartsWith("hand"))
+			if (child.gameObject.name.StartsWith("hand"))
 			{
-				setItemProps(transform.gameObject, "inventoryhidden", pid, Vector3.zero, Quaternion.identity);
+				setItemProps(child.gameObject, "inventoryhidden", pid, Vector3.zero, Quaternion.identity);
 			}
 		}
 		if (handitem != string.Empty)
@@ -1750,48 +1737,48 @@ public class InvManager : Photon.MonoBehaviour
 			ItemClass itemClass = (ItemClass)hitems[hitem.Key];
 			if (itemClass.ownerID == oldPlayerID && itemClass.itemLayer != "inventory")
 			{
-				ItemClass itemClass2 = new ItemClass();
-				itemClass2.itemGO = itemClass.itemGO;
-				itemClass2.itemName = itemClass.itemName;
-				itemClass2.itemGroup = itemClass.itemGroup;
-				itemClass2.itemType = itemClass.itemType;
-				itemClass2.itemLayer = itemClass.itemLayer;
-				itemClass2.ownerID = itemClass.ownerID;
-				itemClass2.remove = true;
-				hitems[itemClass.itemName] = itemClass2;
+				ItemClass removedItem = new ItemClass();
+				removedItem.itemGO = itemClass.itemGO;
+				removedItem.itemName = itemClass.itemName;
+				removedItem.itemGroup = itemClass.itemGroup;
+				removedItem.itemType = itemClass.itemType;
+				removedItem.itemLayer = itemClass.itemLayer;
+				removedItem.ownerID = itemClass.ownerID;
+				removedItem.remove = true;
+				hitems[itemClass.itemName] = removedItem;
 			}
 		}
 	}
 
 	private void removeInventoryItem(string itemName)
 	{
-		GameObject gameObject = GameObject.Find(itemName);
-		if ((bool)gameObject)
+		GameObject itemGO = GameObject.Find(itemName);
+		if (itemGO)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(itemGO);
 			return;
 		}
 	}
 
 	public string getBodyItems()
 	{
-		string empty = string.Empty;
-		empty = empty + bbody[0].itemName + ",";
-		empty = empty + bbody[1].itemName + ",";
-		empty = empty + bbody[2].itemName + ",";
-		empty = empty + bbody[3].itemName + ",";
-		empty = empty + bbody[4].itemName + ",";
-		return empty + bbody[5].itemName + ",";
+		string bodyItems = string.Empty;
+		bodyItems = bodyItems + bbody[0].itemName + ",";
+		bodyItems = bodyItems + bbody[1].itemName + ",";
+		bodyItems = bodyItems + bbody[2].itemName + ",";
+		bodyItems = bodyItems + bbody[3].itemName + ",";
+		bodyItems = bodyItems + bbody[4].itemName + ",";
+		return bodyItems + bbody[5].itemName + ",";
 	}
 
 	public string getBackPackItems()
 	{
-		string empty = string.Empty;
+		string items = string.Empty;
 		for (int i = 1;  i <= bpack[BackpackIndex].Length; i++)
 		{
-			empty = empty + getBackPackItemAt(BackpackIndex, i) + ",";
+			items = items + getBackPackItemAt(BackpackIndex, i) + ",";
 		}
-		return empty;
+		return items;
 	}
 
 	public void dropAll()
@@ -1804,105 +1791,105 @@ public class InvManager : Photon.MonoBehaviour
 		position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 		position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 		Quaternion rotation = UnityEngine.Random.rotation;
-		string text = string.Empty;
+		string itemName = string.Empty;
 		for (int i = 0; i < 16; i++)
 		{
-			text = getBackPackItemAt(0, i + 1);
-			if (text != string.Empty)
+			itemName = getBackPackItemAt(0, i + 1);
+			if (itemName != string.Empty)
 			{
 				position = player.transform.position;
 				position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 				position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 				rotation = UnityEngine.Random.rotation;
-				addInventoryItem(text, null, "inventory", -1, position, rotation);
-				updateRemoteInventory(text, "inventory", -1, position, rotation);
+				addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+				updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 			}
 		}
 		for (int j = 0; j < 8; j++)
 		{
-			text = getBackPackItemAt(1, j + 1);
-			if (text != string.Empty)
+			itemName = getBackPackItemAt(1, j + 1);
+			if (itemName != string.Empty)
 			{
 				position = player.transform.position;
 				position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 				position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 				rotation = UnityEngine.Random.rotation;
-				addInventoryItem(text, null, "inventory", -1, position, rotation);
-				updateRemoteInventory(text, "inventory", -1, position, rotation);
+				addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+				updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 			}
 		}
 		for (int k = 0; k < 8; k++)
 		{
-			text = getBackPackItemAt(2, k + 1);
-			if (text != string.Empty)
+			itemName = getBackPackItemAt(2, k + 1);
+			if (itemName != string.Empty)
 			{
 				position = player.transform.position;
 				position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 				position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 				rotation = UnityEngine.Random.rotation;
-				addInventoryItem(text, null, "inventory", -1, position, rotation);
-				updateRemoteInventory(text, "inventory", -1, position, rotation);
+				addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+				updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 			}
 		}
-		text = bbody[0].itemName;
-		if (text != string.Empty)
+		itemName = bbody[0].itemName;
+		if (itemName != string.Empty)
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[1].itemName;
-		if (text != string.Empty)
+		itemName = bbody[1].itemName;
+		if (itemName != string.Empty)
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[2].itemName;
-		if (text != string.Empty && getGroup(text) != "tops-tshirt")
+		itemName = bbody[2].itemName;
+		if (itemName != string.Empty && getGroup(itemName) != "tops-tshirt")
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[3].itemName;
-		if (text != string.Empty && getGroup(text) != "legs-jeans")
+		itemName = bbody[3].itemName;
+		if (itemName != string.Empty && getGroup(itemName) != "legs-jeans")
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[4].itemName;
-		if (text != string.Empty && getGroup(text) != "feet-runners")
+		itemName = bbody[4].itemName;
+		if (itemName != string.Empty && getGroup(itemName) != "feet-runners")
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
-		text = bbody[5].itemName;
-		if (text != string.Empty)
+		itemName = bbody[5].itemName;
+		if (itemName != string.Empty)
 		{
 			position = player.transform.position;
 			position += player.transform.forward * UnityEngine.Random.Range(-1f, 1f);
 			position += player.transform.right * UnityEngine.Random.Range(-1f, 1f);
 			rotation = UnityEngine.Random.rotation;
-			addInventoryItem(text, null, "inventory", -1, position, rotation);
-			updateRemoteInventory(text, "inventory", -1, position, rotation);
+			addInventoryItem(itemName, null, "inventory", -1, position, rotation);
+			updateRemoteInventory(itemName, "inventory", -1, position, rotation);
 		}
 	}
 
@@ -1919,29 +1906,29 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void resetHandItem()
 	{
-		string text = bbody[5].itemName;
-		if (text != string.Empty)
+		string handItem = bbody[5].itemName;
+		if (handItem != string.Empty)
 		{
-			currentHandItem = findHandGO(text);
+			currentHandItem = findHandGO(handItem);
 		}
 	}
 
 	public void savePlayerItems()
 	{
-		int num = 0;
+		int slot = 0;
         for (int i = 0; i < 16; i++)
         {
-            aa.instance.ppinvs[num++] = getBackPackItemAt(0, i + 1);
+            aa.instance.ppinvs[slot++] = getBackPackItemAt(0, i + 1);
         }
 
         for (int j = 0; j < 8; j++)
 		{
-			aa.instance.ppinvs[num++] = getBackPackItemAt(1, j + 1);
+			aa.instance.ppinvs[slot++] = getBackPackItemAt(1, j + 1);
 		}
 
         for (int k = 0; k < 8; k++)
         {
-            aa.instance.ppinvs[num++] = getBackPackItemAt(2, k + 1);
+            aa.instance.ppinvs[slot++] = getBackPackItemAt(2, k + 1);
         }
 
         aa.instance.ppinvHead = bbody[0].itemName;
@@ -2547,155 +2534,155 @@ public class InvManager : Photon.MonoBehaviour
 
 	public void SpawnSmallMeat(Vector3 pos)
 	{
-		string name = aa.instance.adjustName("food-meatsm");
-		Quaternion identity = Quaternion.identity;
-		identity.y = UnityEngine.Random.Range(-180f, 180f);
-		GameObject gameObject = addInventoryItem(name, null, "inventory", 0, pos, identity);
-		gameObject.transform.SetParent(base.transform);
+		string itemName = aa.instance.adjustName("food-meatsm");
+		Quaternion rotation = Quaternion.identity;
+		rotation.y = UnityEngine.Random.Range(-180f, 180f);
+		GameObject meat = addInventoryItem(itemName, null, "inventory", 0, pos, rotation);
+		meat.transform.SetParent(base.transform);
 	}
 
 	public void SpawnItem(string name, Vector3 pos)
 	{
-		string name2 = aa.instance.adjustName(name);
-		Quaternion identity = Quaternion.identity;
-		identity.y = UnityEngine.Random.Range(-180f, 180f);
-		GameObject gameObject = addInventoryItem(name2, null, "inventory", 0, pos, identity);
-		gameObject.transform.SetParent(base.transform);
+		string itemName = aa.instance.adjustName(name);
+		Quaternion rotation = Quaternion.identity;
+		rotation.y = UnityEngine.Random.Range(-180f, 180f);
+		GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, pos, rotation);
+		spawnedItem.transform.SetParent(base.transform);
 	}
 
 	public void spawnInventory()
 	{
-		string text = string.Empty;
+		string itemName = string.Empty;
 		for (int i = 0; i < 25; i++)
 		{
-			text = getItemChance("hand");
-			if (text != string.Empty)
+			itemName = getItemChance("hand");
+			if (itemName != string.Empty)
 			{
-				text = aa.instance.adjustName(text);
+				itemName = aa.instance.adjustName(itemName);
 				Vector3 position = SpawnMan.instance.spawnInventoryPosition();
-				Quaternion identity = Quaternion.identity;
-				identity.y = UnityEngine.Random.Range(-180f, 180f);
-				GameObject gameObject = addInventoryItem(text, null, "inventory", 0, position, identity);
-				gameObject.transform.SetParent(base.transform);
+				Quaternion rotation = Quaternion.identity;
+				rotation.y = UnityEngine.Random.Range(-180f, 180f);
+				GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+				spawnedItem.transform.SetParent(base.transform);
 			}
 		}
-		for (int j = 0; j < 25; j++)
+		for (int i = 0; i < 25; i++)
 		{
-			text = getItemChance("tops");
-			text = aa.instance.adjustName(text);
-			Vector3 position2 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity2 = Quaternion.identity;
-			identity2.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject2 = addInventoryItem(text, null, "inventory", 0, position2, identity2);
-			gameObject2.transform.SetParent(base.transform);
+			itemName = getItemChance("tops");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int k = 0; k < 15; k++)
+		for (int i = 0; i < 15; i++)
 		{
-			text = getItemChance("legs");
-			text = aa.instance.adjustName(text);
-			Vector3 position3 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity3 = Quaternion.identity;
-			identity3.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject3 = addInventoryItem(text, null, "inventory", 0, position3, identity3);
-			gameObject3.transform.SetParent(base.transform);
+			itemName = getItemChance("legs");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int l = 0; l < 12; l++)
+		for (int i = 0; i < 12; i++)
 		{
-			text = getItemChance("feet");
-			text = aa.instance.adjustName(text);
-			Vector3 position4 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity4 = Quaternion.identity;
-			identity4.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject4 = addInventoryItem(text, null, "inventory", 0, position4, identity4);
-			gameObject4.transform.SetParent(base.transform);
+			itemName = getItemChance("feet");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int m = 0; m < 20; m++)
+		for (int i = 0; i < 20; i++)
 		{
-			text = getItemChance("head");
-			text = aa.instance.adjustName(text);
-			Vector3 position5 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity5 = Quaternion.identity;
-			identity5.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject5 = addInventoryItem(text, null, "inventory", 0, position5, identity5);
-			gameObject5.transform.SetParent(base.transform);
+			itemName = getItemChance("head");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int n = 0; n < 20; n++)
+		for (int i = 0; i < 20; i++)
 		{
-			text = getItemChance("face");
-			text = aa.instance.adjustName(text);
-			Vector3 position6 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity6 = Quaternion.identity;
-			identity6.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject6 = addInventoryItem(text, null, "inventory", 0, position6, identity6);
-			gameObject6.transform.SetParent(base.transform);
+			itemName = getItemChance("face");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int num = 0; num < 40; num++)
+		for (int i = 0; i < 40; i++)
 		{
-			text = getItemChance("food");
-			text = aa.instance.adjustName(text);
-			Vector3 position7 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity7 = Quaternion.identity;
-			identity7.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject7 = addInventoryItem(text, null, "inventory", 0, position7, identity7);
-			gameObject7.transform.SetParent(base.transform);
+			itemName = getItemChance("food");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int num2 = 0; num2 < 8; num2++)
+		for (int i = 0; i < 8; i++)
 		{
-			text = getItemChance("xtra");
-			text = aa.instance.adjustName(text);
-			Vector3 position8 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity8 = Quaternion.identity;
-			identity8.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject8 = addInventoryItem(text, null, "inventory", 0, position8, identity8);
-			gameObject8.transform.SetParent(base.transform);
+			itemName = getItemChance("xtra");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
-		for (int num3 = 0; num3 < 20; num3++)
+		for (int i = 0; i < 20; i++)
 		{
-			text = getItemChance("meds");
-			text = aa.instance.adjustName(text);
-			Vector3 position9 = SpawnMan.instance.spawnInventoryPosition();
-			Quaternion identity9 = Quaternion.identity;
-			identity9.y = UnityEngine.Random.Range(-180f, 180f);
-			GameObject gameObject9 = addInventoryItem(text, null, "inventory", 0, position9, identity9);
-			gameObject9.transform.SetParent(base.transform);
+			itemName = getItemChance("meds");
+			itemName = aa.instance.adjustName(itemName);
+			Vector3 position = SpawnMan.instance.spawnInventoryPosition();
+			Quaternion rotation = Quaternion.identity;
+			rotation.y = UnityEngine.Random.Range(-180f, 180f);
+			GameObject spawnedItem = addInventoryItem(itemName, null, "inventory", 0, position, rotation);
+			spawnedItem.transform.SetParent(base.transform);
 		}
 	}
 
 	public string getItemChance(string itype)
 	{
-		float num = UnityEngine.Random.Range(0, 100);
+		float roll = UnityEngine.Random.Range(0, 100);
 		string result = string.Empty;
 		switch (itype)
 		{
 		case "hand":
-			if (num > 85f)
+			if (roll > 85f)
 			{
-				float num2 = UnityEngine.Random.Range(0, 100);
-				if (num2 > 96f)
+				float gunRoll = UnityEngine.Random.Range(0, 100);
+				if (gunRoll > 96f)
 				{
 					result = "hand-gunautosniper";
 				}
-				else if (num2 > 93f)
+				else if (gunRoll > 93f)
 				{
 					result = "hand-guncarbinemg";
 				}
-				else if (num2 > 91f)
+				else if (gunRoll > 91f)
 				{
 					result = "hand-gunm24electrovibe";
 				}
-				else if (num2 > 90f)
+				else if (gunRoll > 90f)
 				{
 					result = "hand-gunm24sweetleaf";
 				}
-				else if (num2 > 88f)
+				else if (gunRoll > 88f)
 				{
 					result = "hand-gunm24nskull";
 				}
-				else if (num2 > 80f)
+				else if (gunRoll > 80f)
 				{
 					result = "hand-gunm24";
 				}
-				else if (num2 > 70f)
+				else if (gunRoll > 70f)
 				{
 					result = "hand-guncarbine";
 				}
@@ -2704,31 +2691,31 @@ public class InvManager : Photon.MonoBehaviour
 					result = "hand-wrench";
 				}
 			}
-			else if (num > 80f)
+			else if (roll > 80f)
 			{
 				result = "hand-hatchet";
 			}
-			else if (num > 70f)
+			else if (roll > 70f)
 			{
 				result = "hand-crowbar";
 			}
-			else if (num > 60f)
+			else if (roll > 60f)
 			{
 				result = "hand-rollingpin";
 			}
-			else if (num > 50f)
+			else if (roll > 50f)
 			{
 				result = "hand-machete";
 			}
-			else if (num > 40f)
+			else if (roll > 40f)
 			{
 				result = "hand-pipe";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "hand-wrench";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "hand-pickaxe";
 			}
@@ -2738,27 +2725,27 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "tops":
-			if (num > 95f)
+			if (roll > 95f)
 			{
 				result = "tops-blackassault";
 			}
-			else if (num > 90f)
+			else if (roll > 90f)
 			{
 				result = "tops-camohoodie";
 			}
-			else if (num > 80f)
+			else if (roll > 80f)
 			{
 				result = "tops-suit";
 			}
-			else if (num > 60f)
+			else if (roll > 60f)
 			{
 				result = "tops-tacshirt";
 			}
-			else if (num > 40f)
+			else if (roll > 40f)
 			{
 				result = "tops-leatherjacket";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "tops-checkshirt";
 			}
@@ -2768,15 +2755,15 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "legs":
-			if (num > 95f)
+			if (roll > 95f)
 			{
 				result = "legs-blackcargo";
 			}
-			else if (num > 80f)
+			else if (roll > 80f)
 			{
 				result = "legs-greencargo";
 			}
-			else if (num > 50f)
+			else if (roll > 50f)
 			{
 				result = "legs-tacpants";
 			}
@@ -2786,11 +2773,11 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "feet":
-			if (num > 70f)
+			if (roll > 70f)
 			{
 				result = "feet-loafers";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "feet-beigeworkboots";
 			}
@@ -2800,45 +2787,45 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "head":
-			if (num > 70f)
+			if (roll > 70f)
 			{
 				result = "head-baseballcap";
 			}
-			else if (num > 50f)
+			else if (roll > 50f)
 			{
 				result = "head-booniehat";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "head-armyhelmet";
 			}
-			else if (num <= 20f)
+			else if (roll <= 20f)
 			{
 				result = "head-cowboyhat";
 			}
 			break;
 		case "face":
-			if (num > 80f)
+			if (roll > 80f)
 			{
 				result = "face-raybans";
 			}
-			else if (num > 60f)
+			else if (roll > 60f)
 			{
 				result = "face-aviators";
 			}
-			else if (num > 40f)
+			else if (roll > 40f)
 			{
 				result = "face-bandana";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "face-gasmask";
 			}
-			else if (num > 15f)
+			else if (roll > 15f)
 			{
 				result = "face-anonmask";
 			}
-			else if (num > 8f)
+			else if (roll > 8f)
 			{
 				result = "face-blackmask";
 			}
@@ -2848,21 +2835,21 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "food":
-			if (num > 80f)
+			if (roll > 80f)
 			{
 				result = "food-chips";
 			}
-			else if (num > 30f)
+			else if (roll > 30f)
 			{
 				result = "food-soup";
 			}
-			else if (num <= 30f)
+			else if (roll <= 30f)
 			{
 				result = "food-orange";
 			}
 			break;
 		case "drnk":
-			if (num > 40f)
+			if (roll > 40f)
 			{
 				result = "drnk-water";
 			}
@@ -2872,7 +2859,7 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "meds":
-			if (num > 40f)
+			if (roll > 40f)
 			{
 				result = "meds-bandage";
 			}
@@ -2882,11 +2869,11 @@ public class InvManager : Photon.MonoBehaviour
 			}
 			break;
 		case "xtra":
-			if (num > 40f)
+			if (roll > 40f)
 			{
 				result = "xtra-ammo";
 			}
-			else if (num > 20f)
+			else if (roll > 20f)
 			{
 				result = "xtra-fuel";
 			}
@@ -2903,10 +2890,10 @@ public class InvManager : Photon.MonoBehaviour
 	{
 		citem = citem.Split(':')[0];
 		GameObject prefab = getPrefab(citem);
-		ItemProps component = prefab.GetComponent<ItemProps>();
-		PlayerManager.instance.increaseHealth(component.healthIncrease);
-		PlayerManager.instance.food = Mathf.Clamp(PlayerManager.instance.food + component.foodIncrease, 0f, 100f);
-		PlayerManager.instance.energy = Mathf.Clamp(PlayerManager.instance.energy + component.energyIncrease, 0f, 50f);
+		ItemProps itemProps = prefab.GetComponent<ItemProps>();
+		PlayerManager.instance.increaseHealth(itemProps.healthIncrease);
+		PlayerManager.instance.food = Mathf.Clamp(PlayerManager.instance.food + itemProps.foodIncrease, 0f, 100f);
+		PlayerManager.instance.energy = Mathf.Clamp(PlayerManager.instance.energy + itemProps.energyIncrease, 0f, 50f);
 	}
 
 	private void consumeXtraItem(string citemgroup)
